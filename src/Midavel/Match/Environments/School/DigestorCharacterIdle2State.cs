@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace Midavel.Match.Environments.School
+{
+	/// <summary>
+	/// Fires the "Idle2" trigger on entry; the controller handles the rest.
+	/// </summary>
+	public class DigestorCharacterIdle2State : DigestorCharacterState
+	{
+		public override void Startup()
+		{
+			DigestorCharacter component = GetComponent<DigestorCharacter>();
+			component.currentAnimator.SetTrigger("Idle2");
+		}
+	}
+}
