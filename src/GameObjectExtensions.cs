@@ -82,6 +82,14 @@ public static class GameObjectExtensions {
 		return (gameObject.GetComponent<T> () != null);
 	}
 
+	public static bool ContainsComponent<T>(this Component component) {
+		return (component.GetComponent<T> () != null);
+	}
+
+	public static T AddComponent<T>(this Component component) where T : Component {
+		return component.gameObject.AddComponent<T> ();
+	}
+
 	/// <summary>
 	/// Returns the existing component instead of adding a second one.
 	/// </summary>

@@ -23,7 +23,7 @@ public static class RandomUtil
         return Random.Range(-180, 180);
     }
     
-    public static float GetRange(float startNum, float endNum)
+    public static float GetRange(this float startNum, float endNum)
     {
         return Random.Range(startNum, endNum);
     }
@@ -33,7 +33,7 @@ public static class RandomUtil
         return Random.Range(0, range);
     }
 
-    public static float GetValue(float range = 1f)
+    public static float GetValue(this float range)
     {
         return Random.Range(0f, range);
     }

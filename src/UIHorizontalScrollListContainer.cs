@@ -90,7 +90,7 @@ public abstract class UIHorizontalScrollListContainer : UIScrollListContainer
 
                     if (OnPageChanged != null)
                     {
-                        OnPageChanged(currentPage);
+                        OnPageChanged.Invoke(currentPage);
                     }
                 }
             }

@@ -10,6 +10,9 @@ using UnityEngine;
 
 namespace Midavel {
 	public static class GameDataUtil {
+		public const int TUTORIAL_CONFLICT_SELECT = GameTutorialId.CONFLICT_START_FIRST_TIME;
+		public const int TUTORIAL_CONFLICT_COMPLETE = GameTutorialId.CONFLICT_COMPLETE_FIRST_TIME;
+
 		public static PlayerData CreatePlayer() {
 			PlayerData data = new PlayerData();
 			data.gameOptions = PlayerGameOption.All;
@@ -288,7 +291,7 @@ namespace Midavel {
 
 		public static MatchCharacterType GetDefaultOpponentCharacterType(MatchPositionType positionType) {
 			switch (positionType) {
-				case MatchPositionType.BENCH:
+				case MatchPositionType.NONE:
 					return MatchCharacterType.NONE;
 				case MatchPositionType.STRIKER:
 					return MatchCharacterType.PLAYER_1;

@@ -46,7 +46,7 @@ namespace Midavel
             groupMotion.endDelay = 0.5f;
 
             var rotationMotion = new RotationMotion();
-            rotationMotion.SetParameters(Vector3.zero, containerObject, local: true);
+            rotationMotion.SetParameters(Vector3.zero, containerObject, isLocal: true);
             rotationMotion.SetEaseEquation(Quadratic.easeOut);
             rotationMotion.duration = 0.3f;
 
@@ -75,7 +75,7 @@ namespace Midavel
 
             // The start pose below is set after queuing, so the motions move from it to zero
             // offset and no tilt.
-            motionManager.Add(groupMotion, isReplacing: true, isFinalValue: true);
+            motionManager.Add(groupMotion, removeOverlaps: true);
 
             // Starts 150 units low and tilted 6 degrees.
             refTransform.anchoredPosition = new Vector3(0f, -150f, 0f);

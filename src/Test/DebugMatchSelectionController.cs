@@ -1,6 +1,5 @@
 using System;
 using Midavel;
-using Midavel.Framework;
 using UnityEngine;
 using UnityEngine.UI;
 

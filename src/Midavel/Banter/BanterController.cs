@@ -1,9 +1,8 @@
 using System;
 using UnityEngine;
-using DG.Tweening;
 using UnityEngine.UI;
 using Midavel.Match;
-using Midavel.Mode;
+using Mode;
 
 namespace Midavel.Banter
 {

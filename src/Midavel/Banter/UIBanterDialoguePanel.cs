@@ -4,11 +4,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using DG.Tweening;
 
 using Midavel.Match;
 
-using Midavel.Mode;
+using Mode;
 
 namespace Midavel.Banter
 {
@@ -106,7 +105,7 @@ namespace Midavel.Banter
 
         public IMotion GetAnimateInMotion()
         {
-            PositionMotion slideMotion = MotionUtil.GetSlideFromMotion(speechBubbleContainer, new Vector3(0f, -400f, 0f), 0.4f, teleportToStartOnStart: true);
+            PositionMotion slideMotion = MotionUtil.GetSlideFromMotion(speechBubbleContainer, new Vector3(0f, -400f, 0f), 0.4f);
             slideMotion.startDelay = 1f;
 
             slideMotion.onStart += delegate

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using TMPro;
 
 using Midavel.Match;
-using Midavel.Mode;
+using Mode;
 
 namespace Midavel.Banter
 {
@@ -114,7 +114,7 @@ namespace Midavel.Banter
         public IMotion GetPlayerTeamContainerAnimateInMotion()
         {
             // Slides in from 700 units to the left; the opponent mirrors this from the right.
-            PositionMotion posMotion = MotionUtil.GetSlideFromMotion(playerTeamContainer, new Vector3(-700f, 0f, 0f), 0.4f, teleportToStartOnStart: true);
+            PositionMotion posMotion = MotionUtil.GetSlideFromMotion(playerTeamContainer, new Vector3(-700f, 0f, 0f), 0.4f);
             posMotion.SetEaseEquation(Quadratic.easeOut);
             posMotion.startDelay = 0.6f;
 
@@ -128,7 +128,7 @@ namespace Midavel.Banter
 
         public IMotion GetOpponentTeamContainerAnimateInMotion()
         {
-            PositionMotion posMotion = MotionUtil.GetSlideFromMotion(opponentTeamContainer, new Vector3(700f, 0f, 0f), 0.4f, teleportToStartOnStart: true);
+            PositionMotion posMotion = MotionUtil.GetSlideFromMotion(opponentTeamContainer, new Vector3(700f, 0f, 0f), 0.4f);
             posMotion.SetEaseEquation(Quadratic.easeOut);
             posMotion.startDelay = 0.6f;
 

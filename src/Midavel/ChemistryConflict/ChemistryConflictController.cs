@@ -202,7 +202,7 @@ namespace Midavel.ChemistryConflict {
 				playerData.AddTutorial(new int[] { GameDataUtil.TUTORIAL_CONFLICT_SELECT });
 				GameDataUtil.SavePlayer();
 
-				tutorialCharacterController.ShowMessages(new int[] { GameDataUtil.TUTORIAL_CONFLICT_SELECT }, isVisible: true);
+				tutorialCharacterController.ShowMessages(GameDataUtil.TUTORIAL_CONFLICT_SELECT);
 				tutorialCharacterController.Completed += () => {
 					Destroy(tutorialCharacterController.gameObject);
 				};
@@ -915,7 +915,7 @@ namespace Midavel.ChemistryConflict {
 			// The options are first laid out in screen layout with auto-sizing, and measured. Then
 			// every option is fixed to the smallest font size found, so all options share one text
 			// size, and the layout is rebuilt a second time before switching back.
-			optionGroupPanel.SetLayout(isScreenLayout: true);
+			optionGroupPanel.SetLayout(enabled: true);
 			for (int i = 0; i < nodeData.answers.Count; i++) {
 				var answerData = nodeData.answers[i];
 
@@ -969,7 +969,7 @@ namespace Midavel.ChemistryConflict {
 			}
 
 			optionGroupPanel.RebuildLayout();
-			optionGroupPanel.SetLayout(isScreenLayout: false);
+			optionGroupPanel.SetLayout(enabled: false);
 
 			for (int i = 0; i < optionGroupPanel.optionPanels.Count; i++) {
 				UIChemistryConflictOptionPanel optionPanel = optionGroupPanel.optionPanels[i];
@@ -1028,7 +1028,7 @@ namespace Midavel.ChemistryConflict {
 			// relationship, so the meter arrow ends where the final result will land. The value is
 			// clamped first, so repeated answers can never push the arrow past either end of the
 			// meter.
-			float newChemistryValue = FloatExtensions.Normalize(this.contentData.currentChemistryValue, minChemistryValue, maxChemistryValue, -1, 1, clamped: true);
+			float newChemistryValue = FloatExtensions.Normalize(this.contentData.currentChemistryValue, minChemistryValue, maxChemistryValue, -1, 1, clamp: true);
 
 			UIChemistryConflictOptionGroupPanel optionGroupPanel = this.conflictScreen.dialoguePanel.optionGroupPanel;
 
@@ -1119,7 +1119,7 @@ namespace Midavel.ChemistryConflict {
 			float failChemistryScale = -this.contentData.conflictData.negativeChemistryScale;
 			float maxRelationChange = 1;
 
-			float newRelationship = FloatExtensions.Normalize(this.contentData.currentChemistryValue, failChemistryScale, successChemistryScale, -1, 1, clamped: true);
+			float newRelationship = FloatExtensions.Normalize(this.contentData.currentChemistryValue, failChemistryScale, successChemistryScale, -1, 1, clamp: true);
 			float relationshipChange = newRelationship * maxRelationChange;
 
 			GameData gameData = GameData.Instance;
@@ -1277,7 +1277,7 @@ namespace Midavel.ChemistryConflict {
 					playerData.AddTutorial(new int[] { GameDataUtil.TUTORIAL_CONFLICT_COMPLETE });
 					GameDataUtil.SavePlayer();
 
-					tutorialCharacterController.ShowMessages(new int[] { GameDataUtil.TUTORIAL_CONFLICT_COMPLETE }, isVisible: true);
+					tutorialCharacterController.ShowMessages(GameDataUtil.TUTORIAL_CONFLICT_COMPLETE);
 					tutorialCharacterController.Completed += () => {
 						Destroy(tutorialCharacterController.gameObject);
 
@@ -1345,7 +1345,7 @@ namespace Midavel.ChemistryConflict {
 			groupMotion.Add(scaleMotion);
 
 			PositionMotion positionMotion = new PositionMotion();
-			positionMotion.SetParameters(targetPosition, fishBone, isLocalPosition: false);
+			positionMotion.SetParameters(targetPosition, fishBone, isLocal: false);
 			positionMotion.SetEaseEquation(Quadratic.easeInOut);
 			positionMotion.duration = timeInterval * 0.8f;
 			groupMotion.Add(positionMotion);
@@ -1412,7 +1412,7 @@ namespace Midavel.ChemistryConflict {
 			groupMotion.Add(scaleMotion);
 
 			PositionMotion positionMotion = new PositionMotion();
-			positionMotion.SetParameters(targetPosition, heart, isLocalPosition: false);
+			positionMotion.SetParameters(targetPosition, heart, isLocal: false);
 			positionMotion.SetEaseEquation(Quadratic.easeInOut);
 			positionMotion.duration = timeInterval * 0.8f;
 			groupMotion.Add(positionMotion);

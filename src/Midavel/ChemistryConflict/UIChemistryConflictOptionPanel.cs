@@ -90,7 +90,7 @@ namespace Midavel.ChemistryConflict
 			};
 
 			BezierPathMotion bezierMotion = new BezierPathMotion ();
-			bezierMotion.SetParameters ( container.gameObject, blastPath );
+			bezierMotion.SetParameters ( container.gameObject, blastPath, 0, 1 );
 			bezierMotion.SetEaseEquation ( Linear.easeNone );
 			bezierMotion.duration = 1.2f;
 

@@ -110,10 +110,10 @@ public class UICutsceneSpeechBubble : UIBasePanel {
                 // and 50 in height gives 0.6.
                 float s = (dy + dx) * 0.004f;
                 sizeDeltaMotion.SetEaseParams(s,s);
-                motionManager.Add(sizeDeltaMotion, clearExisting:true);
+                motionManager.Add(sizeDeltaMotion, removeOverlaps: true);
             
                 IMotion bounceMotionMotion = GetBounceMotion();
-                motionManager.Add(bounceMotionMotion, clearExisting:true);
+                motionManager.Add(bounceMotionMotion, removeOverlaps: true);
             }
         }
 
@@ -122,7 +122,7 @@ public class UICutsceneSpeechBubble : UIBasePanel {
         if(!writeText) {        // if cutscene has ended, stop writing text.
             if(isShowingEllipsis) {
                 IMotion outMotion = GetEllipsisAnimateOutMotion();
-                motionManager.Add(outMotion, clearExisting:true);
+                motionManager.Add(outMotion, removeOverlaps: true);
             }
             return;
         }
@@ -171,12 +171,12 @@ public class UICutsceneSpeechBubble : UIBasePanel {
         
         if(isShowEllipsisThreshold && !isShowingEllipsis) {
             IMotion inMotion = GetEllipsisAnimateInMotion();
-            motionManager.Add(inMotion, clearExisting:true);
+            motionManager.Add(inMotion, removeOverlaps: true);
         }
         
         if(!isShowEllipsisThreshold && isShowingEllipsis) {
             IMotion outMotion = GetEllipsisAnimateOutMotion();
-            motionManager.Add(outMotion, clearExisting:true);
+            motionManager.Add(outMotion, removeOverlaps: true);
         }
     }
 

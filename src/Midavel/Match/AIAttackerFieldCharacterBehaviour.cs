@@ -283,7 +283,7 @@ namespace Midavel.Match
                 Vector3 dir = (targetPos - character.currentPosition).normalized;
                 isFaceSteering = true;
                 faceSteeringBehaviour.targetDirection = dir;
-                faceSteeringBehaviour.facingDirection = 1f;
+                faceSteeringBehaviour.facingDirection = 1;
             }
             else
             {
@@ -402,7 +402,7 @@ namespace Midavel.Match
                 {
                     isFaceSteering = true;
                     faceSteeringBehaviour.targetDirection = character.originTransform.forward;
-                    faceSteeringBehaviour.facingDirection = 1f;
+                    faceSteeringBehaviour.facingDirection = 1;
                 }
             }
             else
@@ -603,7 +603,7 @@ namespace Midavel.Match
                 {
                     isFaceSteering = true;
                     faceSteeringBehaviour.targetDirection = character.originTransform.forward;
-                    faceSteeringBehaviour.facingDirection = 1f;
+                    faceSteeringBehaviour.facingDirection = 1;
                 }
             }
             else

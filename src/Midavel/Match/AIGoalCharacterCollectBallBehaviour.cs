@@ -47,7 +47,7 @@ namespace Midavel.Match
 	          	Vector3 localPosition = character.currentTransform.InverseTransformPoint(currentTransform.position);
 	          	// Hand side comes from the ball's side in the goalie's local space: negative x is
 	          	// the left hand.
-	          	MatchCharacterHandType handType = localPosition.x < 0 ? MatchCharacterHandType.Left : MatchCharacterHandType.Right;
+	          	MatchCharacterHandType handType = localPosition.x < 0 ? MatchCharacterHandType.LEFT : MatchCharacterHandType.RIGHT;
 	          	character.CollectedBallToHand(targetBall.gameObject, handType);
 
 				isCollectComplete = true;
@@ -71,7 +71,7 @@ namespace Midavel.Match
 			{
 				Transform currentTransform = targetBall.currentTransform;
 				Vector3 localPosition = character.currentTransform.InverseTransformPoint(currentTransform.position);
-				MatchCharacterHandType handType = localPosition.x < 0 ? MatchCharacterHandType.Left : MatchCharacterHandType.Right;
+				MatchCharacterHandType handType = localPosition.x < 0 ? MatchCharacterHandType.LEFT : MatchCharacterHandType.RIGHT;
 
 				character.CollectedBallToHand(targetBall.gameObject, handType);
 			}

@@ -71,7 +71,7 @@ namespace Midavel.Match
                 finalSteering = weightedSteeringBehaviour.GetSteering(finalSteering);
             }
 
-            MoveBySteering(finalSteering, faceSteering, true);
+            MoveBySteering(finalSteering, faceSteering, true, 1f);
 
             float distanceFromCurrentBall;
             float angle;

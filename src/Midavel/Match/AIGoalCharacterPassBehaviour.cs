@@ -128,8 +128,8 @@ namespace Midavel.Match {
             // the far value.
             if (MatchCharacterUtil.GetShouldCharacterMove(
                 distance,
-                nearMinDistance: 2f /* enough wise value */,
-                farMinDistance: 3f /* enough wise value */,
+                nearDistance: 2f /* enough wise value */,
+                nearDistanceStill: 3f /* enough wise value */,
                 isMoving : character.isMoving)) {
                     // Arrive
                     seekSteeringBehaviour.targetPosition = targetPosition;
@@ -184,13 +184,12 @@ namespace Midavel.Match {
             var passCharacter = this.passCharacter;
             // Strat 0: Keep the pass character if in tutorial
             if (!tutorialPass) {
-                // The min and max pass distances are passed in as the angle limits.
                 passCharacter = MatchCharacterUtil.GetBestPassCharacter(
                     character,
-                    range : matchDecisionGoalieSettings.passRange,
-                    minAngle : matchDecisionGoalieSettings.minPassDistance,
-                    maxAngle : matchDecisionGoalieSettings.maxPassDistance,
-                    angleLimit : matchDecisionGoalieSettings.passAngleLimit);
+                    areaCheck : matchDecisionGoalieSettings.passRange,
+                    minPassDistance : matchDecisionGoalieSettings.minPassDistance,
+                    maxPassDistance : matchDecisionGoalieSettings.maxPassDistance,
+                    withinAngle : matchDecisionGoalieSettings.passAngleLimit);
             }
 
             var ccdata = character.ConfigurationData;

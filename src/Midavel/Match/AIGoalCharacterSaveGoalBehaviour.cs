@@ -83,8 +83,8 @@ namespace Midavel.Match {
             // shouldMove
             if (MatchCharacterUtil.GetShouldCharacterMove(
                 distance,
-                nearMinDistance: decisionSettings.nearDistance,
-                farMinDistance: decisionSettings.minGoalieMoveDistance,
+                nearDistance: decisionSettings.nearDistance,
+                nearDistanceStill: decisionSettings.minGoalieMoveDistance,
                 isMoving : character.isMoving)) {
                     // Arrive
                     seekSteeringBehaviour.targetPosition = targetPosition;

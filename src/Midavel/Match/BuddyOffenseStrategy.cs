@@ -142,12 +142,12 @@ namespace Midavel.Match
             if (!isBuddyCharacter) {
                 var minDistance = 8f;
                 var maxDistance = 12f;
-                var distance = Vector3.Distance(ballCharacter.currentPosition, behaviour.character.currentPosition);
-                if (distance < minDistance) {
+                var ballDistance = Vector3.Distance(ballCharacter.currentPosition, behaviour.character.currentPosition);
+                if (ballDistance < minDistance) {
                     behaviour.fleeSteeringBehaviour.useWithinDistance = false;
                     behaviour.fleeSteeringBehaviour.targetPosition = ballCharacter.currentPosition;
                     behaviour.weightedSteeringBehaviour.Add(behaviour.fleeSteeringBehaviour);
-                } else if (distance < maxDistance) {
+                } else if (ballDistance < maxDistance) {
                     List<MatchCharacter> characters;
                     var hasOthersInternal = MatchCharacterUtil.GetCharactersInRange (behaviour.character,
                         behaviour.character.currentPosition, 5f, behaviour.character.sideType,

@@ -8,7 +8,7 @@ namespace Midavel.Match {
             base.Startup();
 
             isPassing = true;
-            character.PassStart();
+            character.PassStart(FieldCharacterPassType.KICK);
             character.PlayAudio("Performing Move");
         }
 

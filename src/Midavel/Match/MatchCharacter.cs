@@ -4,8 +4,6 @@ using System.Linq;
 using System.Collections.Generic;
 using Midavel.Match.Replay;
 using Midavel.Match.Tutorial;
-using Midavel.Match.Atmosphere;
-using Midavel.Match.Character.Ability;
 
 namespace Midavel.Match
 {
@@ -1081,7 +1079,7 @@ namespace Midavel.Match
 
 		public void CollectedBallToHand(GameObject ballObject, MatchCharacterHandType handType)
 		{
-			if (handType == MatchCharacterHandType.NEAREST)
+			if (handType == MatchCharacterHandType.ANY)
 			{
 				var ballTransform = ballObject.transform;
 				var ballPosition = ballTransform.position;
@@ -2021,15 +2019,15 @@ namespace Midavel.Match
 
 			// The skill tutorial is shown once per player profile, for player-side characters
 			// outside scripted tutorials. It is saved right away so that it is never repeated.
-			if (this.sideType == MatchSideType.PLAYER && !TutorialController.Instance.isPlaying && !currentPlayer.ContainsTutorial((int)TutorialData.Type.Skill))
+			if (this.sideType == MatchSideType.PLAYER && !TutorialController.Instance.isPlaying && !currentPlayer.ContainsTutorial(GameTutorialId.SKILL_ACTIVATED_FIRST_TIME))
 			{
 				var tutorialCharacter = this.matchManager.currentHud.InstantiateTutorialController();
-				tutorialCharacter.ShowMessages((int)TutorialData.Type.Skill, shouldPause: true);
+				tutorialCharacter.ShowMessages(GameTutorialId.SKILL_ACTIVATED_FIRST_TIME);
 				tutorialCharacter.Completed += () =>
 				{
 					tutorialCharacter.Hide(() => Destroy(tutorialCharacter.gameObject));
 				};
-				currentPlayer.AddTutorial((int)TutorialData.Type.Skill);
+				currentPlayer.AddTutorial(GameTutorialId.SKILL_ACTIVATED_FIRST_TIME);
 				GameDataUtil.SavePlayer();
 
 				 // Previous tutorial skips on skill activate, till then, just auto hide
@@ -2138,7 +2136,7 @@ namespace Midavel.Match
 		{
 			// Duplicates and NONE-typed effectors are rejected, so each effector has the same
 			// weight in the average.
-			if (this.movementSpeedEffectors.Contains(movementSpeedEffector) || movementSpeedEffector.MovementEffectorType == MatchCharacterMovementEffectorTypes.NONE)
+			if (this.movementSpeedEffectors.Contains(movementSpeedEffector) || movementSpeedEffector.MovementEffectorType == MatchCharacterMovementSpeedEffectorTypes.NONE)
 			{
 				return;
 			}
@@ -2168,7 +2166,7 @@ namespace Midavel.Match
 
 		public void AddStickyEffector(IMatchCharacterStickyEffector stickyEffector)
 		{
-			if (this.stickyEffectors.Contains(stickyEffector) || stickyEffector.StickyEffectorType == MatchCharacterStickyEffectorTypes.NONE)
+			if (this.stickyEffectors.Contains(stickyEffector) || stickyEffector.StickyEffectorType == MatchCharacterStickEffectorTypes.NONE)
 			{
 				return;
 			}

@@ -51,7 +51,7 @@ namespace Midavel.Match
 			// while the skill is active.
 			character.AddThreatEffector(this);
 			character.isSkillActive = true;
-			if (character.sideType == MatchSideType.HOME)
+			if (character.sideType == MatchSideType.PLAYER)
 			{
 				var hud = matchManager.currentHud;
 				hud.ShowSkillEnabledNotification((PlayerCharacterType)character.characterSettings.characterType);

@@ -48,7 +48,7 @@ namespace Midavel.Match
 			abilityTrigger.CharacterCollided += OnCharacterCollided;
 			
 			// Gauntlets only appear for this one team and character type combination.
-			hasGauntlets = character.teamType == MatchTeamType.PLAYER_1 && character.characterSettings.characterType == MatchCharacterType.PLAYER_6;
+			hasGauntlets = character.teamType == MatchTeamType.AIME_HIGH && character.characterSettings.characterType == MatchCharacterType.PLAYER_6;
 			if (hasGauntlets)
 			{
 				motionManager = gameObject.AddComponent<MotionManager>();
@@ -61,7 +61,7 @@ namespace Midavel.Match
 				leftGauntletSlide.SetEaseEquation(Back.easeOut);
 				leftGauntletSlide.SetEaseParams(0.5f, 0.8f);
 				SequenceMotion leftGauntletBounce = MotionUtil.GetBounceMotion(leftGauntlet,
-					new Vector3(0.8f, 1.1f, 1.1f), leftGauntlet.transform.localScale, 0.15f, 0.15f);
+					new Vector3(0.8f, 1.1f, 1.1f), leftGauntlet.transform.localScale, 0.15f, 0.15f, null);
 				leftGauntletBounce.startDelay = 0.18f;
 				motionManager.Add(leftGauntletSlide, true, true);
 				motionManager.Add(leftGauntletBounce, true, true);
@@ -73,7 +73,7 @@ namespace Midavel.Match
 				rightGauntletSlide.SetEaseEquation(Back.easeOut);
 				rightGauntletSlide.SetEaseParams(0.5f, 0.8f);
 				SequenceMotion rightGauntletBounce = MotionUtil.GetBounceMotion(rightGauntlet,
-					new Vector3(0.8f, 1.1f, 1.1f), rightGauntlet.transform.localScale, 0.15f, 0.15f);
+					new Vector3(0.8f, 1.1f, 1.1f), rightGauntlet.transform.localScale, 0.15f, 0.15f, null);
 				rightGauntletBounce.startDelay = 0.18f;
 				
 				motionManager.Add(rightGauntletSlide, true, true);

@@ -121,7 +121,7 @@ namespace Midavel.Match
 				// Times wrap at half the dash length, so tangents are smoothed from an ease over
 				// each half.
 				var localTime = keyFrame.time % duration;
-				var localPosition = ease.Update(localTime, 0f, 1f, duration);
+				var localPosition = ease.Update(localTime, 0f, 1f, duration, 0f, 0f);
 				dashCurve.SmoothTangents(i, localPosition);
 			}
 

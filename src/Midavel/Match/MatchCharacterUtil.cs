@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Com.BrireLin.Util;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
@@ -151,7 +150,7 @@ namespace Midavel.Match
             return victim != null && tackler.sideType != victim.sideType && victim.IsPositionField && tackler != victim;
         }
 
-        public static T GetClosestCharacterToPosition<T>(Vector3 position, IList<T> characters, Func<MatchCharacter, bool> predicate = null) where T : MatchCharacter
+        public static T GetClosestCharacterToPosition<T>(this Vector3 position, IList<T> characters, Func<MatchCharacter, bool> predicate = null) where T : MatchCharacter
         {
             float distance = float.PositiveInfinity;
             T closestCharacter = null;
@@ -1139,7 +1138,7 @@ namespace Midavel.Match
             }
         }
 
-        public static bool IsCharacterBackPositionType(MatchCharacter sourceCharacter)
+        public static bool IsCharacterBackPositionType(this MatchCharacter sourceCharacter)
         {
             MatchPositionType positionType = sourceCharacter.positionType;
 
@@ -1153,7 +1152,7 @@ namespace Midavel.Match
             return false;
         }
 
-        public static bool IsCharacterForwardPositionType(MatchCharacter sourceCharacter)
+        public static bool IsCharacterForwardPositionType(this MatchCharacter sourceCharacter)
         {
             MatchPositionType positionType = sourceCharacter.positionType;
 
@@ -1395,7 +1394,7 @@ namespace Midavel.Match
                    CanDetectCharacter(sourceCharacter, otherCharacter);
         }
 
-        public static bool IsGameObjectCharacter(GameObject gameObject)
+        public static bool IsGameObjectCharacter(this GameObject gameObject)
         {
             // Character identity comes from two fixed tags, one for each side.
             return gameObject.CompareTag("Player Character") || gameObject.CompareTag("Opponent Character");

@@ -327,7 +327,7 @@ public class MatchManager : MonoBehaviour
         else
         {
 			var hideMessage = sceneLoader.GetHideMessageMotion();
-			sceneLoader.motionManager.Add(hideMessage, runOnNextFrame:true, removeWhenComplete:true);
+			sceneLoader.motionManager.Add(hideMessage);
             isScreenReady = true;
             StartMatch();
         }
@@ -346,7 +346,7 @@ public class MatchManager : MonoBehaviour
             if (sceneLoader.IsCurrentSubscene("Banter Scene"))
             {
 				var hideMessage = sceneLoader.GetHideMessageMotion();
-				sceneLoader.motionManager.Add(hideMessage, runOnNextFrame:true, removeWhenComplete:true);
+				sceneLoader.motionManager.Add(hideMessage);
 
                 BanterController banter = BanterController.Instance;
                 banter.sceneContainer.SetActive(true);
@@ -362,7 +362,7 @@ public class MatchManager : MonoBehaviour
                 SetCameraToCutscenePOV();
 
 				var hideMessage = sceneLoader.GetHideMessageMotion();
-				sceneLoader.motionManager.Add(hideMessage, runOnNextFrame:true, removeWhenComplete:true);
+				sceneLoader.motionManager.Add(hideMessage);
 
                 CutsceneController cutscene = CutsceneController.Instance;
                 cutscene.sceneContainer.SetActive(true);
@@ -441,7 +441,7 @@ public class MatchManager : MonoBehaviour
         };
 
 		var fadeIn = sceneLoader.GetFadeInMotion(step);
-		sceneLoader.motionManager.Add(fadeIn, runOnNextFrame:true, removeWhenComplete:true);
+		sceneLoader.motionManager.Add(fadeIn);
 	}
 
     void OnSubsceneUnloaded()
@@ -470,12 +470,12 @@ public class MatchManager : MonoBehaviour
 				if (sceneLoader.messageShown)
 				{
 				    var hideMessage = sceneLoader.GetHideMessageMotion();
-					sceneLoader.motionManager.Add(hideMessage, runOnNextFrame:true, removeWhenComplete:true);
+					sceneLoader.motionManager.Add(hideMessage);
 				}
 				else if (sceneLoader.faderVisible)
 				{
 	                var fadeOut = sceneLoader.GetFadeOutMotion();
-					sceneLoader.motionManager.Add(fadeOut, runOnNextFrame:true, removeWhenComplete:true);
+					sceneLoader.motionManager.Add(fadeOut);
 	            }
 
                 StartMatch();
@@ -747,15 +747,15 @@ public class MatchManager : MonoBehaviour
 
                     MatchCharacter character;
                     GameCharacterData characterDefinition = gameData.GetCharacterDefinition(matchTeamType, matchData.PlayerTeamGrade, defaultCharacterType);
-                    // The large animator set is used for defense-preferred characters, for
-                    // XTREME_HIGH players in any position except forward, and for the HOMEBASE
+                    // The large animator set is used for goalie-preferred characters, for
+                    // XTREME_HIGH players in any position except forward, and for the AIME_HIGH
                     // PLAYER_6 character.
-                    bool useLargeSet = characterDefinition.preferredRoleType == FieldRoleType.DEFENSE || (matchTeamType == MatchTeamType.XTREME_HIGH && position != MatchPositionType.FORWARD) ||
-                                       (matchTeamType == MatchTeamType.HOMEBASE && defaultCharacterType == MatchCharacterType.PLAYER_6);
+                    bool useLargeSet = characterDefinition.preferredRoleType == MatchCharacterPreferredRoleType.GOALIE || (matchTeamType == MatchTeamType.XTREME_HIGH && position != MatchPositionType.STRIKER) ||
+                                       (matchTeamType == MatchTeamType.AIME_HIGH && defaultCharacterType == MatchCharacterType.PLAYER_6);
                     if (position != MatchPositionType.GOALIE)
                     {
                         PlayerFieldCharacter fieldCharacter = rootObject.AddComponent<PlayerFieldCharacter>();
-                        fieldCharacter.roleType = position == MatchPositionType.LEFT_DEFENDER || position == MatchPositionType.RIGHT_DEFENDER ? FieldRoleType.DEFENSE : FieldRoleType.OFFENSE;
+                        fieldCharacter.roleType = position == MatchPositionType.LEFT_DEFENDER || position == MatchPositionType.RIGHT_DEFENDER ? FieldRoleType.DEFENDER : FieldRoleType.ATTACKER;
                         character = fieldCharacter;
                         character.currentAnimator.runtimeAnimatorController = useLargeSet ? prefabManager.LargeFieldCharacterAnimatorController : prefabManager.FieldCharacterAnimationController;
                         character.isAttackable = true;
@@ -803,12 +803,12 @@ public class MatchManager : MonoBehaviour
 
                     MatchCharacter character;
                     GameCharacterData characterDefinition = gameData.GetCharacterDefinition(oppMatchTeamType, matchData.OpponentTeamGrade, oppCharacterType);
-                    bool useLargeSet = characterDefinition.preferredRoleType == FieldRoleType.DEFENSE || (oppMatchTeamType == MatchTeamType.XTREME_HIGH && position != MatchPositionType.FORWARD) ||
-                                       (oppMatchTeamType == MatchTeamType.HOMEBASE && oppCharacterType == MatchCharacterType.PLAYER_6);
+                    bool useLargeSet = characterDefinition.preferredRoleType == MatchCharacterPreferredRoleType.GOALIE || (oppMatchTeamType == MatchTeamType.XTREME_HIGH && position != MatchPositionType.STRIKER) ||
+                                       (oppMatchTeamType == MatchTeamType.AIME_HIGH && oppCharacterType == MatchCharacterType.PLAYER_6);
                     if (position != MatchPositionType.GOALIE)
                     {
                         OpponentFieldCharacter fieldCharacter = rootObject.AddComponent<OpponentFieldCharacter>();
-                        fieldCharacter.roleType = position == MatchPositionType.LEFT_DEFENDER || position == MatchPositionType.RIGHT_DEFENDER ? FieldRoleType.DEFENSE : FieldRoleType.OFFENSE;
+                        fieldCharacter.roleType = position == MatchPositionType.LEFT_DEFENDER || position == MatchPositionType.RIGHT_DEFENDER ? FieldRoleType.DEFENDER : FieldRoleType.ATTACKER;
                         character = fieldCharacter;
                         character.currentAnimator.runtimeAnimatorController = useLargeSet ? prefabManager.LargeFieldCharacterAnimatorController : prefabManager.FieldCharacterAnimationController;
                         character.isAttackable = true;
@@ -1551,7 +1551,7 @@ public class MatchManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Only characters from the HOMEBASE team are matched. The character type is compared through
+    /// Only characters from the AIME_HIGH team are matched. The character type is compared through
     /// its integer value across the two enums. ANY matches either side.
     /// </summary>
     public MatchCharacter GetCharacter(PlayerCharacterType characterType, MatchSideType sideType)
@@ -1567,7 +1567,7 @@ public class MatchManager : MonoBehaviour
 
             // Characters from any other team never match here, even when their integer values are
             // equal.
-            if (character.teamType != MatchTeamType.HOMEBASE)
+            if (character.teamType != MatchTeamType.AIME_HIGH)
             {
                 continue;
             }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Mode;
 using Midavel.Match.Replay;
 
 namespace Midavel.Match

@@ -18,5 +18,6 @@ namespace Midavel.Match
 		SCHWEET = 8,
 		KEWL = 9,
 		XTREME_HIGH = 10,
+		PAWS = 11,
 	}
 }

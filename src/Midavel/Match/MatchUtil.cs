@@ -19,7 +19,7 @@ namespace Midavel.Match
 		/// X is limited by half of FieldDepth and z by half of FieldBreadth. The offset pulls every
 		/// edge inward: FieldDepth 40 with offset 2 allows x from -18 to 18. Edges count as inside.
 		/// </summary>
-		public static bool GetIsPositionInBounds(Vector3 position, float offset = 0)
+		public static bool GetIsPositionInBounds(this Vector3 position, float offset = 0)
         {
             MatchManager matchManager = MatchManager.Instance;
             

@@ -176,7 +176,7 @@ namespace Midavel.Match
             }
             else
             {
-                behaviour.ResetTargetPosition();
+                behaviour.SetTargetPosition(behaviour.character.currentPosition);
                 bool hasInBetweenCharacters = MatchCharacterUtil.GetInBetweenCharacters(behaviour.character, ballCharacter,
                     behaviour.decisionSettings.attackerSettings.ballPossessionArea, out var inBetweenCharacters, MatchSideType.ANY);
 

@@ -2,7 +2,6 @@ using System;
 using Mode;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Serialization;
 using Object = UnityEngine.Object;
 
 

@@ -50,11 +50,11 @@ namespace Midavel.Match
 			PlayerFieldCharacter currentCharacter = matchManager.currentCharacter;
 			if (currentCharacter != null) {
 				var teamType = matchManager.matchData.PlayerTeamType;
-				// USER teams show the portrait of the specific character; any other team type
+				// AIME_HIGH shows the portrait of the specific character; any other team type
 				// shows a team-wide portrait.
 				switch (teamType)
 				{
-					case MatchTeamType.USER:
+					case MatchTeamType.AIME_HIGH:
 					{
 						var characterType = (PlayerCharacterType)currentCharacter.characterSettings.characterType;
 						CharacterPortrait = prefabManager.GetPlayerCharacterPortrait(characterType);

@@ -1,6 +1,4 @@
-using Midavel.DataModel;
 using Midavel.Match;
-using Midavel.UI.Menu;
 using UnityEngine;
 
 namespace Midavel.MatchSetup

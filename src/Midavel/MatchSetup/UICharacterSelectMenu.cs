@@ -89,12 +89,12 @@ namespace Midavel.MatchSetup
             }
 
             var positionMotion = new PositionMotion();
-            positionMotion.SetParameters(anchoredPosition, gameObject, local: true);
+            positionMotion.SetParameters(anchoredPosition, gameObject, isLocal: true);
             positionMotion.duration = 0.3f;
 
             var motionManager = GetComponentInParent<MotionManager>();
             // Replacing any running motion lets quick toggles retarget instead of queueing.
-            motionManager.Add(positionMotion, isReplacing: true, isFinalValue: true);
+            motionManager.Add(positionMotion, removeOverlaps: true);
         }
 
         public void UnSelect()

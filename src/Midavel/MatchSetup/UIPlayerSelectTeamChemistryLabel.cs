@@ -38,7 +38,7 @@ namespace Midavel.MatchSetup
                 valueText.text = StringFormatUtil.GetCharacterChemistryValue(this.currentValue);
             };
 
-            motionManager.Add(valueMotion, isReplacing: true, isFinalValue: true);
+            motionManager.Add(valueMotion, removeOverlaps: true);
         }
 
         /// <summary>
@@ -65,7 +65,7 @@ namespace Midavel.MatchSetup
             currentTransform.anchoredPosition += Vector2.down * 200;
             gameObject.SetActive(false);
 
-            motionManager.Add(positionMotion, isReplacing: true, isFinalValue: true);
+            motionManager.Add(positionMotion, removeOverlaps: true);
         }
     }
 }

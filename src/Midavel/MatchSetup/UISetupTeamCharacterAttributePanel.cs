@@ -112,7 +112,7 @@ namespace Midavel.MatchSetup
             gameObject.SetActive(false);
             currentTransform.anchoredPosition += Vector2.right * 300f;
 
-            motionManager.Add(positionMotion, isReplacing: true, isFinalValue: true);
+            motionManager.Add(positionMotion, removeOverlaps: true);
         }
     }
 }

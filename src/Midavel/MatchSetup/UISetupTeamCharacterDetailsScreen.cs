@@ -104,7 +104,7 @@ namespace Midavel.MatchSetup
             contentsTransform.anchoredPosition = contentsAnchoredPosition;
 
             // Zero chemistry counts as non-negative and shows the normal expression.
-            var expressionType = currentEffect >= 0 ? DialogueExpressionType.NORMAL : DialogueExpressionType.UNHAPPY;
+            var expressionType = currentEffect >= 0 ? DialogueExpressionType.DEFAULT : DialogueExpressionType.SAD;
             var characterDetailPrefab = prefabManager.GetCharacterDetailPrefab(characterData.characterType, expressionType);
 
             // Adds a portrait on every call; previous portraits in the container stay.
@@ -131,9 +131,9 @@ namespace Midavel.MatchSetup
             if (ApplicationSdkManager.IsAvailable)
             {
                 ApplicationSdkManager.SendEventTracking(
-                    category: "Match Setup",
-                    action: "Click",
-                    label: "Improve Grades",
+                    eventCategory: "Match Setup",
+                    eventAction: "Click",
+                    eventLabel: "Improve Grades",
                     value: 0);
             }
         }
@@ -150,14 +150,14 @@ namespace Midavel.MatchSetup
                 chemistryConflictController.StartChemistryConflict(characterData.characterType);
                 chemistryConflictController.backToMatchSetup = true;
             };
-            sceneLoader.GoToChemistryConflict(showTutorial: true);
+            sceneLoader.GoToChemistryConflict();
 
             if (ApplicationSdkManager.IsAvailable)
             {
                 ApplicationSdkManager.SendEventTracking(
-                    category: "Match Setup",
-                    action: "Click",
-                    label: "Improve Chemistry",
+                    eventCategory: "Match Setup",
+                    eventAction: "Click",
+                    eventLabel: "Improve Chemistry",
                     value: 0);
             }
         }
@@ -203,7 +203,7 @@ namespace Midavel.MatchSetup
 
             motion.Add(positionMotion);
             motion.Add(alphaMotion);
-            motionManager.Add(motion, isReplacing: true, isFinalValue: true);
+            motionManager.Add(motion, removeOverlaps: true);
         }
 
         public void AnimateOut()
@@ -224,7 +224,7 @@ namespace Midavel.MatchSetup
             };
 
             motion.Add(positionMotion);
-            motionManager.Add(motion, isReplacing: true, isFinalValue: true);
+            motionManager.Add(motion, removeOverlaps: true);
         }
     }
 }

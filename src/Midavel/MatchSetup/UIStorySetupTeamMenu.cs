@@ -53,7 +53,7 @@ namespace Midavel.MatchSetup {
 
             // Places the 3D character scene over the position label in world space, then raises it
             // by 0.25 units.
-            var characterPosition = TransformUtil.WorldPositionFromRectTransform(characterPositionLabel.transform as RectTransform, characterScene.transform);
+            var characterPosition = TransformUtil.WorldPositionFromRectTransform(characterPositionLabel.transform as RectTransform, characterScene.transform, 17);
             var characterPositionOffset = new Vector3(0f, 0.25f, 0f);
             characterScene.transform.position = characterPosition + characterPositionOffset;
 

@@ -41,7 +41,7 @@ namespace Midavel.MatchSetup
 			
 			// The outgoing character is held here because the field is overwritten below, before
 			// its leave animation runs.
-			var currentCharacter = character;
+			var currentCharacter = this.character;
 
 			this.characterType = characterType;
 

@@ -1,5 +1,4 @@
 using Mode;
-using Midavel.Framework;
 using Midavel.Match;
 using TMPro;
 using UnityEngine;

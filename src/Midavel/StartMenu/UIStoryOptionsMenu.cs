@@ -1,10 +1,8 @@
 using System;
-using AdvancedInputFieldPlugin;
 using Midavel.Match;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Character = Midavel.Match.Character;
 
 namespace Midavel.StartMenu
 {

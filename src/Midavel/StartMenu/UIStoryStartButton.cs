@@ -1,7 +1,6 @@
 using UnityEngine;
 using TMPro;
 using Midavel.Match;
-using Midavel.Framework;
 
 namespace Midavel.StartMenu {
   /// <summary>

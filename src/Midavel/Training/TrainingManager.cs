@@ -503,7 +503,7 @@ namespace Midavel.Training
 		{
 			contentData.currentQuestionId = questionData.id;
 
-			var questionChangeMotion = trainingScreen.blackboardPanel.questionPanel.GetQuestionTextChangeMotion(questionData.text);
+			var questionChangeMotion = trainingScreen.blackboardPanel.questionPanel.GetQuestionTextChangeMotion(questionData.text, 1f);
 			trainingScreen.motionManager.Add(questionChangeMotion);
 
 			var explanationPanel = trainingScreen.footerPanel.explanationPanel;
@@ -679,7 +679,7 @@ namespace Midavel.Training
 
 			this.DelayedAction(delay + 1.5f, () => {
 				var answerPanelGroup = trainingScreen.footerPanel.answerGroupPanel;
-				var animateOutAnswerMotion = answerPanelGroup.GetAnimateOutMotion(0.2f);
+				var animateOutAnswerMotion = answerPanelGroup.GetAnimateOutMotion(0.2f, 0f);
 
 				var explanationPanel = trainingScreen.footerPanel.explanationPanel;
 				var animateInExplanationMotion = explanationPanel.GetAnimateInMotion(-100f, 0.2f, 0.2f);
@@ -830,11 +830,11 @@ namespace Midavel.Training
 
 			this.DelayedAction(delay + 1f, () => {
 				var footerPanel = trainingScreen.footerPanel;
-				var animateOutAnswerMotion = footerPanel.answerGroupPanel.GetAnimateOutMotion(0.2f);
+				var animateOutAnswerMotion = footerPanel.answerGroupPanel.GetAnimateOutMotion(0.2f, 0f);
 
 				var blackboardPanel = trainingScreen.blackboardPanel;
 				var animateQuestionMotion = blackboardPanel.questionPanel.GetQuestionTextChangeMotion(string.Empty, 1f);
-				var animateInCorrectMotion = blackboardPanel.correctPanel.GetAnimateInMotion();
+				var animateInCorrectMotion = blackboardPanel.correctPanel.GetAnimateInMotion(1f);
 
 				var groupMotion = new GroupMotion();
 				groupMotion.Add(animateOutAnswerMotion, animateQuestionMotion, animateInCorrectMotion);
@@ -978,7 +978,7 @@ namespace Midavel.Training
 			resultsScreen.scoreResultsPanel.PointsText = contentData.points.ToString();
 
 			LoadRequiredTrainingResultResources(() => {
-				Object.Instantiate(prefabManager.GetDialogueCharacterPrefab(contentData.character), resultsScreen.characterContainer, false);
+				Object.Instantiate(prefabManager.GetDialogueCharacterPrefab(contentData.character, DialogueExpressionType.DEFAULT), resultsScreen.characterContainer, false);
 
 				resultsScreen.Startup();
 

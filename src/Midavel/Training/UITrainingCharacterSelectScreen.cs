@@ -416,7 +416,7 @@ namespace Midavel.Training
 
                 this.motionManager.Add(
                     this.GetFadeOutMotion(callback),
-                    clearMotionContainer: true, addToCache: true
+                    removeOverlaps: true
                     );
             }
             else

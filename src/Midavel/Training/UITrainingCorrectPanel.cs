@@ -42,10 +42,11 @@ namespace Midavel.Training
 
             SequenceMotion sm = MotionUtil.GetBounceMotion(
                 this.container.gameObject,
-                bounceTarget: new Vector3(1.2F, 1.2F, 1.2F),
-                endBounceTarget: new Vector3(1, 1, 1),
-                firstDuration: duration * 0.6F,
-                secondDuration: duration * 0.4F
+                bounceSize: new Vector3(1.2F, 1.2F, 1.2F),
+                originalSize: new Vector3(1, 1, 1),
+                growDuration: duration * 0.6F,
+                shrinkDuration: duration * 0.4F,
+                onBounce: null
                 );
 
             GroupMotion gm = new GroupMotion();

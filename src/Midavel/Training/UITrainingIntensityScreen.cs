@@ -162,9 +162,10 @@ namespace Midavel.Training
                 onComplete?.Invoke();
             };
 
-            // clear: true drops any motions still queued on this manager, so an AnimateOut in
+            // Clear() drops any motions still queued on this manager, so an AnimateOut in
             // progress is cancelled.
-            motionManager.Add(groupMotion, addToFront: true, clear: true);
+            motionManager.Clear();
+            motionManager.Add(groupMotion);
         }
 
         public void AnimateOut(Action onComplete = null)
@@ -182,7 +183,8 @@ namespace Midavel.Training
                 onComplete?.Invoke();
             };
 
-            motionManager.Add(groupMotion, addToFront: true, clear: true);
+            motionManager.Clear();
+            motionManager.Add(groupMotion);
         }
 
         public void UI_OnBeginnerIntensityButtonPressed()

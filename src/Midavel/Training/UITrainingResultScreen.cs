@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using Common;
-using Midavel.Common;
 using Mode;
 
 namespace Midavel.Training

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Common;
 using Mode;
-using UI;
 
 namespace Midavel.Training
 {

@@ -35,11 +35,11 @@ namespace Midavel.Warmup
                 SequenceMotion sequenceMotion = new SequenceMotion();
                 var animateOut = GetAnimateOutMotion();
                 sequenceMotion.Add(animateIn, animateOut);
-                motionManager.Add(sequenceMotion, dest: true, dispose: true);
+                motionManager.Add(sequenceMotion);
             }
             else
             {
-                motionManager.Add(animateIn, dest: true, dispose: true);
+                motionManager.Add(animateIn);
             }
         }
 

@@ -20,7 +20,7 @@ namespace Midavel.Warmup
             var slotTransform = gemSlots[gemCount];
             var gem = Instantiate(gemPrefab, slotTransform, false);
             var gemMotion = gem.GetAnimateInMotion(startDelay);
-            motionManager.Add(gemMotion, dest: true, dispose: true);
+            motionManager.Add(gemMotion);
 
             SfxManager sfxManager = SfxManager.Instance;
             sfxManager.PlayAudio(SfxName.APPLY_ENHANCEMENT, 0.2f, 1f);

@@ -2,7 +2,6 @@ using System;
 using Mode;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 #pragma warning disable 649

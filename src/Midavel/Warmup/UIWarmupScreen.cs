@@ -1,7 +1,5 @@
 using System;
-using Scene;
 using UnityEngine;
-using UnityEngine.Assertions;
 using Mode;
 using UnityEngine.SceneManagement;
 using Midavel.Warmup;

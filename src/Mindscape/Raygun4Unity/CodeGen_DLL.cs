@@ -41,6 +41,7 @@ public static class FieldCharacterPassType  {
 }
 namespace Midavel.Match  {
 public  enum FieldRoleType  {
+	UNDEFINED = - 1, 
 	DEFENDER = 0, 
 	ATTACKER = 1, 
 }
@@ -479,15 +480,6 @@ public static class MatchSpectatorForegroundFlagAnimatorValue  {
 }
 
 }
-namespace Midavel.Match  {
-public enum MatchSpectatorForegroundFlagStates : sbyte  {
-	NONE = - 1, 
-	RANDOM = 0, 
-	SWISH = 1, 
-	BOUNCE = 2, 
-	WAVE = 3, 
-}
-}
 
 #pragma warning restore 1591
 #pragma warning disable 1591
@@ -832,6 +824,7 @@ public  enum PlayerGameOption  {
 	NONE = 0, 
 	VS_MODE_ENABLED = 1, 
 	PRACTISE_ENABLED = 2, 
+	All = VS_MODE_ENABLED | PRACTISE_ENABLED, 
 }
 
 }

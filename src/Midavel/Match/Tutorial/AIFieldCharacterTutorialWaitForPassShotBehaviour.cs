@@ -1,5 +1,4 @@
 using UnityEngine;
-using Extensions;
 
 namespace Midavel.Match.Tutorial
 {
@@ -53,7 +52,7 @@ namespace Midavel.Match.Tutorial
             else
             {
                 faceSteeringBehaviour.targetDirection = targetDirection;
-                faceSteeringBehaviour.facingDirection = MatchSideType.Left;
+                faceSteeringBehaviour.facingDirection = 1;
                 stopCharacter = true;
             }
 
@@ -64,14 +63,14 @@ namespace Midavel.Match.Tutorial
             if(stopCharacter)
             {
                 Vector3 steering = faceSteeringBehaviour.GetSteering(Vector3.zero);
-                MoveBySteering(Vector3.zero, steering,  false);
+                MoveBySteering(Vector3.zero, steering,  false, 1f);
 
                 character.isInactive = false;
             }
             else
             {
                 Vector3 steering = weightedSteeringBehaviour.GetSteering(Vector3.zero);
-                MoveBySteering(steering, Vector3.zero,  false);
+                MoveBySteering(steering, Vector3.zero,  false, 1f);
 
                 character.isInactive = true;
             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Midavel.Match;
 using Mode;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 

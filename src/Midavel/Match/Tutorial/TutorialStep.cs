@@ -1,4 +1,5 @@
 using UnityEngine;
+using Mode;
 
 namespace Midavel.Match.Tutorial
 {

@@ -1,0 +1,12 @@
+using System;
+
+public static class EnumExtensions
+{
+    /// <summary>
+    /// True when every bit of flag is set in value.
+    /// </summary>
+    public static bool HasFlag<T>(T value, T flag) where T : struct, Enum
+    {
+        return value.HasFlag(flag);
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// What a video hosting parser (IVideoHosting) reports about one video.
+/// </summary>
+internal class VideoHostingInfo
+{
+}

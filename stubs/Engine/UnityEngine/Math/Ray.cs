@@ -1,0 +1,26 @@
+// Stand-in for Unity's Ray (engine value type): real maths, only the members the game calls.
+using System.Globalization;
+
+namespace UnityEngine
+{
+    // Half-line from origin along a unit direction.
+    public struct Ray
+    {
+        private Vector3 m_Origin;
+        private Vector3 m_Direction;
+
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            m_Origin = origin;
+            m_Direction = direction.normalized;
+        }
+
+        public Vector3 origin { get => m_Origin; set => m_Origin = value; }
+        public Vector3 direction { get => m_Direction; set => m_Direction = value.normalized; }
+
+        public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
+
+        public override string ToString() =>
+            string.Format(CultureInfo.InvariantCulture, "Origin: {0}, Dir: {1}", m_Origin, m_Direction);
+    }
+}
