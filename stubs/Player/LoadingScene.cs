@@ -1,0 +1,77 @@
+// The player's stand-in for the game's first scene, "Loading Scene" (an engine asset that is not in the repository):
+// the scene's objects with the game's own components, and plain placeholders for the assets their fields refer to.
+using System.Collections.Generic;
+using Midavel;
+using Mode;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Player
+{
+	public static class LoadingScene
+	{
+		public const string Name = "Loading Scene";
+
+		/// <summary>
+		/// Creates the scene's objects, sets their fields, then wakes them all, as Unity loads a scene.
+		/// </summary>
+		public static void Load()
+		{
+			SceneManager.SetStartScene(Name);
+			var roots = new List<GameObject>();
+
+			GameObject app = Root("ApplicationController", roots);
+			app.AddComponent<ApplicationController>();
+
+			GameObject preloader = Root("Preloader", roots);
+			preloader.AddComponent<PreloaderManager>().messageObject = Child(preloader, "Loading Message");
+
+			GameObject loader = Root("SceneLoader", roots);
+			loader.AddComponent<MotionManager>();
+			var sceneLoader = loader.AddComponent<SceneLoader>();
+			sceneLoader.messageObject = Child(loader, "Message");
+			sceneLoader.factText = Child(sceneLoader.messageObject, "Fact").AddComponent<TextMeshProUGUI>();
+			sceneLoader.faderObject = Child(loader, "Fader");
+			sceneLoader.faderImage = sceneLoader.faderObject.AddComponent<Image>();
+			sceneLoader.backgroundImage = Child(loader, "Background").AddComponent<Image>();
+			sceneLoader.backgroundTexture = new Texture2D(1, 1);
+
+			GameObject audio = Root("AudioManager", roots);
+			var mixer = new AudioMixer();
+			audio.AddComponent<AudioManager>().layerItems = new List<AudioLayerItem>
+			{
+				new AudioLayerItem { layerType = AudioLayerType.MUSIC, mixerGroup = new AudioMixerGroup(mixer) },
+				new AudioLayerItem { layerType = AudioLayerType.SFX, mixerGroup = new AudioMixerGroup(mixer) },
+			};
+			Root("MusicManager", roots).AddComponent<MusicManager>().musicClipItems = new List<MusicClipItem>();
+			Root("SfxManager", roots).AddComponent<SfxManager>().sfxClipItems = new List<SfxClipItem>();
+
+			GameObject sdk = Root("ApplicationSdkManager", roots);
+			sdk.AddComponent<GoogleAnalyticsV4>();
+			sdk.AddComponent<ApplicationSdkManager>();
+
+			Root("WebApiLoader", roots).AddComponent<WebApiLoader>();
+
+			foreach (GameObject root in roots) root.SetActive(true);
+		}
+
+		/// <summary>A scene object kept inactive until its fields are set.</summary>
+		static GameObject Root(string name, List<GameObject> roots)
+		{
+			var go = new GameObject(name);
+			go.SetActive(false);
+			roots.Add(go);
+			return go;
+		}
+
+		static GameObject Child(GameObject parent, string name)
+		{
+			var go = new GameObject(name, typeof(RectTransform));
+			go.transform.SetParent(parent.transform, false);
+			return go;
+		}
+	}
+}
