@@ -123,7 +123,7 @@ namespace Midavel.ChemistryConflictDev
 			}
 
 			var appController = ApplicationController.Instance;
-			if (appController && appController.isDataLoaded)
+			if (appController && !appController.isDataLoaded)
 			{
 				appController.onDataLoaded += OnAppControllerDataLoaded;
 			}
