@@ -17,14 +17,16 @@ namespace Player
 
 		/// <summary>
 		/// Creates the scene's objects, sets their fields, then wakes them all, as Unity loads a scene.
+		/// The configuration stands for the scene's ConfigurationData asset; without one the game
+		/// makes its default.
 		/// </summary>
-		public static void Load()
+		public static void Load(ConfigurationData configuration = null)
 		{
 			SceneManager.SetStartScene(Name);
 			var roots = new List<GameObject>();
 
 			GameObject app = Root("ApplicationController", roots);
-			app.AddComponent<ApplicationController>();
+			app.AddComponent<ApplicationController>().configurationData = configuration;
 
 			GameObject preloader = Root("Preloader", roots);
 			preloader.AddComponent<PreloaderManager>().messageObject = Child(preloader, "Loading Message");
@@ -46,8 +48,15 @@ namespace Player
 				new AudioLayerItem { layerType = AudioLayerType.MUSIC, mixerGroup = new AudioMixerGroup(mixer) },
 				new AudioLayerItem { layerType = AudioLayerType.SFX, mixerGroup = new AudioMixerGroup(mixer) },
 			};
-			Root("MusicManager", roots).AddComponent<MusicManager>().musicClipItems = new List<MusicClipItem>();
-			Root("SfxManager", roots).AddComponent<SfxManager>().sfxClipItems = new List<SfxClipItem>();
+			// The scene's managers hold a clip for every track and effect the game plays by name.
+			var musicClips = new List<MusicClipItem>();
+			foreach (MusicName name in System.Enum.GetValues(typeof(MusicName)))
+				if (name != MusicName.NONE) musicClips.Add(new MusicClipItem { name = name, audioClip = new AudioClip() });
+			Root("MusicManager", roots).AddComponent<MusicManager>().musicClipItems = musicClips;
+			var sfxClips = new List<SfxClipItem>();
+			foreach (SfxName name in System.Enum.GetValues(typeof(SfxName)))
+				if (name != SfxName.NONE) sfxClips.Add(new SfxClipItem { name = name, audioClip = new AudioClip() });
+			Root("SfxManager", roots).AddComponent<SfxManager>().sfxClipItems = sfxClips;
 
 			GameObject sdk = Root("ApplicationSdkManager", roots);
 			sdk.AddComponent<GoogleAnalyticsV4>();

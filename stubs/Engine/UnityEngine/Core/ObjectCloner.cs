@@ -14,12 +14,12 @@ namespace UnityEngine
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            if (original is ScriptableObject so)
+            if (!(original is GameObject) && !(original is Component))
             {
-                var copy = (ScriptableObject)Activator.CreateInstance(so.GetType(), true);
-                CopyFields(so, copy, map, 0);
-                copy.name = so.name + "(Clone)";
-                EngineLoop.Register(copy);
+                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
+                CopyFields(original, copy, map, 0);
+                copy.name = original.name + "(Clone)";
+                if (copy is ScriptableObject so) EngineLoop.Register(so);
                 return copy;
             }
             GameObject source = original as GameObject ?? ((Component)original).gameObject;

@@ -36,6 +36,6 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour
     {
         public bool vertical { get; set; } = true;
-        public Scrollbar verticalScrollbar { get; }
+        public Scrollbar verticalScrollbar { get; set; }
     }
 }
