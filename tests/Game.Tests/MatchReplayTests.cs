@@ -1,0 +1,239 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Midavel;
+using Midavel.Match;
+using Midavel.Match.Replay;
+using UnityEngine;
+using UnityEngine.Playables;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The goal replay (J16): ReplayManager records ReplayObjects while isRecording and plays a
+	/// window of the recording back.
+	/// </summary>
+	public class GoalReplayTests : GameTest
+	{
+		const float FrameTime = 0.1f;
+
+		/// <summary>
+		/// The ball moves 2 units a second along x while its child swings along z; a recorded
+		/// frame at time t has the ball at x = 2t and the child at local z = t.
+		/// </summary>
+		static void PlaceAt(GameObject ball, Transform child, float time)
+		{
+			ball.transform.position = new Vector3(2f * time, 0f, 0f);
+			child.localPosition = new Vector3(0f, 0f, time);
+		}
+
+		[Fact]
+		public void GoalReplayPlaysTheRecordedPositionsBackBetweenTheTwoTimesAndEndsWithReplayComplete()
+		{
+			ReplayManager replayManager = new GameObject("Replay Manager").AddComponent<ReplayManager>();
+			GameObject ball = new GameObject("Ball");
+			Transform child = new GameObject("Ball Mesh").transform;
+			child.SetParent(ball.transform, false);
+			ReplayObject replayObject = ball.AddComponent<ReplayObject>();
+			replayObject.recordChildren = true;
+
+			// Live play as MatchPlayActiveState starts it: fresh data, then record every frame.
+			replayManager.ClearReplayData();
+			replayManager.isRecording = true;
+			for(int i = 0; i < 30; i++)
+			{
+				PlaceAt(ball, child, Time.time + FrameTime);
+				EngineLoop.Step(FrameTime);
+			}
+			replayManager.lastBallPossessionTime = 1.0f;
+			replayManager.lastGoalTime = 2.0f;
+
+			// After the goal the objects are elsewhere; playback must not be recorded over.
+			ball.transform.position = new Vector3(100f, 0f, 0f);
+			child.localPosition = new Vector3(0f, 5f, 0f);
+
+			int completeCount = 0;
+			replayManager.ReplayComplete += () => completeCount++;
+			float startTime = replayManager.lastBallPossessionTime;
+			float endTime = replayManager.lastGoalTime;
+			replayManager.playbackRate = 0.5f;
+			replayManager.BeginReplayPlayback(startTime, endTime);
+
+			Assert.True(replayManager.isInPlaybackMode);
+			Assert.Equal(startTime, replayManager.PlaybackTime, 3);
+			Assert.Equal(2f * startTime, ball.transform.position.x, 3);
+
+			List<float> playedTimes = new List<float>();
+			while(completeCount == 0 && playedTimes.Count < 100)
+			{
+				EngineLoop.Step(FrameTime);
+				float time = replayManager.PlaybackTime;
+				playedTimes.Add(time);
+
+				Assert.InRange(time, startTime, endTime);
+				Assert.Equal(2f * time, ball.transform.position.x, 3);
+				Assert.Equal(time, child.localPosition.z, 3);
+			}
+
+			// At half rate the one-second window takes twenty frames of a tenth of a second (one
+			// more if the summed float steps fall just short of the end).
+			Assert.Equal(1, completeCount);
+			Assert.InRange(playedTimes.Count, 20, 21);
+			Assert.Equal(endTime, replayManager.PlaybackTime, 3);
+			Assert.Equal(2f * endTime, ball.transform.position.x, 3);
+
+			// Playback holds the last frame until it is ended, and ends once.
+			EngineLoop.RunFrames(3, FrameTime);
+			Assert.Equal(1, completeCount);
+			Assert.Equal(2f * endTime, ball.transform.position.x, 3);
+
+			replayManager.EndReplayPlayback();
+			Assert.False(replayManager.isInPlaybackMode);
+			Assert.Equal(100f, ball.transform.position.x, 3);
+			Assert.Equal(5f, child.localPosition.y, 3);
+			Assert.Empty(loggedErrors);
+		}
+	}
+
+	/// <summary>
+	/// The goal replay in a match (J16): with replays on, MatchGoalReplayState plays the recording
+	/// of the play before the goal back through ReplayManager, then the transition flag's wipe
+	/// resets the ball and play resumes.
+	/// </summary>
+	public class MatchGoalReplayTests : MatchTest
+	{
+		[Fact]
+		public void AfterAGoalTheReplayShowsTheBallsRecordedRunThenPlayResumesFromKickOff()
+		{
+			MatchManager matchManager = StartStoryMatch(2, replayEnabled: true);
+			Assert.True(EngineLoop.RunUntil(() => CurrentState(matchManager) is MatchPlayActiveState, 300));
+			ReplayManager replayManager = ReplayManager.Instance;
+			Assert.True(replayManager.isRecording);
+
+			// The ball runs along x at 3 units a second from the time play started, into the goal
+			// (moved before each frame to where that frame's time puts it, as physics would).
+			Ball ball = matchManager.currentBall;
+			float runStart = Time.time;
+			for (int i = 0; i < 60; i++)
+			{
+				ball.currentTransform.position = new Vector3(3f * (Time.time + 1f / 60f - runStart), 0.5f, 0f);
+				EngineLoop.Step(1f / 60f);
+			}
+			float runEnd = Time.time;
+			BallEntersGoal(matchManager, MatchSideType.OPPOSITION);
+			PlayFlagTransition();
+
+			// Played back: the ball is where it was at the playback time, along its run.
+			Assert.IsType<MatchGoalReplayState>(CurrentState(matchManager));
+			Assert.True(replayManager.isInPlaybackMode);
+			Assert.Equal(runStart, replayManager.PlaybackTime, 3);
+			Assert.Equal(0f, ball.currentTransform.position.x, 3);
+			int checkedFrames = 0;
+			for (int i = 0; i < 600 && replayManager.PlaybackTime < runEnd; i++)
+			{
+				float time = replayManager.PlaybackTime;
+				if (time >= runStart)
+				{
+					Assert.Equal(3f * (time - runStart), ball.currentTransform.position.x, 2);
+					checkedFrames++;
+				}
+				EngineLoop.Step();
+			}
+			Assert.True(checkedFrames > 10);
+
+			// The wipe ends the playback and play resumes with a new ball at the start.
+			PlayFlagTransition();
+			Assert.False(replayManager.isInPlaybackMode);
+			Assert.True(EngineLoop.RunUntil(() => CurrentState(matchManager) is MatchPlayActiveState, 300));
+			Assert.NotSame(ball, matchManager.currentBall);
+			Assert.Equal(MatchEnvironment.CurrentEnvironment.ballStartPosition, matchManager.currentBall.currentTransform.position);
+			Assert.Empty(loggedErrors);
+		}
+	}
+
+	/// <summary>
+	/// Match cutscenes (J14): MatchCutsceneState plays the scene through MatchCutsceneManager.
+	/// </summary>
+	public class MatchCutsceneStateTests : GameTest
+	{
+		[Fact]
+		public void CutsceneStateCallsOnCompleteWhenTheScenePlayCompletes()
+		{
+			MatchManager matchManager = new GameObject("Match Manager").AddComponent<MatchManager>();
+
+			GameObject sceneObject = new GameObject("Match Start Timeline");
+			sceneObject.AddComponent<PlayableDirector>();
+			sceneObject.SetActive(false);
+			MatchCutsceneManager cutsceneManager = new GameObject("Cutscene Manager").AddComponent<MatchCutsceneManager>();
+			cutsceneManager.scenes = new List<MatchCutsceneManager.MatchCutsceneItem> {
+				new MatchCutsceneManager.MatchCutsceneItem { name = MatchCutsceneNames.MATCH_START, sceneObjects = new List<GameObject> { sceneObject } }
+			};
+
+			int completeCount = 0;
+			matchManager.OnPlayMatchIntroScene(() => completeCount++);
+
+			MatchCutsceneState state = matchManager.GetComponent<MatchCutsceneState>();
+			Assert.NotNull(state);
+			Assert.Equal(MatchCutsceneNames.MATCH_START, state.sceneName);
+			Assert.True(sceneObject.activeSelf);
+			Assert.Equal(0, completeCount);
+
+			// The timeline's end signal.
+			cutsceneManager.OnPlayTimelineComplete();
+
+			Assert.Equal(1, completeCount);
+			Assert.False(sceneObject.activeSelf);
+
+			cutsceneManager.OnPlayTimelineComplete();
+			Assert.Equal(1, completeCount);
+			Assert.Empty(loggedErrors);
+		}
+	}
+
+	/// <summary>
+	/// The match debug menu (J24): its strategy rows read and write the coaches live.
+	/// </summary>
+	public class MatchDebugMenuTests : GameTest
+	{
+		[Fact]
+		public void DebugValueItemSetsTheCoachStrategyItNames()
+		{
+			MatchManager matchManager = new GameObject("Match Manager").AddComponent<MatchManager>();
+			matchManager.matchData = new MatchData(1, MatchEnvironmentType.WASTELAND,
+				new MatchTeamSettingData(MatchTeamType.AIME_HIGH, 1),
+				new MatchTeamSettingData(MatchTeamType.SIKERS, 1), 10f);
+			GameData.Instance.currentMatch = new PlayerMatchData();
+
+			MatchCoachManager coachManager = new GameObject("Coach Manager").AddComponent<MatchCoachManager>();
+			MatchCoach playerCoach = new GameObject("Player Coach").AddComponent<MatchCoach>();
+			playerCoach.teamType = MatchTeamType.AIME_HIGH;
+			MatchCoach opponentCoach = new GameObject("Opponent Coach").AddComponent<MatchCoach>();
+			opponentCoach.teamType = MatchTeamType.SIKERS;
+			coachManager.coaches.Add(playerCoach);
+			coachManager.coaches.Add(opponentCoach);
+
+			MatchDebugMenu debugMenu = new GameObject("Debug Menu").AddComponent<MatchDebugMenu>();
+			debugMenu.UIOnOpenButtonPressed();
+
+			Assert.True(debugMenu.IsOpen);
+			Assert.True(matchManager.isPaused);
+
+			DebugItemValue<DefensiveCoachStrategyType> opponentDefense = debugMenu.Items
+				.OfType<DebugItemValue<DefensiveCoachStrategyType>>()
+				.Single(x => x.label == "Opponent Defense Strategy");
+			Assert.Equal(DefensiveCoachStrategyType.BALANCED, opponentDefense.Value);
+
+			opponentDefense.Value = DefensiveCoachStrategyType.MAN_ON_MAN;
+
+			Assert.Equal(DefensiveCoachStrategyType.MAN_ON_MAN, opponentCoach.defenseStrategyType);
+			Assert.Equal(DefensiveCoachStrategyType.BALANCED, playerCoach.defenseStrategyType);
+			Assert.Equal(DefensiveCoachStrategyType.MAN_ON_MAN, opponentDefense.Value);
+
+			debugMenu.CloseMenu();
+			Assert.False(debugMenu.IsOpen);
+			Assert.False(matchManager.isPaused);
+			Assert.Empty(loggedErrors);
+		}
+	}
+}
