@@ -309,7 +309,7 @@ namespace Midavel {
 
 
 			}
-			// Positions not listed get NONE, the same as BENCH.
+			// Positions not listed get NONE.
 			return MatchCharacterType.NONE;
 		}
 

@@ -293,7 +293,7 @@ namespace Midavel.Match.Replay
 				ReplayObject replayObject = currentObjects[i];
 				if(replayObject != null && replayObject.targetObject != null)
 				{
-					replayObject.targetObject.SendMessage(methodName);
+					replayObject.targetObject.SendMessage(methodName, SendMessageOptions.DontRequireReceiver);
 				}
 			}
 		}

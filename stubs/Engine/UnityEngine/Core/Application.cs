@@ -43,11 +43,8 @@ namespace UnityEngine
             }
         }
 
-        public static bool isQuitRequested { get; private set; }
-
         public static void Quit()
         {
-            isQuitRequested = true;
             Debug.Log("Application.Quit");
         }
 
@@ -76,7 +73,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             logMessageReceived = null;
-            isQuitRequested = false;
         }
     }
 

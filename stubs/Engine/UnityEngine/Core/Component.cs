@@ -104,8 +104,6 @@ namespace UnityEngine
                 if (this is MonoBehaviour mb) EngineLoop.EnabledChanged(mb, value);
             }
         }
-
-        public bool isActiveAndEnabled => isEnabled && gameObject.activeInHierarchy;
     }
 
     public class ScriptableObject : Object

@@ -35,8 +35,6 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
 
-        public float progress => isDone ? 1f : 0f;
-
         internal AsyncOperation(bool done = false)
         {
             isDone = done;

@@ -170,7 +170,7 @@ namespace UnityEngine
         internal static void HierarchyActiveChanged(GameObject root, bool active)
         {
             if (suspendLifecycle > 0) return;
-            foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>(true))
+            foreach (MonoBehaviour mb in root.transform.GetComponentsInChildren<MonoBehaviour>(true))
             {
                 if (!mb) continue;
                 if (active && mb.gameObject.activeInHierarchy) Activate(mb);

@@ -6,6 +6,8 @@ using System.Reflection;
 
 namespace UnityEngine
 {
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
     public sealed class GameObject : Object
     {
         [NonSerialized] internal readonly List<Component> components = new List<Component>();
@@ -129,29 +131,29 @@ namespace UnityEngine
             return transformComponent.GetComponentInParent<T>();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            return transformComponent.GetComponentInChildren<T>();
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return transformComponent.GetComponentsInChildren<T>();
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        public void SendMessage(string methodName)
         {
-            return transformComponent.GetComponentsInChildren<T>(includeInactive);
+            SendMessage(methodName, SendMessageOptions.RequireReceiver);
         }
 
         /// <summary>Calls the named method on every MonoBehaviour of this object that has one.</summary>
-        public void SendMessage(string methodName)
+        public void SendMessage(string methodName, SendMessageOptions options)
         {
+            bool received = false;
             foreach (var behaviour in components.OfType<MonoBehaviour>().ToList())
             {
                 MethodInfo method = behaviour.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-                if (method != null) EngineLoop.Call(behaviour, method);
+                if (method == null) continue;
+                received = true;
+                EngineLoop.Call(behaviour, method);
             }
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
         public static GameObject Find(string name)

@@ -25,13 +25,9 @@ namespace UnityEngine
             }
         }
 
-        public static string GetString(string key) => GetString(key, "");
-
-        public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out string value) ? value : defaultValue;
+        public static string GetString(string key) => Values.TryGetValue(key, out string value) ? value : "";
 
         public static void SetString(string key, string value) => Values[key] = value;
-
-        public static bool HasKey(string key) => Values.ContainsKey(key);
 
         public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values));
     }

@@ -36,7 +36,7 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root => parentTransform == null ? this : parentTransform.root;
+        internal Transform root => parentTransform == null ? this : parentTransform.root;
 
         public int childCount => children.Count;
 
@@ -56,14 +56,7 @@ namespace UnityEngine
             set { localRotationValue = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
-        public Vector3 lossyScale
-        {
-            get
-            {
-                Vector3 s = localScaleValue;
-                return parentTransform == null ? s : Vector3.Scale(parentTransform.lossyScale, s);
-            }
-        }
+        Vector3 lossyScale => parentTransform == null ? localScaleValue : Vector3.Scale(parentTransform.lossyScale, localScaleValue);
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return localRotationValue.eulerAngles; } set { localRotationValue = Quaternion.Euler(value); } }
@@ -95,8 +88,6 @@ namespace UnityEngine
             Vector3 v = localRotationValue * Vector3.Scale(localScaleValue, vector);
             return parentTransform == null ? v : parentTransform.TransformVector(v);
         }
-
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
         public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
 
@@ -138,18 +129,13 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation, Space relativeTo)
         {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
+            position += relativeTo == Space.World ? translation : rotation * translation;
         }
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
             Vector3 direction = worldPosition - position;
             if (direction != Vector3.zero) rotation = Quaternion.LookRotation(direction, worldUp);
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            LookAt(worldPosition, Vector3.up);
         }
 
         public void SetAsFirstSibling()
