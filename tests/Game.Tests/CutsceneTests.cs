@@ -18,10 +18,7 @@ namespace Game.Tests
 	{
 		/// <summary>
 		/// Loads the Cutscene Scene on top of the current one as the match does
-		/// (SceneLoader.LoadCutscene) and builds its objects once it has loaded: the controller
-		/// with its MotionManager and screen (a Canvas), the prefab manager with a portrait of
-		/// each character and the panel, formation point and speech bubble prefabs, and the
-		/// resource manager (nothing to load: the portraits are already there).
+		/// (SceneLoader.LoadCutscene) and builds its objects once it has loaded.
 		/// </summary>
 		CutsceneController LoadCutsceneScene()
 		{
@@ -31,31 +28,7 @@ namespace Game.Tests
 			sceneLoader.LoadCutscene(false);
 			Assert.True(EngineLoop.RunUntil(() => loaded, 300));
 
-			Build<CutsceneResourceManager>();
-			SceneObject<CutscenePrefabManager>("Cutscene Prefab Manager", prefabManager =>
-			{
-				prefabManager.DialoguePanelPrefab = Build<UICutsceneDialoguePanel>("Dialogue Panel", true);
-				prefabManager.LeftSpeechBubblePrefab = Build<UICutsceneSpeechBubble>("Left Speech Bubble", true);
-				prefabManager.RightSpeechBubblePrefab = Build<UICutsceneSpeechBubble>("Right Speech Bubble", true);
-				prefabManager.LeftCharacterFormationPointPrefab = Build<UICutsceneDialogueCharacterFormationPoint>("Left Formation Point", true);
-				prefabManager.RightCharacterFormationPointPrefab = Build<UICutsceneDialogueCharacterFormationPoint>("Right Formation Point", true);
-				prefabManager.DialogueCharacterPrefabs = System.Enum.GetValues(typeof(CutsceneCharacterType)).Cast<CutsceneCharacterType>()
-					.Where(x => x != CutsceneCharacterType.NONE)
-					.Select(x => new CutscenePrefabManager.CutsceneDialogueCharacterPrefab(x, DialogueExpressionType.DEFAULT, DialogueCharacterPrefab(x.ToString())))
-					.ToList();
-			});
-			return SceneObject<CutsceneController>("Cutscene Controller", controller =>
-			{
-				controller.TutorialCharacterPrefab = TutorialGuidePrefab();
-				controller.motionManager = controller.gameObject.AddComponent<MotionManager>();
-				Object.DestroyImmediate(controller.screen.gameObject);
-				controller.screen = Build<UICutsceneScreen>("Cutscene Screen", true);
-				controller.screen.gameObject.AddComponent<Canvas>();
-				controller.screen.transform.SetParent(controller.transform, false);
-				// The dialogue panel comes from its prefab; the scene has none.
-				Object.DestroyImmediate(controller.screen.currentDialoguePanel.gameObject);
-				controller.screen.currentDialoguePanel = null;
-			});
+			return BuildCutsceneScene();
 		}
 
 		/// <summary>

@@ -24,34 +24,6 @@ namespace Game.Tests
 			Application.logMessageReceived += (condition, stackTrace, type) => logged.Add(condition);
 		}
 
-		/// <summary>
-		/// The Cutscene Scene's objects, as the scene asset holds them: the controller with its
-		/// screen (a canvas, no dialogue panel yet), the resource manager and the prefab manager
-		/// with its dialogue panel, formation point and speech bubble prefabs.
-		/// </summary>
-		static CutsceneController BuildCutsceneScene()
-		{
-			CutscenePrefabManager prefabManager = Build<CutscenePrefabManager>();
-			prefabManager.DialoguePanelPrefab = Build<UICutsceneDialoguePanel>("Dialogue Panel", true);
-			prefabManager.LeftCharacterFormationPointPrefab = Build<UICutsceneDialogueCharacterFormationPoint>("Left Point", true);
-			prefabManager.RightCharacterFormationPointPrefab = Build<UICutsceneDialogueCharacterFormationPoint>("Right Point", true);
-			prefabManager.LeftSpeechBubblePrefab = Build<UICutsceneSpeechBubble>("Left Bubble", true);
-			prefabManager.RightSpeechBubblePrefab = Build<UICutsceneSpeechBubble>("Right Bubble", true);
-			foreach (UICutsceneSpeechBubble bubble in new[] { prefabManager.LeftSpeechBubblePrefab, prefabManager.RightSpeechBubblePrefab })
-			{
-				bubble.ellipsisCanvasGroup.gameObject.AddComponent<UnityEngine.UI.Image>();
-				bubble.ellipsisCanvasGroup.gameObject.AddComponent<UIGraphicColorPulse>();
-			}
-			Build<CutsceneResourceManager>();
-
-			CutsceneController controller = Build<CutsceneController>();
-			controller.TutorialCharacterPrefab = TutorialGuidePrefab();
-			controller.screen.gameObject.AddComponent<Canvas>();
-			Object.DestroyImmediate(controller.screen.currentDialoguePanel.gameObject);
-			controller.screen.currentDialoguePanel = null;
-			return controller;
-		}
-
 		[Fact]
 		public void TheIntroPlaysItsVideoThenCutsceneOneThenGoesToTheWarmup()
 		{
