@@ -28,6 +28,11 @@ namespace Player
 			GameObject app = Root("ApplicationController", roots);
 			app.AddComponent<ApplicationController>().configurationData = configuration;
 
+			// Woken before the preloader, whose OnEnable sends its page through the manager.
+			GameObject sdk = Root("ApplicationSdkManager", roots);
+			sdk.AddComponent<GoogleAnalyticsV4>();
+			sdk.AddComponent<ApplicationSdkManager>();
+
 			GameObject preloader = Root("Preloader", roots);
 			preloader.AddComponent<PreloaderManager>().messageObject = Child(preloader, "Loading Message");
 
@@ -57,10 +62,6 @@ namespace Player
 			foreach (SfxName name in System.Enum.GetValues(typeof(SfxName)))
 				if (name != SfxName.NONE) sfxClips.Add(new SfxClipItem { name = name, audioClip = new AudioClip() });
 			Root("SfxManager", roots).AddComponent<SfxManager>().sfxClipItems = sfxClips;
-
-			GameObject sdk = Root("ApplicationSdkManager", roots);
-			sdk.AddComponent<GoogleAnalyticsV4>();
-			sdk.AddComponent<ApplicationSdkManager>();
 
 			Root("WebApiLoader", roots).AddComponent<WebApiLoader>();
 

@@ -15,7 +15,6 @@ namespace Player
 		{
 			if (args.Length > 0) Application.persistentDataPath = Path.GetFullPath(args[0]);
 			string playerFile = Path.Combine(Application.persistentDataPath, "player.dat");
-			bool hadPlayer = File.Exists(playerFile);
 			Console.WriteLine("Data folder: " + Application.persistentDataPath);
 
 			LoadingScene.Load();
@@ -24,7 +23,8 @@ namespace Player
 			Console.WriteLine();
 			PlayerData player = GameData.Instance.currentPlayer;
 			if (player != null)
-				Console.WriteLine((hadPlayer ? "Player loaded from " : "New player created and saved to ") + playerFile
+				// The game marks the load as failed when it found no readable player and made a new one.
+				Console.WriteLine((ApplicationController.Instance.hasDataLoadFailed ? "New player created and saved to " : "Player loaded from ") + playerFile
 					+ " (level " + player.storyGame.levelId + ", " + player.tutorials.Length + " tutorials seen)");
 			Console.WriteLine(routed ? "Scene reached: " + SceneManager.GetActiveScene().name : "The game did not leave the Loading Scene.");
 			return routed ? 0 : 1;

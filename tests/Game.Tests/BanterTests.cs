@@ -28,10 +28,8 @@ namespace Game.Tests
 
 		/// <summary>
 		/// Loads the Banter Scene on top of the current one as the match does
-		/// (SceneLoader.LoadBanter, then shows its scene container), builds its objects (the
-		/// controller with its MotionManager and screen, the prefab manager with the two speech
-		/// bubbles, the resource manager listing a VS picture for every team), then taps through
-		/// the lines as the player does, recording each with the side that says it.
+		/// (SceneLoader.LoadBanter, then shows its scene container), builds its objects, then taps
+		/// through the lines as the player does, recording each with the side that says it.
 		/// </summary>
 		BanterRun PlayBanter()
 		{
@@ -41,26 +39,8 @@ namespace Game.Tests
 			sceneLoader.LoadBanter(false);
 			Assert.True(EngineLoop.RunUntil(() => loaded, 300));
 
-			SceneObject<BanterResourceManager>("Banter Resource Manager", resourceManager =>
-			{
-				resourceManager.teamVsContentPath = "Banter/{0}";
-				resourceManager.BanterTeamVsResources = System.Enum.GetValues(typeof(MatchTeamType)).Cast<MatchTeamType>()
-					.Select(x => new BanterResourceManager.BanterTeamVsResourceItem { teamType = x, assetName = x.ToString() })
-					.ToList();
-			});
-			SceneObject<BanterPrefabManager>("Banter Prefab Manager", prefabManager =>
-			{
-				prefabManager.PlayerSpeechBubblePrefab = Build<UIBanterSpeechBubble>("Player", true);
-				prefabManager.OpponentSpeechBubblePrefab = Build<UIBanterSpeechBubble>("Opponent", true);
-			});
 			var run = new BanterRun();
-			run.controller = SceneObject<BanterController>("Banter Controller", controller =>
-			{
-				controller.gameObject.AddComponent<MotionManager>();
-				Object.DestroyImmediate(controller.banterScreen.gameObject);
-				controller.banterScreen = Build<UIBanterScreen>("Banter Screen", true);
-				controller.banterScreen.transform.SetParent(controller.transform, false);
-			});
+			run.controller = BuildBanterScene();
 			run.controller.sceneContainer.SetActive(true);
 			run.controller.BanterComplete += () => run.completedCount++;
 

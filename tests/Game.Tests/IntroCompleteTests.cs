@@ -11,9 +11,9 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// The game's opening and ending videos: the intro (J4) plays its video, then on the video's
-	/// end puts the player in story mode and plays cutscene 1 in the additive Cutscene Scene
-	/// (tutorial 15 first), then goes to the warm-up; the game complete screen (J18) plays its
-	/// video, then rolls the credits, then goes back to the start menu.
+	/// end, or a click that skips it, puts the player in story mode and plays cutscene 1 in the
+	/// additive Cutscene Scene (tutorial 15 first), then goes to the warm-up; the game complete
+	/// screen (J18) plays its video, then rolls the credits, then goes back to the start menu.
 	/// </summary>
 	public class IntroCompleteTests : DialogueTest
 	{
@@ -42,9 +42,14 @@ namespace Game.Tests
 			Assert.True(intro.mediaPlayer.gameObject.activeSelf);
 			Assert.Contains("UniversalMediaPlayer.Play: mediaPlayer", logged);
 
-			// The video's end event (twice: the second does nothing).
-			intro.OnVideoPlayCompleted();
-			intro.OnVideoPlayCompleted();
+			// A click skips the video once skipping is allowed (a second click does nothing).
+			Input.PressMouseButton(0);
+			EngineLoop.Step();
+			Assert.False(intro.isVideoCompleted);
+			intro.allowSkipping = true;
+			Input.PressMouseButton(0);
+			EngineLoop.Step();
+			Input.PressMouseButton(0);
 			Assert.Equal(GameModeType.STORY, player.gameMode);
 			Assert.Equal(MusicName.MENU, MusicManager.Instance.musicType);
 			Assert.Contains("UniversalMediaPlayer.Stop: mediaPlayer", logged);

@@ -1,4 +1,5 @@
 using Midavel;
+using Midavel.Banter;
 using Midavel.Match;
 using Mode;
 using UnityEngine;
@@ -159,6 +160,33 @@ namespace Game.Tests
 			Assert.Single(player.storyGame.matchResults);
 			Assert.Equal(11, player.storyGame.levelId);
 			Assert.False(player.storyGame.isCompleted);
+			Assert.Empty(loggedErrors);
+		}
+
+		/// <summary>
+		/// After a first-level story loss (no cutscene) the post-match banter plays in the Banter
+		/// Scene; once it is unloaded the match goes on to its next step: the guide's dialog 17,
+		/// before the match restarts.
+		/// </summary>
+		[Fact]
+		public void AStoryLossGoesThroughThePostMatchBanterToItsNextStep()
+		{
+			PlayerData player = StartStory(1);
+			MatchManager matchManager = MatchScene(0, 1);
+			matchManager.currentHud.TutorialCharacterControllerPrefab = TutorialGuidePrefab();
+			SceneLoader sceneLoader = SceneLoader.Instance;
+
+			matchManager.OnGameOver();
+
+			Assert.True(EngineLoop.RunUntil(() => sceneLoader.IsCurrentSubscene("Banter Scene"), 600));
+			BanterController banter = BuildBanterScene();
+			for (int frame = 0; frame < 3000 && !player.ContainsTutorial(17); frame++)
+			{
+				EngineLoop.Step();
+				if (frame % 20 == 19 && banter) banter.banterScreen.OnBackgroundPress();
+			}
+			Assert.True(player.ContainsTutorial(17));
+			Assert.False(sceneLoader.IsCurrentSubscene("Banter Scene"));
 			Assert.Empty(loggedErrors);
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's AudioClip and AudioSource: keeps the settings and the playing flag; no sound is made.
+// Stand-in for Unity's AudioClip and AudioSource: keeps the settings and plays for the clip's length; no sound is made.
 using System;
 using UnityEngine.Audio;
 
@@ -15,6 +15,7 @@ namespace UnityEngine
     public sealed class AudioSource : AudioBehaviour
     {
         [NonSerialized] bool playing;
+        [NonSerialized] float playStartTime;
 
         public AudioClip clip { get; set; }
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
@@ -23,9 +24,15 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public float spatialBlend { get; set; }
         public float volume { get; set; } = 1f;
-        public bool isPlaying => playing;
+        // A source without a clip never plays; one that does not loop stops once its clip's length has passed.
+        public bool isPlaying => playing && clip != null && (loop || Time.time - playStartTime < clip.length);
 
-        public void Play() => playing = true;
+        public void Play()
+        {
+            playing = true;
+            playStartTime = Time.time;
+        }
+
         public void Stop() => playing = false;
     }
 }

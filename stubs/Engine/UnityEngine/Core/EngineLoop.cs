@@ -1,5 +1,6 @@
 // Stand-in for the Unity player's frame loop: runs the MonoBehaviour messages (Awake, OnEnable, Start, Update,
-// LateUpdate, OnDisable, OnDestroy) and coroutines, advances Time, loads scenes and destroys objects at the end of a frame.
+// LateUpdate, OnDisable, OnDestroy) and coroutines, advances Time, loads scenes, and at the end of a frame destroys
+// objects and lets go of the keys pressed for it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -45,6 +46,7 @@ namespace UnityEngine
             ForEachRunning("LateUpdate");
             ResumeCoroutines(true);
             ProcessDestroyQueue();
+            Input.Release();
         }
 
         /// <summary>Runs frames until the condition holds; false if it did not within maxFrames.</summary>
@@ -72,6 +74,7 @@ namespace UnityEngine
             scriptableObjects.Clear();
             destroyQueue.Clear();
             Time.Reset();
+            Input.Release();
             Application.Reset();
             SceneManagement.SceneManager.Reset();
         }

@@ -17,6 +17,7 @@ namespace UnityEngine.SceneManagement
         internal static readonly Scene DontDestroyOnLoadScene = new Scene { name = "DontDestroyOnLoad" };
         static readonly List<Scene> loaded = new List<Scene>();
         static readonly List<(string name, LoadSceneMode mode, AsyncOperation operation)> pending = new List<(string, LoadSceneMode, AsyncOperation)>();
+        static readonly List<(string name, AsyncOperation operation)> pendingUnloads = new List<(string, AsyncOperation)>();
         static Scene active;
 
         static SceneManager()
@@ -35,6 +36,7 @@ namespace UnityEngine.SceneManagement
         internal static void Reset()
         {
             pending.Clear();
+            pendingUnloads.Clear();
             SetStartScene("");
         }
 
@@ -54,15 +56,24 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
-            loaded.RemoveAll(s => s.name == sceneName);
-            foreach (GameObject go in EngineLoop.GameObjects)
-                if (go && go.transform.parent == null && go.scene.name == sceneName) Object.DestroyImmediate(go);
-            return new AsyncOperation(true);
+            var operation = new AsyncOperation();
+            pendingUnloads.Add((sceneName, operation));
+            return operation;
         }
 
-        /// <summary>Scene loads take effect at the start of the next frame, as in Unity.</summary>
+        /// <summary>Scene loads and unloads take effect at the start of the next frame, as in Unity.</summary>
         internal static void ProcessPendingLoads()
         {
+            var unloads = pendingUnloads.ToList();
+            pendingUnloads.Clear();
+            foreach (var unload in unloads)
+            {
+                loaded.RemoveAll(s => s.name == unload.name);
+                foreach (GameObject go in EngineLoop.GameObjects)
+                    if (go && go.transform.parent == null && go.scene.name == unload.name) Object.DestroyImmediate(go);
+                unload.operation.isDone = true;
+            }
+
             var loads = pending.ToList();
             pending.Clear();
             foreach (var load in loads)

@@ -6,6 +6,7 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     [Serializable]
     public abstract class UnityEventBase
@@ -49,7 +50,11 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEvent<T0, T1> : UnityEventBase
     {
-        // No listener can be added to a two-argument event here (the game adds none), so there is none to call.
-        public void Invoke(T0 arg0, T1 arg1) { }
+        public void AddListener(UnityAction<T0, T1> call) => Add(call);
+
+        public void Invoke(T0 arg0, T1 arg1)
+        {
+            foreach (Delegate d in Listeners) ((UnityAction<T0, T1>)d)(arg0, arg1);
+        }
     }
 }
