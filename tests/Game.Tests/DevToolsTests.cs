@@ -53,7 +53,7 @@ namespace Game.Tests
 	}
 
 	/// <summary>
-	/// The conflict dev runner (J24): ChemistryConflictControllerDev, alone in its dev scene, runs
+	/// The conflict dev runner (J24): ChemistryConflictControllerDev, in its dev scene, runs
 	/// a shipped conflict on the frame loop; Back reruns the last answered node with the meter it
 	/// was shown with (NodeHistory, ConflictRunData), and Restart starts the conflict over.
 	/// </summary>
@@ -98,6 +98,9 @@ namespace Game.Tests
 		[Fact]
 		public void BackRerunsTheLastAnsweredNodeWithItsMeterAndRestartStartsOver()
 		{
+			// The game has started: its data is already loaded when the runner starts.
+			StartGame();
+			EngineLoop.Step();
 			canvas = Build<UIChemistryConflictCanvasDev>("Chemistry Conflict Canvas");
 			Panel.ChemistryConflictOptionPrefab = Build<UIChemistryConflictOptionDev>("Option", asPrefab: true);
 			GameObject runnerObject = new GameObject("Chemistry Conflict Dev");

@@ -3,7 +3,7 @@ namespace Midavel.Match
 	public enum MatchTeamType
 	{
 		/// <summary>
-		/// NONE sits at -1 so the real teams keep their explicit values 0 to 10.
+		/// NONE sits at -1 so the real teams keep their explicit values 0 to 11.
 		/// </summary>
 		NONE = -1,
 
