@@ -5,6 +5,7 @@ using Midavel.Match;
 using Midavel.MatchSetup;
 using Mode;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -16,12 +17,119 @@ namespace Game.Tests
 	/// (PlayerStoryGameData.TeamChemistryValue, AppliedEnhancementPoints, ClearTeamEnhancements),
 	/// the enhancements reaching the story match, and who may play where
 	/// (GetCharactersByPreference, MatchUtil.GetRolesForPosition/GetUnAssignedCharacter,
-	/// SetCharacterFieldRole). The setup screens themselves (UIStoryPlayerSelectMenu,
-	/// UIStorySetupTeamMenu) walk prefab hierarchies (platforms per position, attribute bars per
+	/// SetCharacterFieldRole). The story player-select screen (UIStoryPlayerSelectMenu) is driven
+	/// too, from a stand-in of its prefab with the parts its code walks; the team-setup screen
+	/// (UIStorySetupTeamMenu) still is not: it walks prefab hierarchies (attribute bars per
 	/// attribute, character models per team) that placeholders cannot stand in for.
 	/// </summary>
-	public class MatchSetupTests : GameTest
+	public class MatchSetupTests : DialogueTest
 	{
+		static GameObject PrefabObject(string name)
+		{
+			GameObject prefab = new GameObject(name);
+			prefab.SetActive(false);
+			return prefab;
+		}
+
+		static Sprite NewSprite()
+		{
+			return Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+		}
+
+		/// <summary>
+		/// Sets up the Match Setup Scene's objects (camera, resource and prefab managers, the
+		/// screens' prefabs) and runs it until its first screen is up.
+		/// </summary>
+		internal static MatchSetupManager OpenMatchSetup()
+		{
+			new GameObject("Scene Load Initiator").AddComponent<SceneLoadInitiator>();
+			Build<Camera>("Main Camera").gameObject.tag = "MainCamera";
+			Build<MatchSetupResourceManager>("Match Setup Resources");
+
+			MatchSetupPrefabManager prefabs = Build<MatchSetupPrefabManager>("Match Setup Prefabs");
+			foreach (MatchSetupEnvironmentType type in Enum.GetValues(typeof(MatchSetupEnvironmentType)))
+				prefabs.environmentPrefabs.Add(new MatchSetupPrefabManager.EnvironmentPrefab { environmentType = type, prefabObject = PrefabObject(type + " Environment") });
+			foreach (MatchTeamType team in Enum.GetValues(typeof(MatchTeamType)))
+			{
+				prefabs.teamPreviewSprites.Add(new MatchSetupPrefabManager.TeamPreviewSprite { teamType = team, previewSprite = NewSprite() });
+				prefabs.teamVsSprites.Add(new MatchSetupPrefabManager.TeamVsSprite { teamType = team, teamSprite = NewSprite() });
+			}
+			foreach (MatchEnvironmentType environment in Enum.GetValues(typeof(MatchEnvironmentType)))
+				prefabs.environmentPreviewSprites.Add(new MatchSetupPrefabManager.EnvironmentPreviewSprite { environmentType = environment, previewSprite = NewSprite() });
+
+			UIVsTeamSelectMenu teamMenu = Build<UIVsTeamSelectMenu>("Vs Team Select", asPrefab: true);
+			teamMenu.gameObject.AddComponent<MotionManager>();
+			teamMenu.sidesMenu.TeamButtonPrefab = Build<UITeamSideButton>("Team Button", asPrefab: true).gameObject;
+			UIVsStadiumSelectMenu stadiumMenu = Build<UIVsStadiumSelectMenu>("Vs Stadium Select", asPrefab: true);
+			stadiumMenu.gameObject.AddComponent<MotionManager>();
+			stadiumMenu.environmentMenu.EnvironmentButtonPrefab = Build<UIStadiumEnvironmentButton>("Stadium Button", asPrefab: true).gameObject;
+
+			MatchSetupManager manager = Build<MatchSetupManager>("Match Setup Manager");
+			manager.VsTeamSelectPrefab = teamMenu.gameObject;
+			manager.VsStadiumSelectPrefab = stadiumMenu.gameObject;
+			manager.StoryPlayerSelectPrefab = StoryPlayerSelectPrefab(prefabs);
+			manager.tutorialCharacterController = UnityEngine.Object.Instantiate(TutorialGuidePrefab(), manager.canvasTransform, false);
+			manager.currentScreenObject = null;
+			manager.environmentObject = null;
+
+			Assert.True(EngineLoop.RunUntil(() => manager.currentScreenObject != null, 600), "the first screen did not open");
+			return manager;
+		}
+
+		/// <summary>
+		/// The story player-select screen's prefab with the parts its code walks: a MotionManager,
+		/// the characters container with a platform per position, a position button and an
+		/// attribute panel (with its stats panel) per position, and the goalie, playmaker and
+		/// striker menus with their option button; the prefab manager gets a character model for
+		/// each team and character and a portrait for each story character.
+		/// </summary>
+		static GameObject StoryPlayerSelectPrefab(MatchSetupPrefabManager prefabs)
+		{
+			MatchSetupCharacter model = Build<MatchSetupCharacter>("Character Model", asPrefab: true);
+			model.gameObject.AddComponent<Animator>();
+			foreach (MatchTeamType team in Enum.GetValues(typeof(MatchTeamType)))
+				foreach (MatchCharacterType character in Enum.GetValues(typeof(MatchCharacterType)))
+					prefabs.teamCharacterPrefabs.Add(new MatchSetupPrefabManager.TeamCharacterPrefab(team, character, model.gameObject));
+			foreach (PlayerCharacterType character in Enum.GetValues(typeof(PlayerCharacterType)))
+				prefabs.playerCharacterSprites.Add(new MatchSetupPrefabManager.PlayerCharacterSprite { characterType = character, previewSprite = NewSprite() });
+
+			UIStoryPlayerSelectMenu screen = Build<UIStoryPlayerSelectMenu>("Story Player Select", asPrefab: true);
+			screen.gameObject.AddComponent<MotionManager>();
+			// Set at run time, as the platforms' characters are; the prefab has none.
+			UnityEngine.Object.DestroyImmediate(screen.currentAttributePanel.gameObject);
+			UICharacterSceneContainer characters = Build<UICharacterSceneContainer>("Characters Container", asPrefab: true);
+			screen.CharactersContainerPrefab = characters.gameObject;
+			MatchPositionType[] positions = { MatchPositionType.STRIKER, MatchPositionType.GOALIE, MatchPositionType.LEFT_DEFENDER, MatchPositionType.RIGHT_DEFENDER };
+			UITeamPositionButton[] buttons = { screen.strikerPositionMenuButton, screen.goaliePositionMenuButton, screen.leftPositionMenuButton, screen.rightPositionMenuButton };
+			string[] panels = { "strikerAttributePanel", "goalieAttributePanel", "leftAttributePanel", "rightAttributePanel" };
+			for (int i = 0; i < positions.Length; i++)
+			{
+				UITeamCharacterPlatform platform = Build<UITeamCharacterPlatform>(positions[i] + " Platform", asPrefab: true);
+				platform.transform.SetParent(characters.transform, false);
+				UnityEngine.Object.DestroyImmediate(platform.character.gameObject);
+				platform.positionType = buttons[i].positionType = positions[i];
+				characters.characterPlatforms.Add(platform);
+				screen.positionMenuButtons.Add(buttons[i]);
+				UITeamCharacterAttributePanel panel = Rebuild<UITeamCharacterAttributePanel>(screen, panels[i]);
+				panel.positionType = positions[i];
+				Rebuild<UITeamCharacterStatsAttributePanel>(panel, "statsPanel");
+				screen.characterAttributePanels.Add(panel);
+			}
+
+			UICharacterSelectButton option = Build<UICharacterSelectButton>("Character Option", asPrefab: true);
+			option.OnPressed = new UnityEvent();
+			foreach (MatchCharacterPreferredRoleType role in new[] { MatchCharacterPreferredRoleType.GOALIE, MatchCharacterPreferredRoleType.PLAYMAKER, MatchCharacterPreferredRoleType.STRIKER })
+			{
+				UICharacterSelectMenu menu = Rebuild<UICharacterSelectMenu>(screen, role.ToString().ToLower() + "SelectMenu");
+				menu.roleType = role;
+				menu.CharacterSelectOptionPrefab = option.gameObject;
+				menu.OnCharacterSelected = new UICharacterSelectMenu.CharacterSelectEvent();
+				menu.OnCharacterSelectError = new UICharacterSelectMenu.CharacterSelectErrorEvent();
+				screen.characterMenus.Add(menu);
+			}
+			return screen.gameObject;
+		}
+
 		[Fact]
 		public void TeamChemistryAddsTheAssignedTeamsGradesFriendshipsAndConflicts()
 		{
@@ -124,6 +232,35 @@ namespace Game.Tests
 			Assert.Null(GameData.CurrentMatch.playerSettings.GetCharacterSettingsData(MatchCharacterType.PLAYER_2));
 			Assert.Empty(loggedErrors);
 		}
+
+		/// <summary>
+		/// At level 1 Rip, Srin and Yoki are still locked: a story player's match setup opens on
+		/// the player-select screen, and pressing Rip in the striker menu, whose error event the
+		/// screen's prefab joins to the screen, shows the locked message and assigns no one.
+		/// </summary>
+		[Fact]
+		public void PressingALockedCharacterInStoryPlayerSelectShowsItsMessage()
+		{
+			PlayerData player = StartStory(1);
+			GameData.Instance.ApplyMatch(GameModeType.STORY);
+			SceneLoader.Instance.GoToMatchSetup();
+			Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Match Setup Scene", 600));
+			MatchSetupManager manager = OpenMatchSetup();
+			UIStoryPlayerSelectMenu screen = manager.currentScreenObject.GetComponent<UIStoryPlayerSelectMenu>();
+			// The prefab's joining of each menu's events to the screen (Instantiate copies no listeners).
+			foreach (UICharacterSelectMenu menu in screen.characterMenus)
+			{
+				menu.OnCharacterSelected.AddListener(screen.OnCharacterSelected);
+				menu.OnCharacterSelectError.AddListener(screen.OnCharacterSelectError);
+			}
+			PressThroughTutorial(manager.tutorialCharacterController);
+
+			screen.strikerSelectMenu.GetCharacter((MatchCharacterType)PlayerCharacterType.RIP).OnPointerClick(null);
+
+			Assert.Equal("Character Locked", screen.errorMessage.titleText.text);
+			Assert.Equal(MatchCharacterType.PLAYER_1, player.storyGame.GetTeamPosition(MatchPositionType.STRIKER));
+			Assert.Empty(loggedErrors);
+		}
 	}
 
 	/// <summary>
@@ -135,52 +272,6 @@ namespace Game.Tests
 	/// </summary>
 	public class VsModeTests : DialogueTest
 	{
-		static GameObject PrefabObject(string name)
-		{
-			GameObject prefab = new GameObject(name);
-			prefab.SetActive(false);
-			return prefab;
-		}
-
-		static Sprite NewSprite()
-		{
-			return Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
-		}
-
-		/// <summary>Sets up the Match Setup Scene's objects and runs it until its first screen is up.</summary>
-		static MatchSetupManager OpenMatchSetup()
-		{
-			new GameObject("Scene Load Initiator").AddComponent<SceneLoadInitiator>();
-
-			MatchSetupPrefabManager prefabs = Build<MatchSetupPrefabManager>("Match Setup Prefabs");
-			foreach (MatchSetupEnvironmentType type in Enum.GetValues(typeof(MatchSetupEnvironmentType)))
-				prefabs.environmentPrefabs.Add(new MatchSetupPrefabManager.EnvironmentPrefab { environmentType = type, prefabObject = PrefabObject(type + " Environment") });
-			foreach (MatchTeamType team in Enum.GetValues(typeof(MatchTeamType)))
-			{
-				prefabs.teamPreviewSprites.Add(new MatchSetupPrefabManager.TeamPreviewSprite { teamType = team, previewSprite = NewSprite() });
-				prefabs.teamVsSprites.Add(new MatchSetupPrefabManager.TeamVsSprite { teamType = team, teamSprite = NewSprite() });
-			}
-			foreach (MatchEnvironmentType environment in Enum.GetValues(typeof(MatchEnvironmentType)))
-				prefabs.environmentPreviewSprites.Add(new MatchSetupPrefabManager.EnvironmentPreviewSprite { environmentType = environment, previewSprite = NewSprite() });
-
-			UIVsTeamSelectMenu teamMenu = Build<UIVsTeamSelectMenu>("Vs Team Select", asPrefab: true);
-			teamMenu.gameObject.AddComponent<MotionManager>();
-			teamMenu.sidesMenu.TeamButtonPrefab = Build<UITeamSideButton>("Team Button", asPrefab: true).gameObject;
-			UIVsStadiumSelectMenu stadiumMenu = Build<UIVsStadiumSelectMenu>("Vs Stadium Select", asPrefab: true);
-			stadiumMenu.gameObject.AddComponent<MotionManager>();
-			stadiumMenu.environmentMenu.EnvironmentButtonPrefab = Build<UIStadiumEnvironmentButton>("Stadium Button", asPrefab: true).gameObject;
-
-			MatchSetupManager manager = Build<MatchSetupManager>("Match Setup Manager");
-			manager.VsTeamSelectPrefab = teamMenu.gameObject;
-			manager.VsStadiumSelectPrefab = stadiumMenu.gameObject;
-			manager.tutorialCharacterController = UnityEngine.Object.Instantiate(TutorialGuidePrefab(), manager.canvasTransform, false);
-			manager.currentScreenObject = null;
-			manager.environmentObject = null;
-
-			Assert.True(EngineLoop.RunUntil(() => manager.currentScreenObject != null, 600), "the first screen did not open");
-			return manager;
-		}
-
 		[Fact]
 		public void VsTakesTwoUnlockedTeamsAndAnUnlockedStadiumAndStartsTheMatchThere()
 		{
@@ -193,7 +284,7 @@ namespace Game.Tests
 			SceneLoader.Instance.GoToMatchSetup();
 			Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "Match Setup Scene", 600));
 
-			MatchSetupManager manager = OpenMatchSetup();
+			MatchSetupManager manager = MatchSetupTests.OpenMatchSetup();
 			UIVsTeamSelectMenu teamMenu = manager.currentScreenObject.GetComponent<UIVsTeamSelectMenu>();
 			Assert.NotNull(teamMenu);
 			Assert.True(player.ContainsTutorial(14));
