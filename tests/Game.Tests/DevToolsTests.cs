@@ -4,7 +4,9 @@ using Midavel;
 using Midavel.ChemistryConflictDev;
 using Midavel.Match;
 using Test;
+using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using Xunit;
 
 namespace Game.Tests
@@ -162,36 +164,96 @@ namespace Game.Tests
 	}
 
 	/// <summary>
-	/// The match debug menu (J24): MatchDebugMenu's Win Match shortcut ends the match as a player
-	/// win through the game's own match end, and the score shortcuts are offered only while the
-	/// match is not over (the menu's items are rebuilt on each opening).
+	/// The match debug menu (J24): MatchDebugMenu, opened from the HUD in a story match, shows one
+	/// button per item and a close button; its score shortcuts score through the game's own goal
+	/// handling and end the match through its own match end, and are offered only while the match
+	/// is not over (the menu's items are rebuilt on each opening).
 	/// </summary>
-	public class MatchDebugShortcutTests : DialogueTest
+	public class MatchDebugShortcutTests : MatchTest
 	{
-		[Fact]
-		public void WinMatchEndsTheStoryMatchAsAWinAndTheScoreShortcutsGoOnceItIsOver()
+		/// <summary>
+		/// The menu as the match scene holds it: its item button prefab (a labelled button), its
+		/// container and its close button.
+		/// </summary>
+		internal static MatchDebugMenu DebugMenu()
 		{
-			PlayerData player = StartStory(2);
-			MatchManager matchManager = MatchEndTests.MatchScene(0, 0);
-			new GameObject("Coach Manager").AddComponent<MatchCoachManager>();
-			MatchDebugMenu debugMenu = new GameObject("Debug Menu").AddComponent<MatchDebugMenu>();
+			GameObject menuObject = new GameObject("Debug Menu", typeof(RectTransform));
+			menuObject.SetActive(false);
+			MatchDebugMenu debugMenu = menuObject.AddComponent<MatchDebugMenu>();
+			debugMenu.itemButtonPrefab = Build<UIDefaultButton>("Item Button", asPrefab: true);
+			debugMenu.itemButtonPrefab.OnPressed = new UnityEvent();
+			debugMenu.itemButtonPrefab.gameObject.AddComponent<TextMeshProUGUI>();
+			debugMenu.itemContainer = new GameObject("Items", typeof(RectTransform)).transform;
+			debugMenu.itemContainer.SetParent(menuObject.transform, false);
+			debugMenu.closeButton = new GameObject("Close Button", typeof(RectTransform)).AddComponent<UIDefaultButton>();
+			debugMenu.closeButton.OnPressed = new UnityEvent();
+			debugMenu.closeButton.transform.SetParent(menuObject.transform, false);
+			menuObject.SetActive(true);
+			return debugMenu;
+		}
 
+		/// <summary>The texts of the shown item buttons.</summary>
+		internal static string[] Shown(MatchDebugMenu debugMenu)
+		{
+			return debugMenu.itemContainer.GetComponentsInChildren<TextMeshProUGUI>().Select(x => x.text).ToArray();
+		}
+
+		/// <summary>Taps the shown button with the text.</summary>
+		internal static void Press(MatchDebugMenu debugMenu, string text)
+		{
+			debugMenu.itemContainer.GetComponentsInChildren<UIDefaultButton>().Single(x => x.GetComponent<TextMeshProUGUI>().text == text).OnPointerClick(null);
+		}
+
+		[Fact]
+		public void AddPlayerGoalScoresForThePlayerAndLoseMatchOnALeadEndsTheStoryMatchAsALoss()
+		{
+			MatchManager matchManager = StartStoryMatch(2);
+			Assert.True(EngineLoop.RunUntil(() => CurrentState(matchManager) is MatchPlayActiveState, 300));
+			MatchDebugMenu debugMenu = DebugMenu();
+			Assert.False(debugMenu.closeButton.gameObject.activeSelf);
+
+			// Open, it pauses and shows its items; the close button removes them and resumes.
 			debugMenu.UIOnOpenButtonPressed();
-			debugMenu.Items.OfType<DebugItemButton>().Single(x => x.label == "Win Match").Press();
+			Assert.True(matchManager.isPaused);
+			Assert.Equal(debugMenu.Items.Select(x => x.Text), Shown(debugMenu));
+			Assert.True(debugMenu.closeButton.gameObject.activeSelf);
+			debugMenu.closeButton.OnPointerClick(null);
+			EngineLoop.Step();
+			Assert.False(debugMenu.IsOpen);
+			Assert.False(matchManager.isPaused);
+			Assert.Empty(Shown(debugMenu));
+			Assert.False(debugMenu.closeButton.gameObject.activeSelf);
+
+			// Add Player Goal, twice, for a 2-0 lead.
+			for (int goals = 1; goals <= 2; goals++)
+			{
+				debugMenu.UIOnOpenButtonPressed();
+				Press(debugMenu, "Add Player Goal");
+				Assert.False(matchManager.isPaused);
+				Assert.IsType<MatchGoalState>(CurrentState(matchManager));
+				Assert.Equal(goals, matchManager.GetGoalScore(MatchSideType.PLAYER));
+				Assert.Equal(0, matchManager.GetGoalScore(MatchSideType.OPPOSITION));
+				PlayFlagTransition();
+				Assert.True(EngineLoop.RunUntil(() => CurrentState(matchManager) is MatchPlayActiveState, 600));
+			}
+
+			// Lose Match on the 2-0 lead: a 0-1 loss, and the story stays at the level.
+			debugMenu.UIOnOpenButtonPressed();
+			Press(debugMenu, "Lose Match");
 
 			Assert.False(debugMenu.IsOpen);
 			Assert.False(matchManager.isPaused);
 			PlayerMatchData match = GameData.CurrentMatch;
 			Assert.True(match.isComplete);
-			Assert.True(match.isWin);
-			Assert.Equal(1, match.playerScore);
-			Assert.Equal(0, match.opponentScore);
-			Assert.Equal(3, player.storyGame.levelId);
+			Assert.False(match.isWin);
+			Assert.Equal(0, match.playerScore);
+			Assert.Equal(1, match.opponentScore);
+			Assert.Equal(2, GameData.CurrentPlayer.storyGame.levelId);
 
 			debugMenu.UIOnOpenButtonPressed();
 
 			Assert.True(matchManager.isPaused);
-			Assert.DoesNotContain(debugMenu.Items, x => x.label == "Win Match" || x.label == "Add Player Goal");
+			Assert.DoesNotContain(debugMenu.Items, x => x.label == "Lose Match" || x.label == "Add Player Goal");
 			Assert.Empty(loggedErrors);
 		}
 	}

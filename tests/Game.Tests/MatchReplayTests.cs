@@ -142,6 +142,15 @@ namespace Game.Tests
 			}
 			Assert.True(checkedFrames > 10);
 
+			// Pausing holds the playback until play resumes.
+			float pausedTime = replayManager.PlaybackTime;
+			matchManager.Pause();
+			EngineLoop.RunFrames(30);
+			Assert.Equal(pausedTime, replayManager.PlaybackTime);
+			matchManager.Resume();
+			EngineLoop.Step();
+			Assert.True(replayManager.PlaybackTime > pausedTime);
+
 			// The wipe ends the playback and play resumes with a new ball at the start.
 			PlayFlagTransition();
 			Assert.False(replayManager.isInPlaybackMode);
@@ -192,7 +201,8 @@ namespace Game.Tests
 	}
 
 	/// <summary>
-	/// The match debug menu (J24): its strategy rows read and write the coaches live.
+	/// The match debug menu (J24): its strategy rows read and write the coaches live; pressing one
+	/// sets the next strategy.
 	/// </summary>
 	public class MatchDebugMenuTests : GameTest
 	{
@@ -213,7 +223,7 @@ namespace Game.Tests
 			coachManager.coaches.Add(playerCoach);
 			coachManager.coaches.Add(opponentCoach);
 
-			MatchDebugMenu debugMenu = new GameObject("Debug Menu").AddComponent<MatchDebugMenu>();
+			MatchDebugMenu debugMenu = MatchDebugShortcutTests.DebugMenu();
 			debugMenu.UIOnOpenButtonPressed();
 
 			Assert.True(debugMenu.IsOpen);
@@ -224,11 +234,12 @@ namespace Game.Tests
 				.Single(x => x.label == "Opponent Defense Strategy");
 			Assert.Equal(DefensiveCoachStrategyType.BALANCED, opponentDefense.Value);
 
-			opponentDefense.Value = DefensiveCoachStrategyType.MAN_ON_MAN;
+			MatchDebugShortcutTests.Press(debugMenu, "Opponent Defense Strategy: BALANCED");
 
 			Assert.Equal(DefensiveCoachStrategyType.MAN_ON_MAN, opponentCoach.defenseStrategyType);
 			Assert.Equal(DefensiveCoachStrategyType.BALANCED, playerCoach.defenseStrategyType);
 			Assert.Equal(DefensiveCoachStrategyType.MAN_ON_MAN, opponentDefense.Value);
+			Assert.Contains("Opponent Defense Strategy: MAN_ON_MAN", MatchDebugShortcutTests.Shown(debugMenu));
 
 			debugMenu.CloseMenu();
 			Assert.False(debugMenu.IsOpen);

@@ -20,7 +20,7 @@ namespace Game.Tests
 	/// UIStorySetupTeamMenu) walk prefab hierarchies (platforms per position, attribute bars per
 	/// attribute, character models per team) that placeholders cannot stand in for.
 	/// </summary>
-	public class MatchSetupTests : GameTest
+	public class MatchSetupTests : MatchTest
 	{
 		[Fact]
 		public void TeamChemistryAddsTheAssignedTeamsGradesFriendshipsAndConflicts()
@@ -79,12 +79,15 @@ namespace Game.Tests
 			striker = GameData.CurrentMatch.playerSettings.GetCharacterSettingsData(MatchCharacterType.PLAYER_1);
 			Assert.Equal(3, striker.attributes.speedValue);
 
-			// The match applies a character's enhancements onto its settings (MatchManager's line-up).
-			PlayerTeamCharacterEnhancementData enhancements = new PlayerTeamCharacterEnhancementData { speed = 1, tackle = 1 };
-			striker.ApplyEnhancements(enhancements);
-			Assert.Equal(4, striker.attributes.speedValue);
-			Assert.Equal(3, striker.attributes.tackleValue);
-			Assert.Equal(MatchCharacterAttributes.MIN_TACKLE_FACTOR + (MatchCharacterAttributes.MAX_TACKLE_FACTOR - MatchCharacterAttributes.MIN_TACKLE_FACTOR) * 2f / 3f, striker.attributes.tackle, 4);
+			// The story match's characters play with the attributes setup shows: base plus the points spent.
+			story.GetCharacterFieldRole(MatchPositionType.STRIKER).enhancements.speed = 1;
+			story.GetCharacterFieldRole(MatchPositionType.STRIKER).enhancements.tackle = 1;
+			ApplicationController.ConfigurationData.matchTestMode = MatchContentTestMode.PLAYERS | MatchContentTestMode.FOUR_PER_SIDE;
+			MatchManager matchManager = LoadStoryMatch();
+			MatchCharacterAttributes playing = matchManager.characters.Single(x => x.positionType == MatchPositionType.STRIKER).characterSettings.attributes;
+			Assert.Equal(4, playing.speedValue);
+			Assert.Equal(3, playing.tackleValue);
+			Assert.Equal(MatchCharacterAttributes.MIN_TACKLE_FACTOR + (MatchCharacterAttributes.MAX_TACKLE_FACTOR - MatchCharacterAttributes.MIN_TACKLE_FACTOR) * 2f / 3f, playing.tackle, 4);
 			Assert.Empty(loggedErrors);
 		}
 

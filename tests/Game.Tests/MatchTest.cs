@@ -34,8 +34,9 @@ namespace Game.Tests
 		/// <summary>
 		/// Starts a new story game at the level and loads its match as the story hub's Next Match
 		/// does. The test mode's character flags are left off: characters are prefabs loaded from
-		/// Resources, which holds nothing here. Without NORMAL_LENGTH_GAME the match lasts 10 s.
-		/// Returns once the match manager has started the match.
+		/// Resources, which holds nothing here, and only the player team's have a stand-in (with
+		/// PLAYERS and FOUR_PER_SIDE). Without NORMAL_LENGTH_GAME the match lasts 10 s. Returns
+		/// once the match manager has started the match.
 		/// </summary>
 		protected static MatchManager StartStoryMatch(int level, MatchContentTestMode testMode = 0, bool replayEnabled = false)
 		{
@@ -45,7 +46,12 @@ namespace Game.Tests
 			configuration.matchTestMode = testMode;
 			StartGame(configuration);
 			EngineLoop.Step();
+			return LoadStoryMatch(replayEnabled);
+		}
 
+		/// <summary>The current player's story match, loaded as the story hub's Next Match does.</summary>
+		protected static MatchManager LoadStoryMatch(bool replayEnabled = false)
+		{
 			GameData.Instance.ApplyMatch(GameModeType.STORY);
 			SceneLoader.Instance.GoToMatch();
 			Assert.True(EngineLoop.RunUntil(() => SceneLoader.Instance.IsCurrentSceneMatch() && SceneManager.GetActiveScene().name == SceneLoader.Instance.currentScene, 300), "the match scene did not load");
@@ -56,7 +62,10 @@ namespace Game.Tests
 			return matchManager;
 		}
 
-		/// <summary>The match scene: its managers, HUD, camera, environment with walls, goals and flag.</summary>
+		/// <summary>
+		/// The match scene: its managers, HUD, camera, environment with walls, goals and flag, and
+		/// the player team's formation and character prefabs.
+		/// </summary>
 		static MatchManager BuildMatchScene()
 		{
 			Build<Camera>("Main Camera").gameObject.tag = "MainCamera";
@@ -77,6 +86,18 @@ namespace Game.Tests
 			prefabManager.BallPrefab = BallPrefab().gameObject;
 			prefabManager.MatchControlsSetupPrefab = Build<UIMatchControlsSetup>("Controls Setup", true);
 			prefabManager.MatchControlsSetupPrefab.gameObject.AddComponent<MotionManager>();
+			prefabManager.PlayerFormationPrefab = Build<MatchFormation>("Formation", true);
+			foreach (MatchPositionType position in System.Enum.GetValues(typeof(MatchPositionType)))
+			{
+				MatchFormationPoint point = new GameObject(position + " Point").AddComponent<MatchFormationPoint>();
+				point.positionType = position;
+				point.transform.SetParent(prefabManager.PlayerFormationPrefab.transform, false);
+			}
+			GameObject characterPrefab = CharacterPrefab();
+			foreach (MatchCharacterType type in System.Enum.GetValues(typeof(MatchCharacterType)))
+			{
+				prefabManager.CharacterTeamPrefabs.Add(new MatchPrefabManager.MatchCharacterTeamPrefab(MatchTeamType.AIME_HIGH, type, characterPrefab));
+			}
 
 			MatchCoach coachPrefab = Build<MatchCoach>("Coach", true);
 			coachPrefab.autoStrategyEnabled = true;
@@ -107,6 +128,26 @@ namespace Game.Tests
 			matchManager.cameraCutscenePOV = new GameObject("Camera Cutscene POV").transform;
 			matchManager.musicAudioClip = new AudioClip();
 			return matchManager;
+		}
+
+		/// <summary>
+		/// A character prefab of the player's team: its body, animator, face, audio, two colliders,
+		/// skinned mesh and the attach points the character finds by name.
+		/// </summary>
+		static GameObject CharacterPrefab()
+		{
+			CharacterFaceController face = Build<CharacterFaceController>("Character", true);
+			GameObject prefab = face.gameObject;
+			prefab.AddComponent<Animator>();
+			prefab.AddComponent<Rigidbody>();
+			prefab.AddComponent<AudioPlayer>().audioClips = new List<AudioClipItem>();
+			prefab.AddComponent<SphereCollider>();
+			prefab.AddComponent<SphereCollider>();
+			foreach (string point in new[] { "feetContainer", "LeftFootPoint", "RightFootPoint", "LeftHandAttackPoint", "RightHandAttackPoint" })
+			{
+				new GameObject(point).transform.SetParent(prefab.transform, false);
+			}
+			return prefab;
 		}
 
 		/// <summary>The ball prefab: a tagged body with its two sphere colliders and its effects.</summary>

@@ -1,7 +1,7 @@
 namespace Midavel.Match
 {
     /// <summary>
-    /// One entry of a DebugMenu, shown under its label.
+    /// One entry of a DebugMenu, shown as a button with its Text that calls Press.
     /// </summary>
     public abstract class DebugItem
     {
@@ -11,5 +11,12 @@ namespace Midavel.Match
         {
             this.label = label;
         }
+
+        public virtual string Text
+        {
+            get { return label; }
+        }
+
+        public abstract void Press();
     }
 }

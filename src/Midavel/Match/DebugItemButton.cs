@@ -14,7 +14,7 @@ namespace Midavel.Match
             this.onPressed = onPressed;
         }
 
-        public void Press()
+        public override void Press()
         {
             if (onPressed != null) {
                 onPressed();

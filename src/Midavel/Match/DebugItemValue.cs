@@ -4,7 +4,8 @@ namespace Midavel.Match
 {
     /// <summary>
     /// Debug menu entry for a live value: reading calls the getter every time, so it always shows
-    /// the current value, and writing goes through the setter.
+    /// the current value, and writing goes through the setter. Pressing it sets the next value of
+    /// its enum type, after the last the first.
     /// </summary>
     public class DebugItemValue<T> : DebugItem
     {
@@ -21,6 +22,17 @@ namespace Midavel.Match
         {
             get { return getter(); }
             set { setter(value); }
+        }
+
+        public override string Text
+        {
+            get { return label + ": " + Value; }
+        }
+
+        public override void Press()
+        {
+            T[] values = (T[])Enum.GetValues(typeof(T));
+            Value = values[(Array.IndexOf(values, Value) + 1) % values.Length];
         }
     }
 }

@@ -22,6 +22,7 @@ namespace Midavel.Match
             currentTransform = transform;
 
             matchManager = MatchManager.Instance;
+            matchManager.pauseManager.RegisterObject(this);
             replayManager = ReplayManager.Instance;
             offsetPosition = matchManager.cameraOriginPOV.position;
             limitZ = matchManager.FieldBreadth - 24;
@@ -183,6 +184,12 @@ namespace Midavel.Match
             position.z = Mathf.Clamp(position.z, -limitZ, limitZ);
 
             return position;
+        }
+
+        public override void Shutdown()
+        {
+            if(MatchManager.IsAvailable)
+                matchManager.pauseManager.UnregisterObject(this);
         }
 
         public void Pause()

@@ -74,7 +74,7 @@ namespace Midavel.Match
                             // Sends the goal through the normal goal handler with the current
                             // ball, so the usual goal handling runs just as for a real goal.
                             matchManager.OnGoal(
-                                matchManager.GetGoal(MatchSideType.OPPOSITION),
+                                matchManager.GetGoal(MatchSideType.PLAYER),
                                 matchManager.currentBall
                             );
 
@@ -86,7 +86,7 @@ namespace Midavel.Match
                         "Add Player Goal",
                         () => {
                             matchManager.OnGoal(
-                                matchManager.GetGoal(MatchSideType.PLAYER),
+                                matchManager.GetGoal(MatchSideType.OPPOSITION),
                                 matchManager.currentBall
                             );
 

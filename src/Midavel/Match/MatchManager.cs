@@ -775,11 +775,6 @@ public class MatchManager : MonoBehaviour
                     // enhancement data.
                     character.characterSettings = !isStoryGame ? gameData.GetMatchCharacterSetting(matchTeamType, matchData.PlayerTeamGrade, defaultCharacterType, new PlayerTeamCharacterEnhancementData()) :
                         gameData.GetMatchCharacterSetting(matchTeamType, matchData.PlayerTeamGrade, defaultCharacterType, characterFieldRole.enhancements);
-                    if (isStoryGame)
-                    {
-                        PlayerTeamCharacterEnhancementData enhancementData = characterFieldRole.enhancements;
-                        character.characterSettings.ApplyEnhancements(enhancementData);
-                    }
 
                     character.isSkillChargingEnabled = matchData.playerTeamSettings.HasAnyAbilities && (!isStoryGame || playerMatchData.specialsEnabled);
                     AddCharacter(character);
@@ -911,14 +906,12 @@ public class MatchManager : MonoBehaviour
     }
 
     /// <summary>
-    /// This calls matchData.AddGoal with the full scores, so it adds to the existing totals. The
-    /// HUD, by contrast, shows the given numbers as absolute values. The two only agree when both
-    /// scores start at zero.
+    /// Sets both scores to the given numbers, in the match data and on the HUD.
     /// </summary>
     public void SetGoalScore(int playerScore, int opponentScore)
     {
-        matchData.AddGoal(MatchSideType.PLAYER, playerScore);
-        matchData.AddGoal(MatchSideType.OPPOSITION, opponentScore);
+        matchData.SetGoal(MatchSideType.PLAYER, playerScore);
+        matchData.SetGoal(MatchSideType.OPPOSITION, opponentScore);
 
         currentHud.SetScore(MatchSideType.PLAYER, playerScore);
         currentHud.SetScore(MatchSideType.OPPOSITION, opponentScore);
