@@ -32,14 +32,13 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Plays the cutscene as the match does (StartCutscene, then waits until it is done),
-		/// tapping the background as the player does once each line has typed out, and returns
-		/// the lines the speech bubbles showed, with the speaker's name.
+		/// Plays the started cutscene (as the match does: StartCutscene, then waits until it is
+		/// done), tapping the background as the player does once each line has typed out, and
+		/// returns the lines the speech bubbles showed, with the speaker's name.
 		/// </summary>
-		static List<string> PlayCutscene(CutsceneController controller, int cutsceneId, System.Func<bool> isDone)
+		static List<string> PlayCutscene(CutsceneController controller, System.Func<bool> isDone)
 		{
 			var lines = new List<string>();
-			controller.StartCutscene(cutsceneId, false);
 			UICutsceneSpeechBubble lastBubble = null;
 			string lastText = null;
 			for (int frame = 0; frame < 3000 && !isDone(); frame++)
@@ -90,7 +89,8 @@ namespace Game.Tests
 
 				int completedCount = 0;
 				controller.CutsceneComplete += () => completedCount++;
-				List<string> lines = PlayCutscene(controller, cutscene.sceneId, () => completedCount > 0);
+				controller.StartCutscene(cutscene.sceneId, false);
+				List<string> lines = PlayCutscene(controller, () => completedCount > 0);
 
 				Assert.Equal(cutscene.parts.SelectMany(x => x.dialogue).Select(Line), lines);
 				Assert.Equal(1, completedCount);
@@ -109,7 +109,7 @@ namespace Game.Tests
 		/// Start") plays every line of the first part, then moves to the next part
 		/// (TryIncrementCurrentDialogue, then TryIncrementCurrentPart) and ends after its last
 		/// line; with no one waiting on CutsceneComplete, as after a match, the controller records
-		/// it and unloads the Cutscene Scene.
+		/// it and unloads the Cutscene Scene. The first panel animates both its characters in.
 		/// </summary>
 		[Fact]
 		public void CutscenePlaysEachPartsLinesInOrderThenUnloadsItsScene()
@@ -126,7 +126,12 @@ namespace Game.Tests
 			CutsceneController controller = LoadCutsceneScene();
 			SceneLoader sceneLoader = SceneLoader.Instance;
 
-			List<string> lines = PlayCutscene(controller, cutscene.sceneId, () => !sceneLoader.IsCurrentSubscene("Cutscene Scene"));
+			controller.StartCutscene(cutscene.sceneId, false);
+			UICutsceneScreen screen = controller.screen;
+			Assert.True(EngineLoop.RunUntil(() => screen.HasDialoguePanel && screen.currentDialoguePanel.mainCharacterFormationPoint.hasAnimatedInCharacter, 300));
+			Assert.True(screen.currentDialoguePanel.secondaryCharacterFormationPoint.hasAnimatedInCharacter);
+
+			List<string> lines = PlayCutscene(controller, () => !sceneLoader.IsCurrentSubscene("Cutscene Scene"));
 
 			Assert.Equal(3, lines.Count);
 			Assert.Equal(cutscene.parts.SelectMany(x => x.dialogue).Select(Line), lines);

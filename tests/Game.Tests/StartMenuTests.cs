@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Midavel;
 using Midavel.ChemistryConflict;
@@ -273,8 +274,11 @@ namespace Game.Tests
 		{
 			PlayerData player = StartNewGame(3);
 			player.storyGame.GetCharacter(PlayerCharacterType.LAWFESS).gradeValue = 0.5f;
+			List<string> logs = PlayerRun.RecordLogs();
 
 			UIStoryOptionsMenu hub = OpenHub();
+
+			Assert.Contains("SendPageTracking: Story Menu", logs);
 
 			// Seven characters by level 3: five in the first column, two in the second.
 			Assert.Equal(5, hub.teamAlertContainerColumn1.childCount);
@@ -292,6 +296,14 @@ namespace Game.Tests
 			// The guide shows the hub's tutorial the first time, counted as shown and saved.
 			Assert.NotNull(hub.tutorialCharacterContainer.GetComponentInChildren<TutorialCharacterController>());
 			Assert.True(SavedPlayer().ContainsTutorial(13));
+
+			// Help opens the instructions, which send their page.
+			UIInstructionsScreen instructions = Build<UIInstructionsScreen>("Instructions", asPrefab: true);
+			instructions.gameObject.AddComponent<MotionManager>();
+			hub.InstructionsPrefab = instructions.gameObject;
+			hub.OnHelpPress();
+			EngineLoop.Step();
+			Assert.Contains("SendPageTracking: Instructions", logs);
 
 			hub.UI_OnNextMatchPress();
 

@@ -361,7 +361,7 @@ namespace Midavel.Cutscene {
                         DialogueCharacter rightCharacterObject = Instantiate(rightCharacterPrefab, rightCharacterFormationPoint.container, false);
                         rightCharacterFormationPoint.character = rightCharacterObject;
 
-                        IMotion rightCharacterAnimateIn = leftCharacterFormationPoint.GetAnimateInMotion(0.0f);
+                        IMotion rightCharacterAnimateIn = rightCharacterFormationPoint.GetAnimateInMotion(0.0f);
                         motionManager.Add(rightCharacterAnimateIn);
 
                         IMotion rightCharacterActivation = speakingState == CutsceneContentData.SpeakingState.SECONDARY ? rightCharacterObject.GetActivateMotion() : rightCharacterObject.GetDeactivateMotion();

@@ -13,6 +13,7 @@ namespace Midavel.StartMenu
 		void Start()
 		{
 			AnimateIn();
+			OnReady();
 		}
 
 		private void OnReady() {

@@ -199,6 +199,8 @@ namespace Midavel.StartMenu
           });
         };
       }
+
+      OnReady();
     }
 
     private void Update()

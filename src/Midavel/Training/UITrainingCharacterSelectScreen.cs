@@ -414,6 +414,7 @@ namespace Midavel.Training
                     () => Destroy(this.gameObject)
                     );
 
+                this.motionManager.Clear();
                 this.motionManager.Add(
                     this.GetFadeOutMotion(callback),
                     removeOverlaps: true
