@@ -70,14 +70,13 @@ public class AlignmentSteeringBehaviour : SteeringBehaviour
             {
                 averageVelocity /= targetCount;
 
-                // The angle is measured from world forward, not from this agent's direction.
-                float angle = Vector3.Angle(Vector3.forward, averageVelocity);
+                // The angle is measured from this agent's own direction of travel.
+                float angle = Vector3.Angle(currentEntity.velocity, averageVelocity);
 
                 if (angle >= orientationLimit)
                 {
-                    // The average velocity is added unscaled, so maxAcceleration does not bound
-                    // this force.
-                    appliedForce = averageVelocity;
+                    // The difference to the average velocity is added, bounded by maxAcceleration.
+                    appliedForce = Vector3.ClampMagnitude(averageVelocity - currentEntity.velocity, maxAcceleration);
 
                     forceMagnitude = appliedForce.magnitude;
                     force += appliedForce;
