@@ -88,9 +88,16 @@ public class ApplicationUtil
         }
         else
         {
-            // Unlike the check above, a read failure here throws out of the coroutine and neither
-            // callback runs.
-            jsonStr = File.ReadAllText(filePath);
+            // As in the check above, a read failure here is reported through the error callback.
+            try
+            {
+                jsonStr = File.ReadAllText(filePath);
+            }
+            catch (Exception e)
+            {
+                onLoadError(e.Message);
+                yield break;
+            }
         }
 
         if (!string.IsNullOrEmpty(jsonStr))
