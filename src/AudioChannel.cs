@@ -90,12 +90,13 @@ public class AudioChannel : MonoBehaviour
             position += Time.deltaTime;
         }
 
-        // Runs every frame once position passes duration, so onComplete fires repeatedly for a
+        // Runs every frame once position passes duration; onComplete fires only once for a
         // non-looping channel that stays alive.
         if (position >= duration)
         {
+            bool wasComplete = isComplete;
             isComplete = true;
-            if (onComplete != null) onComplete();
+            if ((!wasComplete || audioSource.loop) && onComplete != null) onComplete();
 
             if (audioSource.loop)
             {
