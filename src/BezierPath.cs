@@ -24,16 +24,16 @@ public class BezierPath : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Approximates the length by summing straight segments between precision sample points. More
+	/// Approximates the length by summing precision straight segments between sample points. More
 	/// points track curves more closely.
 	/// </summary>
 	public float GetPathLength(int precision = 10)
 	{
-		Vector3[] points = new Vector3[precision];
-		// For example, precision 10 gives a step of 0.1, so t runs 0, 0.1, … 0.9.
+		Vector3[] points = new Vector3[precision + 1];
+		// For example, precision 10 gives a step of 0.1, so t runs 0, 0.1, … 1.
 		float pieces = 1f/precision;
 		
-		for (int i = 0; i < precision; ++i)
+		for (int i = 0; i <= precision; ++i)
 		{
 			float t = i * pieces;
 			Vector3 pos = GetPositionAtPoint(t);
