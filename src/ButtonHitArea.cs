@@ -14,7 +14,7 @@ public class ButtonHitArea : MonoBehaviour
     boxCollider2D = GetComponent<BoxCollider2D>();
 
     var cam = Camera.main;
-    var buttonPos = cam.ViewportToWorldPoint(buttonTransform.position);
+    var buttonPos = cam.ScreenToWorldPoint(buttonTransform.position);
     buttonPos.z = 0;
     transform.position = buttonPos;
     boxCollider2D.size = buttonTransform.sizeDelta;
