@@ -118,9 +118,9 @@ public class CollisionAvoidSteeringBehaviour : SteeringBehaviour
                             continue;
                         }
 
-                        // The time of closest approach is scaled by the fixed time step; only
+                        // The time of closest approach is in the units of velocity; only
                         // positive times earlier than the best found so far are kept.
-                        float t = -Vector3.Dot(relativePos, relativeVelocity) / denominator * Time.fixedDeltaTime;
+                        float t = -Vector3.Dot(relativePos, relativeVelocity) / denominator;
 
                         if (t <= 0f || t >= minTime)
                         {
