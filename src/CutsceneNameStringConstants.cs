@@ -3,7 +3,7 @@ public static class CutsceneNameStringConstants
     public const string INTRO = "Intro";
     public const string MATCH_1_START = "Match 1 Start";
     public const string MATCH_1_WIN = "Match 1 Win";
-    public const string MATCH_1_FAIL = "Match 1 Win";
+    public const string MATCH_1_FAIL = "Match 1 Fail";
     /// <summary>
     /// From match 2 on, the members say GAME_ while the values still say "Match". There are no
     /// entries between 5 and 11.
