@@ -61,8 +61,8 @@ public static class FloatExtensions {
 	/// Shifts the grid by zeroOffset % nearest: 12 to nearest 5 with offset 7 gives 10 + 2 = 12.
 	/// </summary>
 	public static float RoundToNearest(this float source, float nearest, float zeroOffset) {
-		var value = source.RoundToNearest (nearest);
 		var frac = zeroOffset % nearest;
+		var value = (source - frac).RoundToNearest (nearest);
 		return value + frac;
 	}
 }
