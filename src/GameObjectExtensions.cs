@@ -114,7 +114,7 @@ public static class GameObjectExtensions {
 	public static void RemoveAllComponents<T> (this GameObject gameObject, MonoBehaviour exceptComponent, bool doImmediately = false) {
 		var comps = gameObject.GetComponents<T> ();
 		foreach (var comp in comps) {
-			var mono = comp as MonoBehaviour;
+			var mono = comp as UnityEngine.Object;
 			if (mono != exceptComponent) {
 				if (doImmediately)
 					UnityEngine.Object.DestroyImmediate (mono);
@@ -131,9 +131,9 @@ public static class GameObjectExtensions {
 		var comp = gameObject.GetComponent<T> ();
 		if (comp != null) {
 			if (doImmediately)
-				UnityEngine.Object.DestroyImmediate (comp as MonoBehaviour);
+				UnityEngine.Object.DestroyImmediate (comp as UnityEngine.Object);
 			else
-				UnityEngine.Object.Destroy (comp as MonoBehaviour);
+				UnityEngine.Object.Destroy (comp as UnityEngine.Object);
 		} else {
 			Debug.Log ("Can not remove component from : " + gameObject.name);
 		}
@@ -144,7 +144,7 @@ public static class GameObjectExtensions {
 	/// Plain Destroy is deferred, so childCount and indices stay stable during the loop.
 	/// </summary>
 	public static void DestroyAllChildren(this GameObject gameObject, bool doImmediately = false) {
-		for (int i = 0; i < gameObject.transform.childCount; i++) {
+		for (int i = gameObject.transform.childCount - 1; i >= 0; i--) {
 			if (doImmediately)
 				UnityEngine.Object.DestroyImmediate (gameObject.transform.GetChild (i).gameObject);
 			else 
