@@ -10,7 +10,7 @@ public static class IEnumerableExtensions {
 			throw new ArgumentNullException("source");
 		}
 		// Enumerates source twice.
-		return source.Distinct().Count() != source.Count();
+		return source.Distinct().Count() == source.Count();
 	}
 
 	public static bool None<T>(this IEnumerable<T> source)
