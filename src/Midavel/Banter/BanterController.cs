@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using Midavel.Match;
@@ -91,9 +92,17 @@ namespace Midavel.Banter
             banterScreen.playerTeamContainer.SetActive(false);
             banterScreen.opponentTeamContainer.SetActive(false);
 
-            // If no request was queued, no progress callback ever fires and OnResourcesLoaded is
-            // never reached, so the screen stays hidden.
-            StartCoroutine(resourceManager.LoadTeamVsRequests(OnLoadResourceProgress));
+            // If no request was queued, or a request is skipped, OnResourcesLoaded is reached once
+            // loading finishes.
+            StartCoroutine(LoadResources(resourceManager));
+        }
+
+        private IEnumerator LoadResources(BanterResourceManager resourceManager)
+        {
+            yield return StartCoroutine(resourceManager.LoadTeamVsRequests(OnLoadResourceProgress));
+
+            if (isLoadingResources)
+                OnResourcesLoaded();
         }
 
 
