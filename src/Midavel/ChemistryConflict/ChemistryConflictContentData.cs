@@ -103,7 +103,7 @@ public class ChemistryConflictContentData
                 return startNodeId;
             }
 
-            return conflictData.GetDefaultEntryNode().id;
+            return conflictData.GetDefaultEntryNode()?.id ?? -1;
         }
     }
 

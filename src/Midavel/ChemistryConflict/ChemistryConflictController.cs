@@ -503,9 +503,9 @@ namespace Midavel.ChemistryConflict {
 			this.conflictScreen.dialoguePanel.rightSpeechBubblePanel.IsVisible = true;
 
 			ChemistryConflictNodeData nodeData = this.contentData.StartNode;
-			this.contentData.currentNodeId = nodeData.id;
 
 			if (nodeData != null) {
+				this.contentData.currentNodeId = nodeData.id;
 				this.RunChemistryConflictNode(nodeData);
 			}
 			else {
@@ -986,6 +986,7 @@ namespace Midavel.ChemistryConflict {
 					// and is never used in story mode.
 					float duration = (optionGroupPanel.optionPanels.Count * 2 + 1.0f);
 					optionGroupPanel.optionTimer.SetTimer(duration);
+					optionGroupPanel.optionTimer.TimerElapsed -= this.OnTimerElapsed;
 					optionGroupPanel.optionTimer.TimerElapsed += this.OnTimerElapsed;
 				});
 			}
@@ -999,7 +1000,12 @@ namespace Midavel.ChemistryConflict {
 			// through the same selection path as a press, with autoSelected set, so it gets the
 			// longer scale-out and the blast-out of the others.
 			ChemistryConflictNodeAnswerData answerData = RandomUtil.GetValue(nodeData.answers, -1);
-			this.OnChemistryConflictOptionSelected(answerData, autoSelected: true);
+			if (answerData.HasConnection) {
+				this.OnChemistryConflictOptionSelected(answerData, autoSelected: true);
+			}
+			else {
+				this.OnChemistryConflictComplete();
+			}
 		}
 
 		private void OnChemistryConflictOptionSelected(ChemistryConflictNodeAnswerData answerData, bool autoSelected = false) {
