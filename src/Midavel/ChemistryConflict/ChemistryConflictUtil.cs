@@ -602,10 +602,11 @@ namespace Midavel.ChemistryConflict
                     break;
             }
 
-            // The retry loop only ends once it finds an unused poster. If posterSlots is larger
-            // than the number of distinct posters in the list, or the list is empty, it never
-            // terminates. For example, LOCKER_ROOM has 2 posters, so 3 slots would never finish.
-            for (int i = 0; i < posterSlots; i++)
+            // The retry loop only ends once it finds an unused poster, so only as many slots as
+            // there are distinct posters in the list are filled. For example, LOCKER_ROOM has 2
+            // posters, so with 3 slots the last one keeps its default value.
+            var fillCount = Math.Min(posterSlots, posterTypeList.Where(x => x != BackgroundPosterType.NONE).Distinct().Count());
+            for (int i = 0; i < fillCount; i++)
             {
                 var posterType = BackgroundPosterType.NONE;
                 do

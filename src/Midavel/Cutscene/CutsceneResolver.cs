@@ -122,8 +122,8 @@ namespace Midavel.Cutscene
 		}
 
 		/// <summary>
-		/// Fills every slot with a distinct poster type; zero or negative slot counts return an
-		/// array without any chosen types.
+		/// Fills each slot with a distinct poster type while one is left; zero or negative slot
+		/// counts return an array without any chosen types.
 		/// </summary>
 		static public BackgroundPosterType[] GetBackgroundPosterTypes(int posterSlots)
 		{
@@ -158,9 +158,9 @@ namespace Midavel.Cutscene
 				posterTypes.AddRange(Enumerable.Repeat(BackgroundPosterType.WIN_OR_BEATEN, 5));
 			}
 
-			// Rejection sampling: repeats until an unused type is drawn, so it only terminates if
-			// posterSlots does not exceed the number of distinct types in posterTypes.
-			for (; index < posterSlots; index++)
+			// Rejection sampling: repeats until an unused type is drawn, so slots beyond the number
+			// of distinct types in posterTypes keep the default value.
+			for (; index < posterSlots && posterTypes.Any(x => !types.Contains(x)); index++)
 			{
 				BackgroundPosterType type = BackgroundPosterType.NONE;
 				do
