@@ -131,6 +131,11 @@ public class ConflictData
     {
         ChemistryConflictNodeData node = GetDefaultEntryNode();
         
+        if(node == null)
+        {
+            return -1;
+        }
+        
         if(node.HasMessages)
         {
             for(int index = 0; index < node.messages.Count; index++)
