@@ -141,6 +141,7 @@ namespace Midavel.ChemistryConflict
 					if ( currentFlashMotion != null && !currentFlashMotion.IsComplete )
 					{
 						motionManager.Remove ( currentFlashMotion );
+						FlashAmount = 0;
 					}
 				}
 			}
