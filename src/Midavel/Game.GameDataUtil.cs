@@ -226,9 +226,9 @@ namespace Midavel {
 		}
 
 		/// <summary>
-		/// Each result adds 5 plus 50 per correct answer, minus the larger of 350 and 50 per wrong
-		/// answer. For example, 9 of 10 correct gives 5 + 450 - 350 = 105, and 4 of 5 correct gives
-		/// -145. No results gives 0.
+		/// Each result adds 5 plus 50 per correct answer, minus the smaller of 350 and 50 per wrong
+		/// answer. For example, 9 of 10 correct gives 5 + 450 - 50 = 405, and 4 of 5 correct gives
+		/// 155. No results gives 0.
 		/// </summary>
 		public static float GetScoreForTrainingResults(PlayerCharacterTrainingResultData[] trainingResults) {
 			int totalTrainingQuestions = trainingResults.Length;
@@ -248,7 +248,7 @@ namespace Midavel {
 				int incorrect = trainingResult.questionsTotal - trainingResult.correctCount;
 
 				score += correct * goodScore;
-				minScore += Mathf.Max(maxScore, incorrect * goodScore);
+				minScore += Mathf.Min(maxScore, incorrect * goodScore);
 				maxScoreTotal += badScore;
 			}
 
