@@ -78,7 +78,7 @@ namespace Midavel.GameIntro
 
         private void Update()
         {
-            if (allowSkipping && Input.GetMouseButtonDown(0))
+            if (allowSkipping && hasPlayStarted && Input.GetMouseButtonDown(0))
             {
                 // Skipping goes through the same path as normal completion. The isVideoCompleted
                 // guard makes further clicks do nothing.
