@@ -340,16 +340,17 @@ namespace Midavel.Match
             // Attackers with the Ball won't protect us so should be removed
             //
             var ballCharacter = matchManager.BallCharacter as FieldCharacter;
-            // This removes the carrier from the shared allyAttackers list for good, not only for
-            // this tick.
+            // A copy of allyAttackers serves this tick only: the carrier is left out of it, and
+            // GetClosestAllyPositionFromPoints removes allies from the list it is given.
+            List<FieldCharacter> spreadAttackers = new List<FieldCharacter>(allyAttackers);
             if (ballCharacter && allyAttackers.Contains(ballCharacter))
             {
-                allyAttackers.Remove(ballCharacter);
+                spreadAttackers.Remove(ballCharacter);
             }
 
             // The slot is chosen while accounting for teammates' positions, so attackers spread
             // across the slots.
-            Vector3 targetPosition = MatchCharacterUtil.GetClosestAllyPositionFromPoints(character, outAttackTargetPositions, allyAttackers, attackPos, decisionSettings.attackerSettings.positionSpacingX);
+            Vector3 targetPosition = MatchCharacterUtil.GetClosestAllyPositionFromPoints(character, outAttackTargetPositions, spreadAttackers, attackPos, decisionSettings.attackerSettings.positionSpacingX);
 
             //
             // Take into account offset line settings
@@ -650,7 +651,7 @@ namespace Midavel.Match
                 RaycastHit[] castHitArray = PhysicsUtil.raycastHitBuffer;
                 // Each lane's box sweeps forward a little past its own size. Hits land in a shared
                 // buffer and only the first hits entries are valid.
-                int hits = Physics.BoxCastNonAlloc(tempMovementPosition, channelHalfExtends, Vector3.forward, castHitArray, Quaternion.identity, maxExtendAxis, (int)GameLayerMask.character, QueryTriggerInteraction.Ignore);
+                int hits = Physics.BoxCastNonAlloc(tempMovementPosition, new Vector3(channelHalfExtends.x, channelHalfExtends.y, Mathf.Abs(channelHalfExtends.z)), Vector3.forward * sideDirectionZ, castHitArray, Quaternion.identity, maxExtendAxis, (int)GameLayerMask.character, QueryTriggerInteraction.Ignore);
                 Vector3 targetMovementTargetPos = tempMovementPosition + (Vector3.forward * maxZ);
 
                 MovementTargetOption movementTargetOption = new MovementTargetOption();
