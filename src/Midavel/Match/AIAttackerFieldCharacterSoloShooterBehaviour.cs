@@ -71,7 +71,7 @@ namespace Midavel.Match
                 //
                 // This character has the ball
                 //
-                if (character.hasBall)
+                else if (character.hasBall)
                 {
                     HandleBehaviourWithBall(behaviourData);
                 }
