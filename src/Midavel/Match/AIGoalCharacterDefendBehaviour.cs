@@ -27,6 +27,8 @@ namespace Midavel.Match
 
         private List<Vector3> hitPoints = new List<Vector3>();
 
+        private bool isRunning;
+
         public override void Startup()
         {
             base.Startup();
@@ -44,6 +46,7 @@ namespace Midavel.Match
             goalAreaCenter = goalTransform.TransformPoint(new Vector3(0, 0, configData.goalArea.z + matchSettingsData.goalSize));
 
             AIUpdateManager.Add(this);
+            isRunning = true;
         }
 
         /// <summary>
@@ -53,6 +56,7 @@ namespace Midavel.Match
         public override void Shutdown()
         {
             AIUpdateManager.Remove(this);
+            isRunning = false;
         }
 
         private void OnTriggerEnter(Collider collider)
@@ -101,7 +105,7 @@ namespace Midavel.Match
         /// </summary>
         private void LateUpdate()
         {
-            if(matchManager.HasCurrentBall)
+            if(isRunning && matchManager.HasCurrentBall)
             {
                 this.HandleSaveBall();
             }
