@@ -204,7 +204,8 @@ namespace Midavel.Match {
                 var distance = Vector3.Distance(passTargetPosition, selfPosition);
                 // The ally's expected travel is used to lead the pass: frames per second times the
                 // distance ratio. For example, at 50 Hz physics, 10 m away and passMaxDistance 20,
-                // that is 25, so the aim is 25 seconds of the ally's forward speed ahead.
+                // that is 25 steps. FinalMoveSpeed is a distance per physics step, so the aim is
+                // 25 steps (half a second) of the ally's forward travel ahead.
                 var distanceCurveRatio = distance / ccdata.passMaxDistance;
                 var passDecisionTime = (1f / Time.fixedDeltaTime) * distanceCurveRatio;
                 this.passTargetPosition = passCharacterTransform.position + (passCharacterCurrentVelocity * passDecisionTime);
