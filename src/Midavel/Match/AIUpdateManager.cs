@@ -170,6 +170,12 @@ namespace Midavel.Match
 
 							if (u.IsInvalid() == false)
 							{
+								if (u == first)
+								{
+									UpdateQueue.Insert(0, u);
+									break;
+								}
+
 								u.OnUpdate();
 
 								if (first == null)
