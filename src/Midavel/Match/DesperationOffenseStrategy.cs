@@ -81,7 +81,7 @@ namespace Midavel.Match
                             // units of the ball carrier, so the pursuit can reach the target.
                             behaviourData.useWallAvoid = false;
                             behaviour.pursueSteeringBehaviour.targetPosition = behaviour.targetPosition;
-                            behaviour.pursueSteeringBehaviour.targetVelocity = behaviour.character.currentVelocity;
+                            behaviour.pursueSteeringBehaviour.targetVelocity = other.currentVelocity;
                             behaviour.weightedSteeringBehaviour.Add (behaviour.pursueSteeringBehaviour);
                         }
                     }
