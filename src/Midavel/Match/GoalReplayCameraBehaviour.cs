@@ -176,8 +176,8 @@ namespace Midavel.Match
             Vector3 position = targetPosition - (targetForward * distance);
             // The clamp bounds use half the field size, with x given 2 units of margin. The camera
             // is kept at least 2 units high.
-            float limitX = matchManager.FieldBreadth * 0.5f - 2;
-            float limitZ = matchManager.FieldDepth * 0.5f;
+            float limitX = matchManager.FieldDepth * 0.5f - 2;
+            float limitZ = matchManager.FieldBreadth * 0.5f;
 
             position.x = Mathf.Clamp(position.x, -limitX, limitX);
             position.y = Mathf.Max(targetPosition.y, 2);
