@@ -50,6 +50,9 @@ namespace Midavel.Match
                     {
                         ParticleSystem particleSystem = this.particleSystems[i];
 
+                        if (particleSystem == null)
+                            continue;
+
                         if (particleSystem.particleCount > 0)
                         {
                             flag = true;
