@@ -293,7 +293,7 @@ namespace Midavel.Match
 			{
 				var replayObject = this.GetComponent<ReplayObject>();
 
-				for (var i = 0; i < replayObject.targetRenderers.Count; i++)
+				for (var i = 0; replayObject != null && i < replayObject.targetRenderers.Count; i++)
 				{
 					var replayRendererData = replayObject.targetRenderers[i];
 					
