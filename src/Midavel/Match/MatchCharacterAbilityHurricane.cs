@@ -274,9 +274,11 @@ namespace Midavel.Match
 			isSpinning = true;
 			character.SkillStart(MatchCharacterSkillType.HURRICANE_SPIN);
 			character.RotationLockStarted();
-			// Expects hurricaneEffect to be set; it is only assigned when the effect prefab
-			// exists.
-			hurricaneEffect.ResumeEmitting();
+			// hurricaneEffect is only assigned when the effect prefab exists.
+			if (hurricaneEffect != null)
+			{
+				hurricaneEffect.ResumeEmitting();
+			}
 			if (whirlwindAudioChannel != null)
 			{
 				whirlwindAudioChannel.Play();
@@ -294,7 +296,10 @@ namespace Midavel.Match
 			character.RotationLockReleased();
 			// Stopping the spin also ends any running special, so a kick or pass cancels it.
 			EndSpecial();
-			hurricaneEffect.StopEmitting();
+			if (hurricaneEffect != null)
+			{
+				hurricaneEffect.StopEmitting();
+			}
 			if (whirlwindAudioChannel != null)
 			{
 				whirlwindAudioChannel.Stop();
