@@ -258,6 +258,7 @@ namespace Midavel.Match {
 			// Detaching mid-charge ends the charge first, because the special trigger and locks
 			// depend on it.
 			if (isSpecialActive) {
+				motionManager.Clear();
 				OnSkillComplete();
 			}
 
