@@ -167,7 +167,7 @@ namespace Midavel.Match
 				character.currentPosition = newCharacterPosition;
 				character.currentRotation = newCharacterRotation;
 
-				character.currentVelocity = currentCharacterPosition - newCharacterPosition;
+				character.currentVelocity = newCharacterPosition - currentCharacterPosition;
 				character.currentDirection = character.currentVelocity.normalized;
 				characterTransform.SetPositionAndRotation(
 					newCharacterPosition,
