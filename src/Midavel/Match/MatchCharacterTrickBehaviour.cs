@@ -27,9 +27,7 @@ namespace Midavel.Match {
       // As with tackles, cooldowns apply only to characters the user is not controlling.
       if (!matchManager.IsCurrentCharacter(character)) {
         character.isTrickEnabled = false;
-        character.trickCooldownTime = matchManager.matchData.decisionSettings.tackleCooldownTime;
-        character.isTrickEnabled = false;
-        character.tackleCooldownTime = matchManager.matchData.decisionSettings.trickCooldownTime;
+        character.trickCooldownTime = matchManager.matchData.decisionSettings.trickCooldownTime;
         character.teamGameData.RefreshTrickCooldown();
       }
 
