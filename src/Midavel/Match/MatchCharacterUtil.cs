@@ -746,7 +746,7 @@ namespace Midavel.Match
                 }
                 
                 // make sure that the character is within our sight
-                float angle = Vector3.Angle(sourceCharacter.currentDirection, x.currentDirection);
+                float angle = Vector3.Angle(sourceCharacter.currentDirection, x.currentPosition - sourceCharacter.currentPosition);
 
                 if (angle > withinAngle)
                 {
@@ -869,7 +869,7 @@ namespace Midavel.Match
 
             source += passDirection * 2f;
 
-            Quaternion passRot = Quaternion.FromToRotation(source, target);
+            Quaternion passRot = Quaternion.LookRotation(passDirection);
             float distance = Vector3.Distance(source, target);
             
             GetCharactersInDirection(fromCharacter, source, passDirection, areaCheck, distance,
@@ -1039,9 +1039,9 @@ namespace Midavel.Match
             Vector3 area = new Vector3(sizeWidth * 0.5f, sizeHeight * 0.5f, maxDistance * 0.5f);
             
             RaycastHit[] hits = PhysicsUtil.raycastHitBuffer;
-            // The sweep direction is world forward, while the box is turned by the character's
+            // The sweep follows the given direction, while the box is turned by the character's
             // rotation.
-            int hitsCount = Physics.BoxCastNonAlloc(castCenter, area, Vector3.forward, hits,
+            int hitsCount = Physics.BoxCastNonAlloc(castCenter, area, direction, hits,
                 matchCharacter.currentRotation, maxDistance, (int)GameLayerMask.character, QueryTriggerInteraction.Ignore);
 
             for (int i = 0; i < hitsCount; i++)
@@ -1342,7 +1342,7 @@ namespace Midavel.Match
 
             float distance = Vector3.Distance(source, target);
             Vector3 direction = (target - source).normalized;
-            Quaternion rotation = Quaternion.FromToRotation(source, target);
+            Quaternion rotation = Quaternion.LookRotation(direction);
             
             GetCharactersInDirection(sourceCharacter, source, direction, areaCheck, distance,
                 rotation, sideType, out hitCharacters);
