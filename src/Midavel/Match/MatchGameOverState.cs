@@ -268,7 +268,7 @@ namespace Midavel.Match
 			void OnMatchEndState()
 			{
 				SceneLoader sceneLoader = SceneLoader.Instance;
-				if(!player.storyGame.isCompleted)
+				if(!matchData.isStoryMatch || !player.storyGame.isCompleted)
 				{
 					cutsceneId = CutsceneResolver.GetCutsceneId(true);
 
