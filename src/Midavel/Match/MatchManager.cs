@@ -233,9 +233,9 @@ public class MatchManager : MonoBehaviour
         currentHud.DebugMenuButtonVisibility = (contentTestMode & MatchContentTestMode.HIDE_DEBUG_MENU) == 0;
 
 		playerTeamData = teamSideData[MatchSideType.PLAYER];
-        // Player abilities need both team settings that define abilities and specials enabled on
-        // the match. The opponent needs only the team settings.
-        playerTeamData.abilitiesEnabled = matchData.playerTeamSettings.HasAnyAbilities && playerMatchData.specialsEnabled;
+        // Player abilities need team settings that define abilities and, in a story match,
+        // specials enabled on the match. The opponent needs only the team settings.
+        playerTeamData.abilitiesEnabled = matchData.playerTeamSettings.HasAnyAbilities && (!playerMatchData.isStoryMatch || playerMatchData.specialsEnabled);
         
 		opponentTeamData = teamSideData[MatchSideType.OPPOSITION];
         opponentTeamData.abilitiesEnabled = matchData.opponentTeamSettings.HasAnyAbilities;
@@ -919,8 +919,8 @@ public class MatchManager : MonoBehaviour
 
     /// <summary>
     /// The target is clamped to the field bounds and placed slightly above the ground. Here x is
-    /// bounded by half the breadth and z by half the depth, which is the reverse of how
-    /// fieldCorners assigns the axes.
+    /// bounded by half the depth and z by half the breadth, matching how fieldCorners assigns
+    /// the axes.
     /// </summary>
     public void AddBallTarget(float travelTime, Vector3 position)
     {		
@@ -933,8 +933,8 @@ public class MatchManager : MonoBehaviour
 
         float fieldWidth = FieldBreadth;
         float fieldHeight = FieldDepth;
-        Vector3 halfFieldSize = new Vector3(fieldWidth * 0.5f, 0f, fieldHeight * 0.5f);
-        Vector3 negativeHalfFieldSize = new Vector3(-fieldWidth * 0.5f, 0f, -fieldHeight * 0.5f);
+        Vector3 halfFieldSize = new Vector3(fieldHeight * 0.5f, 0f, fieldWidth * 0.5f);
+        Vector3 negativeHalfFieldSize = new Vector3(-fieldHeight * 0.5f, 0f, -fieldWidth * 0.5f);
         position = Vector3.Min(position, halfFieldSize);
         position = Vector3.Max(position, negativeHalfFieldSize);
         position.y = 0.07f;
