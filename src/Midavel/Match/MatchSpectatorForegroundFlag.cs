@@ -123,18 +123,20 @@ namespace Midavel.Match
 		}
 
 		/// <summary>
-		/// Assumes a state is set; with initialState NONE, currentState is null here.
+		/// With initialState NONE, currentState is null here and only the flag and animator resume.
 		/// </summary>
 		public void Resume()
         {
-			currentState.enabled = true;
+			if (currentState != null)
+				currentState.enabled = true;
 			flag.enabled = true;
 			currentAnimator.enabled = true;
 		}
 
 		public void Pause()
         {
-			currentState.enabled = false;
+			if (currentState != null)
+				currentState.enabled = false;
 			flag.enabled = false;
 			currentAnimator.enabled = false;
 		}
