@@ -76,8 +76,8 @@ namespace Midavel.Match
 				{
 					int randomIndex;
 
-					// Never ends if every available index is in the buffer, such as with fewer
-					// prefabs than repetitionBuffer - 1, or with no prefabs at all.
+					// The buffer is kept smaller than the prefab count, so some index is always
+					// free to pick.
 					do
 					{
 						randomIndex = RandomUtil.GetRange(0, flagPrefabs.Count);
@@ -86,7 +86,7 @@ namespace Midavel.Match
 					circularBuffer.Enqueue(randomIndex);
 					// Keeps at most repetitionBuffer - 1 indices; with 3 the last two choices are
 					// excluded.
-					if(circularBuffer.Count >= repetitionBuffer)
+					if(circularBuffer.Count >= repetitionBuffer || circularBuffer.Count >= flagPrefabs.Count)
                     {
 						circularBuffer.Dequeue();
                     }
