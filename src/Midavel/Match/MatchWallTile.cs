@@ -18,6 +18,7 @@ namespace Midavel.Match
 
         private float targetOutlineAlpha;
         private float outlineAlpha;
+        private float shownOutlineAlpha;
         private float fillAlpha;
 
         private float alphaThreshold = 0.05f;
@@ -109,15 +110,16 @@ namespace Midavel.Match
             }
             set
             {
-                // Changes under 0.02 are stored but not pushed to the material, which avoids
-                // writing the material every frame. A slow fade can therefore lag on screen by up
-                // to 0.02.
-                if (Math.Abs(outlineAlpha - value) < alphaDeltaThreshold)
+                // Changes under 0.02 from the last pushed value are stored but not pushed to the
+                // material, which avoids writing the material every frame. A slow fade can
+                // therefore lag on screen by up to 0.02.
+                if (Math.Abs(shownOutlineAlpha - value) < alphaDeltaThreshold)
                 {
                     outlineAlpha = value;
                     return;
                 }
                 outlineAlpha = value;
+                shownOutlineAlpha = value;
                 // Reading .material gives this renderer its own material instance, so tile alphas
                 // stay independent.
                 Material material = outlineSpriteRenderer.material;
