@@ -12,8 +12,8 @@ namespace Midavel.Match.Replay
 	public class ReplayObject : MonoBehaviour
 	{
 		/// <summary>
-		/// Defaults to this object when left empty. Playback writes through this component's own
-		/// transform, so the target is normally this object.
+		/// Defaults to this object when left empty. Recording and playback go through its
+		/// transform.
 		/// </summary>
 		public GameObject targetObject;
 		public bool useLocal;

@@ -177,8 +177,8 @@ namespace Midavel.Match.Replay
 				// Activation comes first so the transform and renderers are set on the live
 				// object.
 				targetObject.SetActive(snapshotObject.isActive);
-				// Writes through replayObject.transform, while Initialize read targetTransform.
-				Transform targetTransform = snapshotObject.replayObject.transform;
+				// Writes through targetTransform, the same transform Initialize read.
+				Transform targetTransform = snapshotObject.replayObject.targetTransform;
 				if (snapshotObject.replayObject.useLocal) {
 					targetTransform.localPosition = snapshotObject.position;
 					targetTransform.localRotation = snapshotObject.rotation;
