@@ -71,7 +71,8 @@ namespace Midavel.Match
 
             if (formationPoint != null)
             {
-                formationPoints.Remove(formationPoint);
+                formationPoint.currentBody = null;
+                formationPoint.isAllocated = false;
                 return true;
             }
 
@@ -130,7 +131,7 @@ namespace Midavel.Match
             Vector3 worldDirection = forwardTransform.TransformVector(localDirection);
             Vector3 targetPoint = targetTransform.position + worldDirection;
 
-            if(clampWithinBounds && MatchUtil.GetIsPositionInBounds(targetPoint, edgeOffset))
+            if(clampWithinBounds && !MatchUtil.GetIsPositionInBounds(targetPoint, edgeOffset))
             {
                 targetPoint = MatchUtil.GetClosestPositionInBounds(targetPoint, edgeOffset);
             }
@@ -143,7 +144,7 @@ namespace Midavel.Match
             Vector3 worldPoint = forwardTransform.TransformVector(localPoint);
             Vector3 targetPoint = targetTransform.position + worldPoint;
 
-            if(clampWithinBounds && MatchUtil.GetIsPositionInBounds(targetPoint, edgeOffset))
+            if(clampWithinBounds && !MatchUtil.GetIsPositionInBounds(targetPoint, edgeOffset))
             {
                 targetPoint = MatchUtil.GetClosestPositionInBounds(targetPoint, edgeOffset);
             }
