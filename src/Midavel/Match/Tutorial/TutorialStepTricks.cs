@@ -120,6 +120,7 @@ namespace Midavel.Match.Tutorial
 				if(matchManager.BallCharacter == targetOpponentCharacter)
 				{
 					targetOpponentCharacter.SetBehaviourInactive();
+					isChasing = false;
 				}
 			}
 			else
