@@ -49,6 +49,7 @@ namespace Midavel.Match
         private void Update()
         {
             if (isMoving) {
+                velocityPosition = Vector2.zero;
                 return;
             }
 
@@ -68,8 +69,9 @@ namespace Midavel.Match
                     velocityPosition.y += deltaPosition.y * spring;
                     velocityPosition.y *= friction;
 
-                    // currentPosition is only advanced here and is never reset to the knob's
-                    // position, so a return starts from wherever the previous return stopped.
+                    // currentPosition is read from the knob's position each frame, so a return
+                    // starts from wherever the knob actually is.
+                    currentPosition = controlTransform.localPosition;
                     currentPosition += velocityPosition;
                     controlTransform.localPosition = currentPosition;
                 }
