@@ -4,8 +4,8 @@ using UnityEngine.UI;
 namespace Midavel.Match
 {
     /// <summary>
-    /// Same easing as UIHudSkillChargeBar, but y and z scale stay zero, so the bar keeps a zero
-    /// scale on those axes.
+    /// Same easing as UIHudSkillChargeBar; y and z scale stay at one, so only the x axis
+    /// shows the charge.
     /// </summary>
     public class UIHudSkillChargeBarBar : MonoBehaviour
     {
@@ -18,7 +18,7 @@ namespace Midavel.Match
 
         private void Start()
         {
-            currentScale = new Vector3(0, 0, 0);
+            currentScale = new Vector3(0, 1, 1);
             barTransform.localScale = currentScale;
         }
 
