@@ -22,7 +22,7 @@ namespace Midavel
         
         public static bool IsMaxGradeValue(this PlayerCharacterGradeType grade, float gradeFactor)
         {
-            return grade >= MAX_GRADE_TYPE && MathUtil.Modulo(gradeFactor, 1f) >= 1f;
+            return grade >= MAX_GRADE_TYPE && gradeFactor >= 1f;
         }
         
         public static bool IsMaxGradeValue(float gradeValue)
@@ -49,6 +49,11 @@ namespace Midavel
         {
             int grade = (int)currentGradeValue;
             float gradeFactor = currentGradeValue % 1f;
+            if(IsMaxGradeValue(currentGradeValue))
+            {
+                grade = (int)MAX_GRADE_TYPE;
+                gradeFactor = 1f;
+            }
             
             if(gradeFactor >= 0.6f)
             {
