@@ -255,6 +255,7 @@ namespace Midavel
             else
             {
                 currentScene = sceneName;
+                currentSubscenes.Clear();
             }
    
             isLoading = true;
