@@ -75,9 +75,9 @@ namespace Midavel.Test
       var lastTimeBehaviour = behaviours.Aggregate((l, r) => l.lastTime > r.lastTime ? l : r);
       var priorityBehaviour = behaviours.Aggregate((l, r) => l.priority > r.priority ? l : r);
 
-      // This is the lock rule: a behaviour whose lastTime is more than 2 s ahead of the clock is
+      // This is the lock rule: a behaviour whose lastTime is less than 2 s behind the clock is
       // kept; otherwise the highest priority wins.
-      var behaviour = lastTimeBehaviour.lastTime - 2.0f > Time.time ? lastTimeBehaviour : priorityBehaviour;
+      var behaviour = lastTimeBehaviour.lastTime + 2.0f > Time.time ? lastTimeBehaviour : priorityBehaviour;
 
       switch (behaviour.name)
       {
