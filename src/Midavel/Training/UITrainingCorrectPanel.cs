@@ -55,6 +55,7 @@ namespace Midavel.Training
 
             gm.onStart = () =>
             {
+                this.container.localPosition = this.initialContainerPosition;
                 this.IsVisible = true;
             };
 
