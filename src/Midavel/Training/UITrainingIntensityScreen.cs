@@ -172,6 +172,7 @@ namespace Midavel.Training
         {
             var groupMotion = new GroupMotion();
 
+            FaderEnabled = true;
             var alphaFaderMotion = new AlphaImageMotion();
             alphaFaderMotion.SetParameters(1f, faderImage);
             alphaFaderMotion.duration = 0.2f;
