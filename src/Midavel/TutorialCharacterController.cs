@@ -454,7 +454,7 @@ public class TutorialCharacterController : MonoBehaviour
 
     /// <summary>
     /// Falls back to the DEFAULT expression with a warning when no exact match exists; if DEFAULT
-    /// is missing too the call recurses once more and may end with null at NONE.
+    /// is missing too the call returns null.
     /// </summary>
     public DialogueCharacter GetDialogueCharacterPrefab(GameTutorialCharacterType character,
         DialogueExpressionType expression)
@@ -479,7 +479,9 @@ public class TutorialCharacterController : MonoBehaviour
         {
             Debug.LogWarningFormat("Unable to find dialogue character prefab with expression: {0} {1}",
                 character, expression);
-            return GetDialogueCharacterPrefab(character, DialogueExpressionType.DEFAULT);
+            return expression == DialogueExpressionType.DEFAULT
+                ? null
+                : GetDialogueCharacterPrefab(character, DialogueExpressionType.DEFAULT);
         }
     }
 
