@@ -20,9 +20,9 @@ public class UIAlertIcon : MonoBehaviour
     {
         alertObject = alertObject ?? gameObject;
 
-        motionManager =
-            GetComponent<MotionManager>() ??
-            gameObject.AddComponent<MotionManager>();
+        motionManager = GetComponent<MotionManager>();
+        if (motionManager == null)
+            motionManager = gameObject.AddComponent<MotionManager>();
 
         BounceScaleMotion bounceScaleMotion = new BounceScaleMotion();
         // Bounce and shake run as one group; duration 0 is passed for both, so how long they run

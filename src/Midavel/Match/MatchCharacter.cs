@@ -224,10 +224,11 @@ namespace Midavel.Match
 			// GetComponent in Start can return null for the PLAYER_4 case below.
 			if (matchManager.replayEnabled)
 			{
-				// The null-coalescing operator checks for a real C# null here, not Unity's
-				// overloaded null. This works because GetComponent returns a true null when no
-				// component exists.
-				var replayObject = this.GetComponent<ReplayObject>() ?? this.gameObject.AddComponent<ReplayObject>();
+				var replayObject = this.GetComponent<ReplayObject>();
+				if (replayObject == null)
+				{
+					replayObject = this.gameObject.AddComponent<ReplayObject>();
+				}
 				replayObject.recordChildren = true;
 				replayObject.useLocal = false;
 				replayObject.recordScale = true;
