@@ -85,7 +85,11 @@ namespace Midavel
             knob.SetParent(anchor, true);
             if (motionManager == null)
             {
-                motionManager = GetComponent<MotionManager>() ?? gameObject.AddComponent<MotionManager>();
+                motionManager = GetComponent<MotionManager>();
+                if (motionManager == null)
+                {
+                    motionManager = gameObject.AddComponent<MotionManager>();
+                }
             }
 
             var m = new Mode.AnchoredPositionMotion();
