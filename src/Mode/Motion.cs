@@ -172,6 +172,7 @@ namespace Mode
 	    /// </summary>
 	    override public void ProcessFrame(Playable playable, FrameData info, object playerData)
 	    {
+			this.updateTime	= (float)playable.GetTime() - this.time;
 			this.time      	= (float)playable.GetTime();
 			this.duration  	= (float)playable.GetDuration();
 			this.ProcessUpdate();
