@@ -109,10 +109,14 @@ namespace Mode
 
 			float deltaTime = Time.deltaTime;
             
-			// Iterating backwards allows removal mid-loop; a callback that removes several motions
-			// could leave i past the end.
+			// Iterating backwards allows removal mid-loop; indices past the end after a callback
+			// removes several motions are skipped.
 			for(int i = this.count - 1; i >=0; i--)
 			{
+				if(i >= this.motions.Count)
+				{
+					continue;
+				}
 				IMotion m = this.motions[i];
 				
 				m.Update(deltaTime);
