@@ -54,17 +54,18 @@ namespace Mode {
 		}
 
 		/// <summary>
-		/// The eased value is ignored; each call adds velocity, which grows from the fixed delta
+		/// The eased value is ignored; each call adds velocity, which grows from the remaining distance
 		/// times spring and is halved by friction.
 		/// </summary>
 		protected override void ApplyValue (float value) {		
-			// Velocity settles at delta*spring*friction/(1-friction) per frame: delta 10 gives 4.
-			velocityPosition.x = velocityPosition.x + deltaPosition.x*spring;
+			// Velocity is driven by the remaining distance to the target, so it settles at zero there.
+			velocityPosition.x = velocityPosition.x + (targetPosition.x - currentPosition.x)*spring;
 			velocityPosition.x = velocityPosition.x*friction;
-			velocityPosition.y = velocityPosition.y + deltaPosition.y*spring;
+			velocityPosition.y = velocityPosition.y + (targetPosition.y - currentPosition.y)*spring;
 			velocityPosition.y = velocityPosition.y*friction;				
-			// The z axis gets no velocity, and the current position begins at zero rather than at
-			// the start position.
+			velocityPosition.z = velocityPosition.z + (targetPosition.z - currentPosition.z)*spring;
+			velocityPosition.z = velocityPosition.z*friction;
+			// The current position begins at the start position.
 			currentPosition += velocityPosition;
 			if (isLocal) {
 				gameObject.transform.localPosition = currentPosition;
@@ -83,6 +84,7 @@ namespace Mode {
 				return;
 			}
 			startPosition = isLocal ? gameObject.transform.localPosition : gameObject.transform.position;
+			currentPosition = startPosition;
 			deltaPosition.x = targetPosition.x - startPosition.x;
 			deltaPosition.y = targetPosition.y - startPosition.y;
 			deltaPosition.z = targetPosition.z - startPosition.z;
