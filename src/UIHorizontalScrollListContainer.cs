@@ -148,8 +148,8 @@ public abstract class UIHorizontalScrollListContainer : UIScrollListContainer
     }
 
     /// <summary>
-    /// scrollDirection is not updated here, so the add/remove direction in Update stays from the
-    /// last scroll.
+    /// scrollDirection is updated here, so the add/remove direction in Update follows this
+    /// scroll.
     /// </summary>
     public override void ScrollPage(int offset)
     {
@@ -158,6 +158,9 @@ public abstract class UIHorizontalScrollListContainer : UIScrollListContainer
         int numPage = Mathf.RoundToInt((contentTransform.localPosition.x) / (contentSize + contentPadding));
         numPage += offset;
         targetPosition.x = numPage * (contentSize + contentPadding);
+
+        scrollDirection =
+            targetPosition.x < contentTransform.localPosition.x ? -1 : 1;
 
         isScrolling = targetPosition.x != tempX;
     }
