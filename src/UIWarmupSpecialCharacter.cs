@@ -12,6 +12,16 @@ public class UIWarmupSpecialCharacter : MonoBehaviour
 {
 	public Image characterImage;
 
+	private Material flashMaterial;
+
+	private void OnDestroy()
+	{
+		if ( flashMaterial != null )
+		{
+			Destroy( flashMaterial );
+		}
+	}
+
 	public IMotion GetAnimateInMotion()
 	{
 		var motion = new GroupMotion();
@@ -43,7 +53,11 @@ public class UIWarmupSpecialCharacter : MonoBehaviour
 		// redraws.
 		Action<float> setFlashAmount = delegate(float flashAmount)
 		{
-			var material = characterImage.material;
+			if ( flashMaterial == null )
+			{
+				flashMaterial = new Material( characterImage.material );
+			}
+			var material = flashMaterial;
 			material.SetFloat( "_FlashAmount", flashAmount );
 			characterImage.material = material;
 			characterImage.SetMaterialDirty();
