@@ -103,5 +103,26 @@ namespace Game.Tests
 				File.Move(shippedFile, dataFile);
 			}
 		}
+
+		[Fact]
+		public void AMissingDataFileIsRetriedThenTheAttemptsFailInsteadOfHanging()
+		{
+			string dataFile = Path.Combine(Application.streamingAssetsPath, "data.json");
+			string shippedFile = dataFile + ".shipped";
+			File.Move(dataFile, shippedFile);
+			try
+			{
+				Player.LoadingScene.Load();
+				List<ApplicationErrorCode> errorCodes = RecordLoadErrors();
+
+				EngineLoop.RunFrames(60);
+
+				Assert.Contains(ApplicationErrorCode.ATTEMPTS_FAILED, errorCodes);
+			}
+			finally
+			{
+				File.Move(shippedFile, dataFile);
+			}
+		}
 	}
 }
