@@ -263,5 +263,21 @@ namespace Game.Tests
 			Assert.Equal(6, round.CorrectCount);
 			Assert.Equal(10, round.AnsweredCount);
 		}
+
+		/// <summary>
+		/// A round of 7 right answers (the round length of level 7) passes its difficulty: when
+		/// level 8 adds MATHS at MEDIUM, the character training MATHS moves up to it.
+		/// </summary>
+		[Fact]
+		public void ARoundOfAllRightAnswersBelowLevel10LetsTheNextLevelMoveTheSubjectUp()
+		{
+			PlayerStoryGameData story = StartNewGame(7).storyGame;
+			PlayerStoryCharacterData trainee = story.characters.First(x => x.training.subject == TrainingSubjectType.MATHS);
+			story.AddCharacterTrainingResult(new PlayerCharacterTrainingResultData(trainee.characterType, TrainingDifficultyType.EASY, TrainingSubjectType.MATHS, 7, 7));
+
+			story.NextLevel();
+
+			Assert.Contains(story.characters, x => x.training.subject == TrainingSubjectType.MATHS && x.training.difficulty == TrainingDifficultyType.MEDIUM);
+		}
 	}
 }
