@@ -85,6 +85,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AFullLoadDropsTheSubscenesItReplacesSoTheyLoadAgainLater()
+		{
+			SceneLoader loader = StartAndRoute();
+
+			loader.LoadCutscene(false);
+			Assert.True(EngineLoop.RunUntil(() => !loader.isLoading, 600));
+			loader.GoToStartMenu();
+			Assert.True(EngineLoop.RunUntil(() => !loader.isLoading && !loader.messageShown, 600));
+			Assert.False(loader.IsCurrentSubscene("Cutscene Scene"));
+
+			loader.LoadCutscene(false);
+			Assert.True(EngineLoop.RunUntil(() => !loader.isLoading, 600));
+			Assert.True(loader.IsCurrentSubscene("Cutscene Scene"));
+			Assert.Empty(loggedErrors);
+		}
+
+		[Fact]
 		public void TheLoadWaitsForTheScenesAwaiterAndTheInitiatorForTheSceneToShow()
 		{
 			SceneLoader loader = StartAndRoute();
