@@ -123,6 +123,32 @@ namespace Game.Tests
 			Assert.Empty(loggedErrors);
 		}
 
+		/// <summary>An AI behaviour that counts the updates AIUpdateManager gives it.</summary>
+		sealed class CountedUpdater : MonoBehaviour, IUpdate
+		{
+			public int updates;
+			public void OnUpdate() { updates++; }
+			public MonoBehaviour MonoBehaviour { get { return this; } }
+		}
+
+		[Fact]
+		public void WithBudgetLeftTheAIUpdateManagerUpdatesEachQueuedBehaviourOncePerUpdateFrame()
+		{
+			StartStoryMatch(2);
+			AIUpdateManager.Instance.frameBudget = 1000f;
+			var updaters = new CountedUpdater[3];
+			for (int i = 0; i < updaters.Length; i++)
+			{
+				updaters[i] = new GameObject("AI " + i).AddComponent<CountedUpdater>();
+				AIUpdateManager.Add(updaters[i]);
+			}
+
+			// With skipFrames 2, one frame of three runs the updates.
+			EngineLoop.RunFrames(3);
+			Assert.Equal(new[] { 1, 1, 1 }, new[] { updaters[0].updates, updaters[1].updates, updaters[2].updates });
+			Assert.Empty(loggedErrors);
+		}
+
 		[Fact]
 		public void MatchDataCountsGoalsPerSideAndTheWinnerAndRoundsTheRemainingTimeDown()
 		{
