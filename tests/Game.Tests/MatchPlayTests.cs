@@ -150,6 +150,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AVsMatchStartsWithThePlayerTeamsSpecialsOn()
+		{
+			StartNewGame(2);
+			ApplicationController.ConfigurationData.matchTestMode = 0;
+			MatchManager matchManager = LoadMatch(GameModeType.VS);
+
+			Assert.True(matchManager.GetTeamGameData(MatchSideType.PLAYER).abilitiesEnabled);
+			Assert.False(matchManager.currentHud.playerSkillChargeBar.disabledImage.gameObject.activeSelf);
+			Assert.Empty(loggedErrors);
+		}
+
+		[Fact]
 		public void MatchDataCountsGoalsPerSideAndTheWinnerAndRoundsTheRemainingTimeDown()
 		{
 			var matchData = new MatchData(1, MatchEnvironmentType.WASTELAND,

@@ -52,7 +52,13 @@ namespace Game.Tests
 		/// <summary>The current player's story match, loaded as the story hub's Next Match does.</summary>
 		protected static MatchManager LoadStoryMatch(bool replayEnabled = false)
 		{
-			GameData.Instance.ApplyMatch(GameModeType.STORY);
+			return LoadMatch(GameModeType.STORY, replayEnabled);
+		}
+
+		/// <summary>The current player's match of the mode, loaded as the story hub or VS setup does.</summary>
+		protected static MatchManager LoadMatch(GameModeType mode, bool replayEnabled = false)
+		{
+			GameData.Instance.ApplyMatch(mode);
 			SceneLoader.Instance.GoToMatch();
 			Assert.True(EngineLoop.RunUntil(() => SceneLoader.Instance.IsCurrentSceneMatch() && SceneManager.GetActiveScene().name == SceneLoader.Instance.currentScene, 300), "the match scene did not load");
 
