@@ -150,6 +150,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PausingStopsTheClockWhileACrowdFlagHasNoState()
+		{
+			MatchManager matchManager = StartStoryMatch(2);
+			Assert.True(EngineLoop.RunUntil(() => CurrentState(matchManager) is MatchPlayActiveState, 300));
+			// A crowd flag left at its initial state NONE, with its waving mesh.
+			MatchSpectatorForegroundFlag crowdFlag = Build<MatchSpectatorForegroundFlag>("Crowd Flag");
+			crowdFlag.flag.gameObject.AddComponent<MeshFilter>();
+			crowdFlag.flag.gameObject.AddComponent<MeshRenderer>();
+			EngineLoop.Step();
+
+			matchManager.Pause();
+			float pausedTime = matchManager.matchData.passedTime;
+			EngineLoop.RunFrames(30);
+			Assert.Equal(pausedTime, matchManager.matchData.passedTime);
+			matchManager.Resume();
+			EngineLoop.RunFrames(30);
+			Assert.True(matchManager.matchData.passedTime > pausedTime);
+			Assert.Empty(loggedErrors);
+		}
+
+		[Fact]
 		public void AVsMatchStartsWithThePlayerTeamsSpecialsOn()
 		{
 			StartNewGame(2);
