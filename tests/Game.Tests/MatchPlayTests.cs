@@ -123,6 +123,65 @@ namespace Game.Tests
 			Assert.Empty(loggedErrors);
 		}
 
+		/// <summary>An AI behaviour that counts the updates AIUpdateManager gives it.</summary>
+		sealed class CountedUpdater : MonoBehaviour, IUpdate
+		{
+			public int updates;
+			public void OnUpdate() { updates++; }
+			public MonoBehaviour MonoBehaviour { get { return this; } }
+		}
+
+		[Fact]
+		public void WithBudgetLeftTheAIUpdateManagerUpdatesEachQueuedBehaviourOncePerUpdateFrame()
+		{
+			StartStoryMatch(2);
+			AIUpdateManager.Instance.frameBudget = 1000f;
+			var updaters = new CountedUpdater[3];
+			for (int i = 0; i < updaters.Length; i++)
+			{
+				updaters[i] = new GameObject("AI " + i).AddComponent<CountedUpdater>();
+				AIUpdateManager.Add(updaters[i]);
+			}
+
+			// With skipFrames 2, one frame of three runs the updates.
+			EngineLoop.RunFrames(3);
+			Assert.Equal(new[] { 1, 1, 1 }, new[] { updaters[0].updates, updaters[1].updates, updaters[2].updates });
+			Assert.Empty(loggedErrors);
+		}
+
+		[Fact]
+		public void PausingStopsTheClockWhileACrowdFlagHasNoState()
+		{
+			MatchManager matchManager = StartStoryMatch(2);
+			Assert.True(EngineLoop.RunUntil(() => CurrentState(matchManager) is MatchPlayActiveState, 300));
+			// A crowd flag left at its initial state NONE, with its waving mesh.
+			MatchSpectatorForegroundFlag crowdFlag = Build<MatchSpectatorForegroundFlag>("Crowd Flag");
+			crowdFlag.flag.gameObject.AddComponent<MeshFilter>();
+			crowdFlag.flag.gameObject.AddComponent<MeshRenderer>();
+			EngineLoop.Step();
+
+			matchManager.Pause();
+			float pausedTime = matchManager.matchData.passedTime;
+			EngineLoop.RunFrames(30);
+			Assert.Equal(pausedTime, matchManager.matchData.passedTime);
+			matchManager.Resume();
+			EngineLoop.RunFrames(30);
+			Assert.True(matchManager.matchData.passedTime > pausedTime);
+			Assert.Empty(loggedErrors);
+		}
+
+		[Fact]
+		public void AVsMatchStartsWithThePlayerTeamsSpecialsOn()
+		{
+			StartNewGame(2);
+			ApplicationController.ConfigurationData.matchTestMode = 0;
+			MatchManager matchManager = LoadMatch(GameModeType.VS);
+
+			Assert.True(matchManager.GetTeamGameData(MatchSideType.PLAYER).abilitiesEnabled);
+			Assert.False(matchManager.currentHud.playerSkillChargeBar.disabledImage.gameObject.activeSelf);
+			Assert.Empty(loggedErrors);
+		}
+
 		[Fact]
 		public void MatchDataCountsGoalsPerSideAndTheWinnerAndRoundsTheRemainingTimeDown()
 		{
