@@ -445,9 +445,9 @@ namespace Midavel
 					break;
 				case TeamChemistryAttributeType.CONFLICTS:
 					othercharacters = playerStoryGame.AssignedCharacters.Select(x => x.characterType).ToList();
-					// Each conflict whose against side is assigned costs 3. Only
-					// againstPlayerCharacter is checked, so a conflict with this character on the
-					// against side compares it with itself.
+					// Each conflict whose against side is assigned costs 3. GetChemistryConflicts
+					// returns only conflicts with this character on the with side, so the against side
+					// is always the other party.
 					var conflictData = playerStoryGame.GetChemistryConflicts((ChemistryConflictCharacterType)characterType);
 					foreach (var conflict in conflictData)
 					{
