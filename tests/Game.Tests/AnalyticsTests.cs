@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Analytics and error reports (shared/jobs.md J23): ApplicationSdkManager's page and event
+	/// Analytics and error reports: ApplicationSdkManager's page and event
 	/// tracking reaching the GoogleAnalyticsV4 tracker, and error logs forwarded to the Raygun
 	/// error-report client. Both stand-ins log what they are asked.
 	/// </summary>

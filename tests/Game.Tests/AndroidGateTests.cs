@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The Android expansion-file gate (shared/jobs.md J1): AndroidPreLoadingController with the
+	/// The Android expansion-file gate: AndroidPreLoadingController with the
 	/// GooglePlayDownloader stand-in, which finds a main.*.obb in the expansion folder.
 	/// </summary>
 	public class AndroidGateTests : GameTest

@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Music (shared/jobs.md J22): the Loading Scene's MusicManager keeps one looping track on the
+	/// Music: the Loading Scene's MusicManager keeps one looping track on the
 	/// music layer of the AudioManager. (The layer mute through the mixer is checked by the start-up,
 	/// which applies the saved player's sound options.)
 	/// </summary>

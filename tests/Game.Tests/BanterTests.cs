@@ -11,7 +11,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Match banter (J10): BanterController on the frame loop in the Banter Scene shows the teams
+	/// Match banter: BanterController on the frame loop in the Banter Scene shows the teams
 	/// of the match and plays its banter from data.json (GameData.GetMatchBanter) one tap at a
 	/// time: matchStart before the match, matchEndWin or matchEndLose after it; BanterComplete
 	/// follows the last line.

@@ -10,7 +10,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Chemistry conflicts (J12): ChemistryConflictController on the frame loop in the Chemistry
+	/// Chemistry conflicts: ChemistryConflictController on the frame loop in the Chemistry
 	/// Conflict Scene walking a shipped conflict (StreamingAssets/conflicts/) from its entry node
 	/// through an answer to its exit, the chemistry meter's normalised value, and what a finished
 	/// training or story conflict records on the player.

@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Story cutscenes (J11): which cutscene a story match gets before and after it
+	/// Story cutscenes: which cutscene a story match gets before and after it
 	/// (CutsceneResolver), and CutsceneController on the frame loop in the Cutscene Scene playing
 	/// a cutscene's parts and lines, running the line actions that unlock characters, and
 	/// recording the cutscene when it completes.

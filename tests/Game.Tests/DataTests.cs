@@ -11,17 +11,17 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The shipped data in StreamingAssets/ (shared/data.md, the data of J2 and of the jobs that
-	/// read it) loaded through the game's own loaders: data.json by ApplicationController on the
+	/// The shipped data in StreamingAssets/
+	/// loaded through the game's own loaders: data.json by ApplicationController on the
 	/// frame loop, the conflict files by ChemistryConflictUtil, the question files as
-	/// TrainingManager loads them; and the lookups the jobs make find what they need.
+	/// TrainingManager loads them; and the lookups the game makes find what they need.
 	/// </summary>
 	public class DataTests : GameTest
 	{
 		/// <summary>Runs the loading coroutines, as the conflict and training controllers do.</summary>
 		sealed class LoaderHost : MonoBehaviour { }
 
-		/// <summary>The tutorial ids the code shows (shared/jobs.md J19).</summary>
+		/// <summary>The tutorial ids the code shows.</summary>
 		static readonly int[] ShownTutorialIds = new[]
 		{
 			2, 3, 4, 5, 6, 7, GameDataUtil.TUTORIAL_CONFLICT_SELECT, GameDataUtil.TUTORIAL_CONFLICT_COMPLETE,

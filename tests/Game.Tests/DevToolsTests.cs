@@ -12,7 +12,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The debug level picker (J24): Test.DebugMatchSelectionController makes one
+	/// The debug level picker: Test.DebugMatchSelectionController makes one
 	/// DebugTestLevelButton per story level, and going to a picked level steps the story through
 	/// every level up to it before loading its match.
 	/// </summary>
@@ -55,7 +55,7 @@ namespace Game.Tests
 	}
 
 	/// <summary>
-	/// The conflict dev runner (J24): ChemistryConflictControllerDev, in its dev scene, runs
+	/// The conflict dev runner: ChemistryConflictControllerDev, in its dev scene, runs
 	/// a shipped conflict on the frame loop; Back reruns the last answered node with the meter it
 	/// was shown with (NodeHistory, ConflictRunData), and Restart starts the conflict over.
 	/// </summary>
@@ -167,7 +167,7 @@ namespace Game.Tests
 	}
 
 	/// <summary>
-	/// The match debug menu (J24): MatchDebugMenu, opened from the HUD in a story match, shows one
+	/// The match debug menu: MatchDebugMenu, opened from the HUD in a story match, shows one
 	/// button per item and a close button; its score shortcuts score through the game's own goal
 	/// handling and end the match through its own match end, and are offered only while the match
 	/// is not over (the menu's items are rebuilt on each opening).

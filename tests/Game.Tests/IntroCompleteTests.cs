@@ -10,10 +10,10 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The game's opening and ending videos: the intro (J4) plays its video, then on the video's
+	/// The game's opening and ending videos: the intro plays its video, then on the video's
 	/// end, or a click that skips it, puts the player in story mode and plays cutscene 1 in the
 	/// additive Cutscene Scene (tutorial 15 first), then goes to the warm-up; the game complete
-	/// screen (J18) plays its video, then rolls the credits, then goes back to the start menu.
+	/// screen plays its video, then rolls the credits, then goes back to the start menu.
 	/// </summary>
 	public class IntroCompleteTests : DialogueTest
 	{

@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The match end (J17): MatchGameOverState, entered through MatchManager.OnGameOver, records the
+	/// The match end: MatchGameOverState, entered through MatchManager.OnGameOver, records the
 	/// result into the story or VS game, moves the story on after a story win and unlocks the beaten
 	/// team and its stadium in VS mode, completes the story on the last level, and saves.
 	/// </summary>

@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Match play (J14): MatchManager brings a story match up, kicks off, runs the clock through
+	/// Match play: MatchManager brings a story match up, kicks off, runs the clock through
 	/// MatchPlayActiveState, scores goals through the goals' triggers and ends at time over (or
 	/// sudden death on a draw, or the first match's win condition) in MatchGameOverState; and the
 	/// score, time and winner rules of MatchData that these states read.

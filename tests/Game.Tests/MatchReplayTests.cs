@@ -11,7 +11,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The goal replay in a match (J16): with replays on, MatchGoalReplayState plays the recording
+	/// The goal replay in a match: with replays on, MatchGoalReplayState plays the recording
 	/// of the play before the goal back through ReplayManager, then the transition flag's wipe
 	/// resets the ball and play resumes.
 	/// </summary>
@@ -76,7 +76,7 @@ namespace Game.Tests
 	}
 
 	/// <summary>
-	/// Match cutscenes (J14): MatchCutsceneState plays the scene through MatchCutsceneManager.
+	/// Match cutscenes: MatchCutsceneState plays the scene through MatchCutsceneManager.
 	/// </summary>
 	public class MatchCutsceneStateTests : GameTest
 	{
@@ -115,7 +115,7 @@ namespace Game.Tests
 	}
 
 	/// <summary>
-	/// The match debug menu (J24): its strategy rows read and write the coaches live; pressing one
+	/// The match debug menu: its strategy rows read and write the coaches live; pressing one
 	/// sets the next strategy.
 	/// </summary>
 	public class MatchDebugMenuTests : GameTest

@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The match AI's coaches (J14): every 40-100 s, and at once after a goal, each MatchCoach
+	/// The match AI's coaches: every 40-100 s, and at once after a goal, each MatchCoach
 	/// re-picks its offence strategy from the score level seen from its own side and its defence
 	/// from the possession level, out of the level tables on its prefab.
 	/// </summary>
@@ -70,7 +70,7 @@ namespace Game.Tests
 	}
 
 	/// <summary>
-	/// Tackles (J14): MatchCharacterUtil.EvaluateTackleResult decides whether a tackle takes the
+	/// Tackles: MatchCharacterUtil.EvaluateTackleResult decides whether a tackle takes the
 	/// ball, from a 30 degree cone in front of the tackler and a roll of tackle against tricks.
 	/// </summary>
 	public class TackleResultTests : GameTest
@@ -171,7 +171,7 @@ namespace Game.Tests
 	}
 
 	/// <summary>
-	/// The chemistry conflict (J12) meter and result: chemistry in [-negativeScale, +positiveScale]
+	/// The chemistry conflict meter and result: chemistry in [-negativeScale, +positiveScale]
 	/// is mapped onto [-1, 1] with FloatExtensions.Normalize(..., clamp: true), as
 	/// ChemistryConflictController does for the meter arrow and the relationship change.
 	/// </summary>
@@ -191,7 +191,7 @@ namespace Game.Tests
 	}
 
 	/// <summary>
-	/// Positioning (J14 AI): MatchCharacterUtil.GetShouldCharacterMove keeps a moving character
+	/// Positioning (match AI): MatchCharacterUtil.GetShouldCharacterMove keeps a moving character
 	/// going until it is within the near distance, and starts a standing one only beyond the larger
 	/// of the near and still distances, so characters do not start and stop at one edge.
 	/// </summary>

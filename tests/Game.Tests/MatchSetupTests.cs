@@ -12,7 +12,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The rules story match setup (J7) rests on, from the shipped data: the team chemistry the
+	/// The rules story match setup rests on, from the shipped data: the team chemistry the
 	/// player-select screen shows and the team-setup screen turns into enhancement points
 	/// (PlayerStoryGameData.TeamChemistryValue, AppliedEnhancementPoints, ClearTeamEnhancements),
 	/// the enhancements reaching the story match, and who may play where
@@ -267,7 +267,7 @@ namespace Game.Tests
 	}
 
 	/// <summary>
-	/// VS mode (J8) in the Match Setup Scene: MatchSetupManager opens UIVsTeamSelectMenu for a VS
+	/// VS mode in the Match Setup Scene: MatchSetupManager opens UIVsTeamSelectMenu for a VS
 	/// game, which takes the player's team then the opponent, refusing teams the story has not
 	/// unlocked; UIVsStadiumSelectMenu then takes an unlocked stadium and starts the match there.
 	/// The teams' and stadiums' sprites and the menus' button prefabs are placeholders; the

@@ -12,7 +12,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Base of the tests that play a match (J14): the game started with a new story player, routed
+	/// Base of the tests that play a match: the game started with a new story player, routed
 	/// to the match scene as the story hub does, and the match scene's objects built from
 	/// placeholders, as the scene asset would hold them.
 	/// </summary>

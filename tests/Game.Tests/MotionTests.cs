@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The motion library every UI animation runs on (J25): MotionManager advances its motions in
+	/// The motion library every UI animation runs on: MotionManager advances its motions in
 	/// LateUpdate on the frame loop; a SequenceMotion plays its children one after the other, a
 	/// GroupMotion all at once; each ends on its target values and drops out of the manager; a new
 	/// motion of one type replaces the running one on the same target; and every IEase family runs

@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Saving and loading the player, player.dat (shared/jobs.md J20): GameDataUtil.SavePlayer and
+	/// Saving and loading the player, player.dat: GameDataUtil.SavePlayer and
 	/// LoadPlayer, with its error paths.
 	/// </summary>
 	public class SaveLoadTests : GameTest

@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Scene loading (shared/jobs.md J3): SceneLoader's full loads behind the loading message with an
+	/// Scene loading: SceneLoader's full loads behind the loading message with an
 	/// interesting fact, its additive subscenes, OnSceneLoaded, and the scene's SceneLoadAwaiters and
 	/// SceneLoadInitiator waiting on it.
 	/// </summary>

@@ -84,7 +84,7 @@ namespace Game.Tests
 	}
 
 	/// <summary>
-	/// The start menu (J5): UIStartMenu's Story button (intro, first warm-up, a pending story
+	/// The start menu: UIStartMenu's Story button (intro, first warm-up, a pending story
 	/// conflict, the story hub, or starting over once the story is complete), its VS button, and
 	/// the options menu's mute toggles and progress reset (UIStartOptionsMenu).
 	/// </summary>
@@ -253,7 +253,7 @@ namespace Game.Tests
 	}
 
 	/// <summary>
-	/// The story hub (J6): UIStoryOptionsMenu, opened from the start menu's Story button, marks
+	/// The story hub: UIStoryOptionsMenu, opened from the start menu's Story button, marks
 	/// each available character's grade and conflict, blocks Training when every available
 	/// character is at the top grade and Conflicts when none is open, and sends Next Match on.
 	/// </summary>

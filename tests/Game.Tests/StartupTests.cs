@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The start (shared/jobs.md J2, section 1.3): the player's Loading Scene on the frame loop
+	/// The start: the player's Loading Scene on the frame loop
 	/// loads config, strings and data, loads or creates the player, applies the player's sound
 	/// options and routes a new player to the Game Intro Scene and a returning one to the Start
 	/// Menu Scene; an unreadable data file is retried and then given up.

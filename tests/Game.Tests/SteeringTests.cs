@@ -4,7 +4,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The steering library the match AI moves by (J26): the behaviours on a SteeringEntity give a
+	/// The steering library the match AI moves by: the behaviours on a SteeringEntity give a
 	/// force towards or away from a target within their distances, and the combiners the AI
 	/// behaviours use add them by weight up to a budget, or take the first that steers.
 	/// </summary>

@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Story progression (J17, with the new player of J2): GameDataUtil.SetupNewPlayer's starting
+	/// Story progression (from a new player): GameDataUtil.SetupNewPlayer's starting
 	/// state from the shipped data.json, and PlayerStoryGameData.NextLevel/SetLevel applying a
 	/// level's conflicts, training, grade and relationship effectors.
 	/// </summary>

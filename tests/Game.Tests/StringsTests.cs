@@ -4,7 +4,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Strings (shared/jobs.md J21): the grade text a character shows (PlayerStoryCharacterData.GradeText,
+	/// Strings: the grade text a character shows (PlayerStoryCharacterData.GradeText,
 	/// through StringFormatUtil.GetGradeText). The match scene names are checked with the scene loader.
 	/// </summary>
 	public class StringsTests : GameTest

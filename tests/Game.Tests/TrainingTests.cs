@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Training (J13): TrainingManager on the frame loop in the Training Scene playing a round of
+	/// Training: TrainingManager on the frame loop in the Training Scene playing a round of
 	/// a character's subject questions, the points with their combo bonus, and the grade change a
 	/// finished round applies (stopping at 4); and the round length a level gives with the
 	/// question files that must fill it.

@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The tutorial guide (J19): TutorialCharacterController.ShowMessages(id) plays the lines of
+	/// The tutorial guide: TutorialCharacterController.ShowMessages(id) plays the lines of
 	/// GameData.GetTutorial(id) one press at a time, changing the guide's portrait with the line's
 	/// expression, and fires Completed after the last line.
 	/// </summary>
@@ -75,7 +75,7 @@ namespace Game.Tests
 
 		/// <summary>
 		/// An id with no tutorial in data.json returns without showing anything and never fires
-		/// Completed (the stall jobs.md warns of): the guide stays hidden.
+		/// Completed (which would stall a caller waiting on it): the guide stays hidden.
 		/// </summary>
 		[Fact]
 		public void ShowMessagesOfAnUnknownTutorialShowsNothingAndNeverCompletes()

@@ -13,7 +13,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The warm-up quiz (J9): WarmupController on the frame loop in the Warmup Scene, from the
+	/// The warm-up quiz: WarmupController on the frame loop in the Warmup Scene, from the
 	/// opening dialogue chosen by level through the questions to the ending, the specials and the
 	/// boost result recorded before the match loads; and the subject a level gets
 	/// (PlayerStoryGameData.GetNextBoostQuestion).
