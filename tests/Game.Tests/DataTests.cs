@@ -24,9 +24,13 @@ namespace Game.Tests
 		/// <summary>The tutorial ids the code shows.</summary>
 		static readonly int[] ShownTutorialIds = new[]
 		{
-			2, 3, 4, 5, 6, 7, GameDataUtil.TUTORIAL_CONFLICT_SELECT, GameDataUtil.TUTORIAL_CONFLICT_COMPLETE,
-			10, 11, 12, 13, 14, 15, 17, 18, GameTutorialId.SKILL_ACTIVATED_FIRST_TIME, 21
-		}.Concat(Enumerable.Range(22, 21)).ToArray();
+			GameTutorialId.TEAM_SETUP, GameTutorialId.ASSIGN_ENHANCEMENT_POINTS, GameTutorialId.GAME_CONTROLS,
+			GameTutorialId.SKILL_UNLOCK_FIRST_TIME, GameTutorialId.TRAINING_START_FIRST_TIME, GameTutorialId.TRAINING_COMPLETE_FIRST_TIME,
+			GameDataUtil.TUTORIAL_CONFLICT_SELECT, GameDataUtil.TUTORIAL_CONFLICT_COMPLETE,
+			GameTutorialId.SKILL_UNLOCK_START_FIRST_TIME, GameTutorialId.SKILL_UNLOCK_PASS_FIRST_TIME, GameTutorialId.SKILL_UNLOCK_FAIL_FIRST_TIME,
+			GameTutorialId.STORY_MENU_FIRST_TIME, GameTutorialId.QUICK_MATCH_FIRST_TIME, GameTutorialId.INTRO,
+			GameTutorialId.FAILED_FIRST_MATCH, GameTutorialId.FAILED_LAST_MATCH, GameTutorialId.SKILL_ACTIVATED_FIRST_TIME, GameTutorialId.GOAL_FIRST_TIME
+		}.Concat(Enumerable.Range(GameTutorialId.TRAINING_INTRO_FIRST_TIME, 21)).ToArray();
 
 		static IEnumerable<T> Values<T>(T none) where T : struct, Enum
 		{
@@ -42,7 +46,7 @@ namespace Game.Tests
 			GameStoryLevelData[] levels = data.story.levels;
 			Assert.Equal(Enumerable.Range(1, levels.Length), levels.Select(x => x.levelId));
 			Assert.NotEmpty(levels[0].training);
-			Assert.NotEmpty(data.GetCutscene(1).parts[0].dialogue);
+			Assert.NotEmpty(data.GetCutscene(GameCutsceneId.INTRO).parts[0].dialogue);
 			foreach (GameStoryLevelData level in levels)
 			{
 				int matchId = level.match.matchId;

@@ -61,9 +61,9 @@ namespace Game.Tests
 			Assert.Contains("Scene loaded: Cutscene Scene (Additive)", logged);
 			Assert.False(intro.videoObject.activeSelf);
 			Assert.True(cutscene.sceneContainer.activeSelf);
-			Assert.Equal(1, cutscene.CurrentCutsceneId);
+			Assert.Equal(GameCutsceneId.INTRO, cutscene.CurrentCutsceneId);
 			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<TutorialCharacterController>() != null, 120));
-			Assert.True(player.ContainsTutorial(15));
+			Assert.True(player.ContainsTutorial(GameTutorialId.INTRO));
 			PressThroughTutorial(Object.FindObjectOfType<TutorialCharacterController>());
 
 			// Its lines, one press each once written; then the warm-up.

@@ -180,12 +180,12 @@ namespace Game.Tests
 
 			Assert.True(EngineLoop.RunUntil(() => sceneLoader.IsCurrentSubscene("Banter Scene"), 600));
 			BanterController banter = BuildBanterScene();
-			for (int frame = 0; frame < 3000 && !player.ContainsTutorial(17); frame++)
+			for (int frame = 0; frame < 3000 && !player.ContainsTutorial(GameTutorialId.FAILED_FIRST_MATCH); frame++)
 			{
 				EngineLoop.Step();
 				if (frame % 20 == 19 && banter) banter.banterScreen.OnBackgroundPress();
 			}
-			Assert.True(player.ContainsTutorial(17));
+			Assert.True(player.ContainsTutorial(GameTutorialId.FAILED_FIRST_MATCH));
 			Assert.False(sceneLoader.IsCurrentSubscene("Banter Scene"));
 			Assert.Empty(loggedErrors);
 		}

@@ -116,7 +116,7 @@ namespace Game.Tests
 			// Skipping the tutorial: the screen animates out, then the kick-off.
 			EngineLoop.RunFrames(60);
 			setup.UI_OnSkipTutorialPress();
-			Assert.True(player.ContainsTutorial(4));
+			Assert.True(player.ContainsTutorial(GameTutorialId.GAME_CONTROLS));
 			Assert.True(EngineLoop.RunUntil(() => CurrentState(matchManager) is MatchStartState, 300));
 			Assert.True(player.HasSetupControls);
 			Assert.Null(matchManager.currentHud.menuContainer.GetComponentInChildren<UIMatchControlsSetup>());

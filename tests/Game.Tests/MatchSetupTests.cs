@@ -290,7 +290,7 @@ namespace Game.Tests
 			MatchSetupManager manager = MatchSetupTests.OpenMatchSetup();
 			UIVsTeamSelectMenu teamMenu = manager.currentScreenObject.GetComponent<UIVsTeamSelectMenu>();
 			Assert.NotNull(teamMenu);
-			Assert.True(player.ContainsTutorial(14));
+			Assert.True(player.ContainsTutorial(GameTutorialId.QUICK_MATCH_FIRST_TIME));
 			PlayerMatchData match = GameData.CurrentMatch;
 
 			teamMenu.OnTeamSelected(MatchTeamType.BREADHEADS);

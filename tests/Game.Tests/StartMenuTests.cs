@@ -110,7 +110,7 @@ namespace Game.Tests
 		public void OnTheFirstLevelVsIsRefusedAndStoryGoesToTheWarmup()
 		{
 			PlayerData player = StartNewGame(1);
-			player.AddTutorial(15);
+			player.AddTutorial(GameTutorialId.INTRO);
 			UIStartMenu menu = OpenStartMenu();
 
 			menu.OnVsMatchPress();
@@ -295,7 +295,7 @@ namespace Game.Tests
 			Assert.False(hub.gradesOverlayObject.activeSelf);
 			// The guide shows the hub's tutorial the first time, counted as shown and saved.
 			Assert.NotNull(hub.tutorialCharacterContainer.GetComponentInChildren<TutorialCharacterController>());
-			Assert.True(SavedPlayer().ContainsTutorial(13));
+			Assert.True(SavedPlayer().ContainsTutorial(GameTutorialId.STORY_MENU_FIRST_TIME));
 
 			// Help opens the instructions, which send their page.
 			UIInstructionsScreen instructions = Build<UIInstructionsScreen>("Instructions", asPrefab: true);

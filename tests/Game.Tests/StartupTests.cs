@@ -33,7 +33,7 @@ namespace Game.Tests
 			Assert.Equal("Game Intro Scene", PlayerRun.RunToNextScene());
 
 			Assert.True(ApplicationController.Instance.isDataLoaded);
-			Assert.NotNull(GameData.Instance.GetCutscene(1));
+			Assert.NotNull(GameData.Instance.GetCutscene(GameCutsceneId.INTRO));
 			Assert.Equal(new[] { ApplicationErrorCode.PLAYER_NOT_FOUND }, errorCodes);
 			PlayerData player = GameData.CurrentPlayer;
 			Assert.Equal(1, player.storyGame.levelId);

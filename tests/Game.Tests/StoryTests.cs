@@ -54,7 +54,7 @@ namespace Game.Tests
 			// Grade 1.5 for all; level 1 raises Marlee's by 0.25.
 			Assert.Equal(1.75f, story.GetCharacter(PlayerCharacterType.MARLEE).gradeValue);
 			Assert.All(story.characters.Skip(1), x => Assert.Equal(1.5f, x.gradeValue));
-			Assert.False(player.ContainsTutorial(15));
+			Assert.False(player.ContainsTutorial(GameTutorialId.INTRO));
 
 			Assert.Equal(new[] { MatchPositionType.STRIKER, MatchPositionType.GOALIE, MatchPositionType.LEFT_DEFENDER, MatchPositionType.RIGHT_DEFENDER },
 				story.characterRoles.Select(x => x.positionType));
@@ -107,7 +107,7 @@ namespace Game.Tests
 			Assert.Equal(2, second.storyGame.levelId);
 			Assert.True(IsAvailable(second, PlayerCharacterType.RIP));
 			Assert.False(IsAvailable(second, PlayerCharacterType.SRIN));
-			Assert.True(second.ContainsTutorial(15));
+			Assert.True(second.ContainsTutorial(GameTutorialId.INTRO));
 			Assert.Equal(3.25f, second.storyGame.GetCharacter(PlayerCharacterType.MARLEE).gradeValue);
 			Assert.Equal(2.75f, second.storyGame.GetCharacter(PlayerCharacterType.BERGER).gradeValue);
 			Assert.Equal(3f, second.storyGame.GetCharacter(PlayerCharacterType.YOKI).gradeValue);

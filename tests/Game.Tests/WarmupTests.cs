@@ -168,7 +168,7 @@ namespace Game.Tests
 			}, run.teacherLines);
 			Assert.Equal(3, run.playerLines.Count);
 			Assert.Equal(3, run.controller.screen.questionPanel.progressPanel.gemCount);
-			Assert.True(player.ContainsTutorial(10));
+			Assert.True(player.ContainsTutorial(GameTutorialId.SKILL_UNLOCK_START_FIRST_TIME));
 			Assert.True(GameData.CurrentMatch.specialsEnabled);
 			PlayerBoostTrainingResultData result = Assert.Single(player.storyGame.boostTrainingResults);
 			Assert.Equal(run.subjectId, result.subjectId);
