@@ -67,7 +67,7 @@ namespace Midavel {
 			if (levelId >= 2) {
 				// First throws if RIP is not in the array, so keep it in the character list above.
 				characterArray.First(x => x.characterType == PlayerCharacterType.RIP).isAvailable = true;
-				player.AddTutorial(new int[] { 15 });
+				player.AddTutorial(new int[] { GameTutorialId.INTRO });
 
 				// Every character gets grade 3, including ones still locked.
 				for (int o = 0; o < characterArray.Length; o++) {

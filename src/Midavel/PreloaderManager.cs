@@ -53,7 +53,7 @@ namespace Midavel
             PlayerData currentPlayer = GameData.CurrentPlayer;
 
             // Tutorial 15 is treated as the mark of a returning player.
-            if (currentPlayer.ContainsTutorial(15))
+            if (currentPlayer.ContainsTutorial(GameTutorialId.INTRO))
             {
                 // Single-mode loads replace this scene, so this object is torn down after routing.
                 SceneManager.LoadScene("Start Menu Scene");

@@ -191,9 +191,9 @@ namespace Midavel.MatchSetup {
 
             // Tutorial 2 runs only once. It is saved as seen right away, before the player
             // finishes it.
-            if (!currentPlayer.ContainsTutorial(2)) {
-                tutorialCharacterController.ShowMessages(2, true);
-                currentPlayer.AddTutorial (2);
+            if (!currentPlayer.ContainsTutorial(GameTutorialId.TEAM_SETUP)) {
+                tutorialCharacterController.ShowMessages(GameTutorialId.TEAM_SETUP, true);
+                currentPlayer.AddTutorial (GameTutorialId.TEAM_SETUP);
                 GameDataUtil.SavePlayer();
                 tutorialCharacterController.Completed += delegate {
                     tutorialCharacterController.Hide(null);

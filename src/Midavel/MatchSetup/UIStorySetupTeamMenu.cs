@@ -150,9 +150,9 @@ namespace Midavel.MatchSetup {
             
             // Tutorial 3 is shown only once; it is marked and saved before it completes, so
             // quitting mid-tutorial will not show it again.
-            if (!currentPlayer.ContainsTutorial(3)){
-                tutorialCharacterController.ShowMessages(3, true);
-                currentPlayer.AddTutorial(3);
+            if (!currentPlayer.ContainsTutorial(GameTutorialId.ASSIGN_ENHANCEMENT_POINTS)){
+                tutorialCharacterController.ShowMessages(GameTutorialId.ASSIGN_ENHANCEMENT_POINTS, true);
+                currentPlayer.AddTutorial(GameTutorialId.ASSIGN_ENHANCEMENT_POINTS);
                 GameDataUtil.SavePlayer();
 
                 // A new handler is added on each first showing; it only hides the tutorial

@@ -88,10 +88,10 @@ namespace Midavel.MatchSetup {
 
 			// Tutorial 14 is shown only once per player; it is recorded and saved before the
 			// player dismisses it.
-			if (!currentPlayer.ContainsTutorial (14))
+			if (!currentPlayer.ContainsTutorial (GameTutorialId.QUICK_MATCH_FIRST_TIME))
 			{
-				tutorialCharacterController.ShowMessages (14, true);
-				currentPlayer.AddTutorial (14);
+				tutorialCharacterController.ShowMessages (GameTutorialId.QUICK_MATCH_FIRST_TIME, true);
+				currentPlayer.AddTutorial (GameTutorialId.QUICK_MATCH_FIRST_TIME);
 				GameDataUtil.SavePlayer ();
 				// The handler is attached each time the tutorial shows, so several runs would
 				// stack handlers.

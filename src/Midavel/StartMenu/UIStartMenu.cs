@@ -115,7 +115,7 @@ namespace Midavel.StartMenu
         var loader = SceneLoader.Instance;
         
         // Go to game intro if it has not yet been seen.
-        if (!playerData.ContainsTutorial(15))
+        if (!playerData.ContainsTutorial(GameTutorialId.INTRO))
         {
           loader.GotoGameIntro();
         }

@@ -183,14 +183,14 @@ namespace Midavel.StartMenu
       }
 
       // Check for tutorial message.
-      if (!storyConflictAwaiter.isStoryConflict && !playerData.ContainsTutorial(13))
+      if (!storyConflictAwaiter.isStoryConflict && !playerData.ContainsTutorial(GameTutorialId.STORY_MENU_FIRST_TIME))
       {
-        playerData.AddTutorial(new[] { 13 });
+        playerData.AddTutorial(new[] { GameTutorialId.STORY_MENU_FIRST_TIME });
         GameDataUtil.SavePlayer();
 
         var tutorialCharacterPrefab = prefabManager.TutorialCharacterControllerPrefab;
         var tutorialCharacter = Instantiate(tutorialCharacterPrefab, tutorialCharacterContainer, false);
-        tutorialCharacter.ShowMessages(13, true);
+        tutorialCharacter.ShowMessages(GameTutorialId.STORY_MENU_FIRST_TIME, true);
         tutorialCharacter.Completed += () =>
         {
           tutorialCharacter.Hide(() =>
