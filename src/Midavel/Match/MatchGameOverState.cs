@@ -132,25 +132,25 @@ namespace Midavel.Match
 					if(matchData.isStoryMatch && player.storyGame.IsFirstLevel())
 					{
 						TutorialCharacterController newDialogController = matchManager.currentHud.InstantiateTutorialController();
-						newDialogController.ShowMessages(17, true);
+						newDialogController.ShowMessages(GameTutorialId.FAILED_FIRST_MATCH, true);
 						newDialogController.Completed += delegate {
 							matchManager.RestartMatch();
 						};
 
-						player.AddTutorial(17);
+						player.AddTutorial(GameTutorialId.FAILED_FIRST_MATCH);
 					}
-					else if(matchData.isStoryMatch && player.storyGame.IsLastLevel() && !player.ContainsTutorial(18))
+					else if(matchData.isStoryMatch && player.storyGame.IsLastLevel() && !player.ContainsTutorial(GameTutorialId.FAILED_LAST_MATCH))
 					{
-						player.AddTutorial(18);
+						player.AddTutorial(GameTutorialId.FAILED_LAST_MATCH);
 						GameDataUtil.SavePlayer();
 
 						TutorialCharacterController newDialogController = matchManager.currentHud.InstantiateTutorialController();
-						newDialogController.ShowMessages(18, true);
+						newDialogController.ShowMessages(GameTutorialId.FAILED_LAST_MATCH, true);
 						newDialogController.Completed += delegate {
 							matchManager.RestartMatch();
 						};
 
-						player.AddTutorial(18);
+						player.AddTutorial(GameTutorialId.FAILED_LAST_MATCH);
 					}
 					else
 					{

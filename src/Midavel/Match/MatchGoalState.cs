@@ -119,16 +119,16 @@ namespace Midavel.Match
 				PlayerData player = GameData.CurrentPlayer;
 				if(!TutorialController.Instance.isPlaying)
 				{
-					if(!player.ContainsTutorial(21))
+					if(!player.ContainsTutorial(GameTutorialId.GOAL_FIRST_TIME))
 					{
 						TutorialCharacterController tutorialCharacter = matchManager.currentHud.InstantiateTutorialController();
-						tutorialCharacter.ShowMessages(21, true);
+						tutorialCharacter.ShowMessages(GameTutorialId.GOAL_FIRST_TIME, true);
 						tutorialCharacter.Completed += delegate {
 							tutorialCharacter.Hide(delegate {
 								Destroy(tutorialCharacter.gameObject);
 							});
 						};
-						player.AddTutorial(21);
+						player.AddTutorial(GameTutorialId.GOAL_FIRST_TIME);
 
 						// Hides the goal tutorial after 2 s even if it was not dismissed; the null
 						// check covers the case where it was already destroyed.

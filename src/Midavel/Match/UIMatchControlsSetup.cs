@@ -374,9 +374,9 @@ namespace Midavel.Match
 			PlayerData playerData = GameData.CurrentPlayer;
 			// Tutorial 4 is recorded so this setup screen is marked as seen; the player is saved
 			// only when the record changes.
-			if (!playerData.ContainsTutorial(4))
+			if (!playerData.ContainsTutorial(GameTutorialId.GAME_CONTROLS))
 			{
-				playerData.AddTutorial(4);
+				playerData.AddTutorial(GameTutorialId.GAME_CONTROLS);
 				GameDataUtil.SavePlayer();
 			}
 			
