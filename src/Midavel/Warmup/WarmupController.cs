@@ -82,7 +82,7 @@ namespace Midavel.Warmup
 			GameData _gameData = GameData.Instance;
 			PlayerData playerData = _gameData.currentPlayer;
 
-			int warmupStartTutorialId = 10;
+			int warmupStartTutorialId = GameTutorialId.SKILL_UNLOCK_START_FIRST_TIME;
 			if (playerData.ContainsTutorial(warmupStartTutorialId) == false)
 			{
 				tutorialCharacterController = GetTutorialCharacterController();
@@ -630,7 +630,7 @@ namespace Midavel.Warmup
 				}
 			};
 
-			int warmupStartTutorialId = 12;
+			int warmupStartTutorialId = GameTutorialId.SKILL_UNLOCK_FAIL_FIRST_TIME;
 			// Fail and pass tutorials are shown only to players who have already completed
 			// matches, and only once per ID.
 			if (playerData.ContainsTutorial(warmupStartTutorialId) == false && playerData.storyGame.HasCompletedMatches == true)
@@ -664,7 +664,7 @@ namespace Midavel.Warmup
 
 			// The pass tutorial on the first level uses a different ID from the one on later
 			// levels.
-			int warmupStartTutorialId = playerData.storyGame.IsFirstLevel() == true ? 5 : 11;
+			int warmupStartTutorialId = playerData.storyGame.IsFirstLevel() == true ? GameTutorialId.SKILL_UNLOCK_FIRST_TIME : GameTutorialId.SKILL_UNLOCK_PASS_FIRST_TIME;
 			if (playerData.ContainsTutorial(warmupStartTutorialId) == false && playerData.storyGame.HasCompletedMatches == true)
 			{
 				tutorialCharacterController = GetTutorialCharacterController();
