@@ -252,14 +252,14 @@ namespace Midavel.Training
 						characterSelectScreen.OnAnimateIn();
 
 						var player = GameData.CurrentPlayer;
-						if (!player.ContainsTutorial(6))
+						if (!player.ContainsTutorial(GameTutorialId.TRAINING_START_FIRST_TIME))
 						{
-							player.AddTutorial(6);
+							player.AddTutorial(GameTutorialId.TRAINING_START_FIRST_TIME);
 							GameDataUtil.SavePlayer();
 
 							TutorialCharacterController prefab = TrainingPrefabManager.Instance.TutorialCharacterControllerPrefab;
 							TutorialCharacterController tutorialCharacterController = Instantiate(prefab, characterSelectScreen.tutorialCharacterContainer, false);
-							tutorialCharacterController.ShowMessages(6, true);
+							tutorialCharacterController.ShowMessages(GameTutorialId.TRAINING_START_FIRST_TIME, true);
 							tutorialCharacterController.Completed += delegate {
 								tutorialCharacterController.Hide(() => {
 									Destroy(tutorialCharacterController.gameObject);
@@ -372,25 +372,25 @@ namespace Midavel.Training
 			switch (contentData.subject)
 			{
 				case TrainingSubjectType.MATHS:
-					subjectTutorialId = 26;
+					subjectTutorialId = GameTutorialId.TRAINING_INTRO_MATHS_FIRST_TIME;
 					break;
 				case TrainingSubjectType.BIOLOGY:
-					subjectTutorialId = 32;
+					subjectTutorialId = GameTutorialId.TRAINING_INTRO_BIOLOGY_FIRST_TIME;
 					break;
 				case TrainingSubjectType.CHEMISTRY:
-					subjectTutorialId = 30;
+					subjectTutorialId = GameTutorialId.TRAINING_INTRO_CHEMISTRY_FIRST_TIME;
 					break;
 				case TrainingSubjectType.ENVIRONMENT_SCIENCE:
-					subjectTutorialId = 29;
+					subjectTutorialId = GameTutorialId.TRAINING_INTRO_ENVIRO_SCIENCE_FIRST_TIME;
 					break;
 				case TrainingSubjectType.PHYSICS:
-					subjectTutorialId = 31;
+					subjectTutorialId = GameTutorialId.TRAINING_INTRO_PHYSICS_FIRST_TIME;
 					break;
 				case TrainingSubjectType.ENGINEERING:
-					subjectTutorialId = 27;
+					subjectTutorialId = GameTutorialId.TRAINING_INTRO_ENGINEERING_FIRST_TIME;
 					break;
 				case TrainingSubjectType.COMPUTING:
-					subjectTutorialId = 28;
+					subjectTutorialId = GameTutorialId.TRAINING_INTRO_COMPUTING_FIRST_TIME;
 					break;
 			}
 
@@ -407,10 +407,10 @@ namespace Midavel.Training
 				LoadTrainingData(contentData.subject, OnQuestionListDataLoaded);
 			};
 
-			if (!player.ContainsTutorial(22))
+			if (!player.ContainsTutorial(GameTutorialId.TRAINING_INTRO_FIRST_TIME))
 			{
-				player.AddTutorial(22);
-				ShowFloatingTutorialCharacter(22, action1);
+				player.AddTutorial(GameTutorialId.TRAINING_INTRO_FIRST_TIME);
+				ShowFloatingTutorialCharacter(GameTutorialId.TRAINING_INTRO_FIRST_TIME, action1);
 
 				if (subjectTutorialId != -1)
 				{
@@ -424,7 +424,7 @@ namespace Midavel.Training
 			}
 			else
 			{
-				int[] tutorialIds = { 33, 34, 35, 36 };
+				int[] tutorialIds = { GameTutorialId.TRAINING_START_1, GameTutorialId.TRAINING_START_2, GameTutorialId.TRAINING_START_3, GameTutorialId.TRAINING_START_4 };
 
 				int tutorialId = RandomUtil.GetValue(tutorialIds);
 				if (!player.ContainsTutorial(tutorialId))
@@ -669,10 +669,10 @@ namespace Midavel.Training
 						contentData.intensity = TrainingIntensityType.ADVANCED;
 
 						PlayerData player = GameData.CurrentPlayer;
-						if(!player.ContainsTutorial(25)){
-							player.AddTutorial(25);
+						if(!player.ContainsTutorial(GameTutorialId.TRAINING_INSANE_INTENSITY_FIRST_TIME)){
+							player.AddTutorial(GameTutorialId.TRAINING_INSANE_INTENSITY_FIRST_TIME);
 						}
-						ShowFloatingTutorialCharacter(25);
+						ShowFloatingTutorialCharacter(GameTutorialId.TRAINING_INSANE_INTENSITY_FIRST_TIME);
 					}
 				}
 			});
@@ -758,18 +758,18 @@ namespace Midavel.Training
 					PlayerData player = GameData.CurrentPlayer;
 					if (contentData.bonusPoints == 1)
 					{
-						if (!player.ContainsTutorial(23))
+						if (!player.ContainsTutorial(GameTutorialId.TRAINING_COMBO_1_FIRST_TIME))
 						{
-							player.AddTutorial(23);
-							ShowFloatingTutorialCharacter(23);
+							player.AddTutorial(GameTutorialId.TRAINING_COMBO_1_FIRST_TIME);
+							ShowFloatingTutorialCharacter(GameTutorialId.TRAINING_COMBO_1_FIRST_TIME);
 						}
 					}
 					else if (contentData.bonusPoints == 2)
 					{
-						if (!player.ContainsTutorial(24))
+						if (!player.ContainsTutorial(GameTutorialId.TRAINING_COMBO_2_FIRST_TIME))
 						{
-							player.AddTutorial(24);
-							ShowFloatingTutorialCharacter(24);
+							player.AddTutorial(GameTutorialId.TRAINING_COMBO_2_FIRST_TIME);
+							ShowFloatingTutorialCharacter(GameTutorialId.TRAINING_COMBO_2_FIRST_TIME);
 						}
 					}
 				}
@@ -865,12 +865,12 @@ namespace Midavel.Training
 				int tutorialId = -1;
 				if (contentData.CorrectCount > answerCount * 0.5f)
 				{
-					int[] ids = { 41, 42 };
+					int[] ids = { GameTutorialId.TRAINING_GOOD_END_1, GameTutorialId.TRAINING_GOOD_END_2 };
 					tutorialId = RandomUtil.GetValue(ids);
 				}
 				else
 				{
-					int[] ids = { 37, 38, 39, 40 };
+					int[] ids = { GameTutorialId.TRAINING_END_1, GameTutorialId.TRAINING_END_2, GameTutorialId.TRAINING_END_3, GameTutorialId.TRAINING_END_4 };
 					tutorialId = RandomUtil.GetValue(ids);
 				}
 
@@ -982,16 +982,16 @@ namespace Midavel.Training
 
 				resultsScreen.Startup();
 
-				if (!player.ContainsTutorial(7))
+				if (!player.ContainsTutorial(GameTutorialId.TRAINING_COMPLETE_FIRST_TIME))
 				{
 					resultsScreen.gradeMotionEnabled = false;
 
-					player.AddTutorial(7);
+					player.AddTutorial(GameTutorialId.TRAINING_COMPLETE_FIRST_TIME);
 					GameDataUtil.SavePlayer();
 
 					TutorialCharacterController prefab = TrainingPrefabManager.Instance.TutorialCharacterControllerPrefab;
 					TutorialCharacterController tutorialCharacterController = Instantiate(prefab, resultsScreen.tutorialCharacterContainer, false);
-					tutorialCharacterController.ShowMessages(7, true);
+					tutorialCharacterController.ShowMessages(GameTutorialId.TRAINING_COMPLETE_FIRST_TIME, true);
 					tutorialCharacterController.Completed += delegate {
 						tutorialCharacterController.Hide(() => {
 							Destroy(tutorialCharacterController.gameObject);
