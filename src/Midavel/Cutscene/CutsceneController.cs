@@ -240,10 +240,10 @@ namespace Midavel.Cutscene {
         /// </summary>
         private void PlayCurrentCutscene() {
             PlayerData player = GameData.CurrentPlayer;
-            if(contentData.cutsceneData.sceneId == 1 && !player.ContainsTutorial(15)) {
-                player.AddTutorial(15);
+            if(contentData.cutsceneData.sceneId == GameCutsceneId.INTRO && !player.ContainsTutorial(GameTutorialId.INTRO)) {
+                player.AddTutorial(GameTutorialId.INTRO);
                 var tutorialCharacterController = Instantiate(TutorialCharacterPrefab, canvasTransform);
-                tutorialCharacterController.ShowMessages(15, true);
+                tutorialCharacterController.ShowMessages(GameTutorialId.INTRO, true);
                 tutorialCharacterController.Completed += () => { tutorialCharacterController.Hide(null); this.DelayedAction(0.8f, StartCutsceneDialogue); };
             } else {
                 StartCutsceneDialogue();

@@ -135,7 +135,7 @@ namespace Midavel.Cutscene
 
 			int index = 0;
 			// While cutscene 1 is running, the first slot is always the DIGESTOR poster.
-			if (controller != null && controller.isRunning && controller.CurrentCutsceneId == 1)
+			if (controller != null && controller.isRunning && controller.CurrentCutsceneId == GameCutsceneId.INTRO)
 			{
 				types[index++] = BackgroundPosterType.DIGESTOR;
 			}

@@ -163,7 +163,7 @@ namespace Midavel.GameIntro
                 // When the scene loads, start the first cutscene
                 var controller = CutsceneController.Instance;
                 controller.sceneContainer.SetActive(true);
-                controller.StartCutscene(1, true);
+                controller.StartCutscene(GameCutsceneId.INTRO, true);
                 controller.CutsceneComplete += onCutsceneComplete;
             };
 
