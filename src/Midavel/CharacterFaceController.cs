@@ -37,7 +37,7 @@ namespace Midavel
                 // Back to inital
                 if (passedTime > durationTime)
                 {
-                    SetFaceMaterial(0);
+                    SetFaceMaterial(CharacterFaceTypes.DEFAULT);
                 }
             }
         }
@@ -104,7 +104,7 @@ namespace Midavel
 
         public void SetDefaultFaceMaterial()
         {
-            SetFaceMaterial(0);
+            SetFaceMaterial(CharacterFaceTypes.DEFAULT);
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace Midavel.Match
                 }
             }
 
-            character.faceController.SetFaceMaterial(2);
+            character.faceController.SetFaceMaterial(CharacterFaceTypes.SAD);
 
             var manager = MatchManager.Instance;
 

@@ -117,7 +117,7 @@ namespace Midavel.Match
                 }
             }
 
-            character.faceController.SetFaceMaterial(1);
+            character.faceController.SetFaceMaterial(CharacterFaceTypes.HAPPY);
 
             // The last shooter celebrates at once at full volume; others are delayed 0.5 to 1 s at
             // 0.3 to 0.5 volume.

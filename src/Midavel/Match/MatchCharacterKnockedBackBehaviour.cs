@@ -27,7 +27,7 @@ namespace Midavel.Match
             character.MovementEnd();
             character.FallStart(MatchCharacterFallType.FACE_PLANT);
 
-            character.faceController.SetFaceMaterial(2);
+            character.faceController.SetFaceMaterial(CharacterFaceTypes.SAD);
             // Must be non-kinematic before the impulse, or AddExplosionForce has no effect.
             character.SetIsKinematic(false);
 

@@ -24,7 +24,7 @@ namespace Midavel.Match
             character.MovementEnd();
             character.FallStart(MatchCharacterFallType.FACE_PLANT);
 
-            character.faceController.SetFaceMaterial(2);
+            character.faceController.SetFaceMaterial(CharacterFaceTypes.SAD);
             // Non-kinematic during the fall; OnFallOnGround turns kinematic back on after landing.
             character.SetIsKinematic(false);
             character.PlayAudio("Tackled");
