@@ -161,8 +161,7 @@ namespace Midavel.Banter
 
                 //Start the Music
                 MusicManager musicManager = MusicManager.Instance;
-                // The second argument works out to 0.16.
-                musicManager.PlayTrack(MusicName.MENU_PRE_MATCH, 16f / 100f);
+                musicManager.PlayTrack(MusicName.MENU_PRE_MATCH, GameVolumeConstants.menuMusic);
 
 
                 currentBanterData = matchBanterData.matchStart;

@@ -137,7 +137,7 @@ namespace Midavel.GameIntro
             // Set the music to the menu, it will keep playing
             var musicManager = MusicManager.Instance;
             // The menu track started here keeps playing through the cutscene.
-            musicManager.PlayTrack(MusicName.MENU, 0.16f);
+            musicManager.PlayTrack(MusicName.MENU, GameVolumeConstants.menuMusic);
 
             // Play the cutscene
             var sceneLoader = SceneLoader.Instance;

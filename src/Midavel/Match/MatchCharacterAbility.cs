@@ -68,7 +68,7 @@ namespace Midavel.Match
 			}
 
 			var musicManeger = MusicManager.Instance;
-			musicManeger.PlayTrack(MusicName.SPECIAL_SKILL, 0.16f);
+			musicManeger.PlayTrack(MusicName.SPECIAL_SKILL, GameVolumeConstants.matchMusic);
 		}
 
 		protected virtual void Update()
@@ -104,7 +104,7 @@ namespace Midavel.Match
 			}
 
 			var musicManeger = MusicManager.Instance;
-			musicManeger.PlayTrack(MusicName.MATCH, 0.16f);
+			musicManeger.PlayTrack(MusicName.MATCH, GameVolumeConstants.matchMusic);
 			character.OnSkillComplete();
 		}
 

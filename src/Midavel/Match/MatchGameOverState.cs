@@ -39,16 +39,16 @@ namespace Midavel.Match
 			{
 				// On a win a one-shot bridge track plays first and the game-over track starts only
 				// when it completes; a loss goes straight to the game-over track.
-				AudioChannel channel = musicManager.PlayTrack(MusicName.GAME_OVER_WIN_BRIDGE, 0.16f);
+				AudioChannel channel = musicManager.PlayTrack(MusicName.GAME_OVER_WIN_BRIDGE, GameVolumeConstants.matchMusic);
 				channel.canSelfDestroy = true;
 				channel.Looping = false;
 				channel.onComplete += delegate() {
-					musicManager.PlayTrack(MusicName.GAME_OVER, 0.16f);
+					musicManager.PlayTrack(MusicName.GAME_OVER, GameVolumeConstants.matchMusic);
 				};
 			}
 			else
 			{
-				musicManager.PlayTrack(MusicName.GAME_OVER, 0.16f);
+				musicManager.PlayTrack(MusicName.GAME_OVER, GameVolumeConstants.matchMusic);
 			}
 
 			matchManager.RemoveBall(matchManager.currentBall);

@@ -1456,7 +1456,7 @@ public class MatchManager : MonoBehaviour
     {
 		MatchEnvironment environment = MatchEnvironment.CurrentEnvironment;	
         MusicManager musicManager = MusicManager.Instance;
-		musicManager.PlayTrack(MusicName.MATCH, musicAudioClip, 0.16f);
+		musicManager.PlayTrack(MusicName.MATCH, musicAudioClip, GameVolumeConstants.matchMusic);
     }
 
     public void StopMatchMusic()

@@ -58,7 +58,7 @@ namespace Midavel.MatchSetup
 		private void Start()
 		{
 			// Music starts at once, whether or not data has loaded.
-			MusicManager.Instance.PlayTrack(MusicName.MENU, 0.16f);
+			MusicManager.Instance.PlayTrack(MusicName.MENU, GameVolumeConstants.menuMusic);
 
 			ApplicationController appController = ApplicationController.Instance;
 			if (appController.isDataLoaded)

@@ -48,7 +48,7 @@ namespace Midavel.StartMenu
 		void Start()
 		{
 			MusicManager musicManager = MusicManager.Instance;
-			musicManager.PlayTrack(MusicName.MENU, 0.16f);
+			musicManager.PlayTrack(MusicName.MENU, GameVolumeConstants.menuMusic);
 
 			ApplicationController appController = ApplicationController.Instance;
 			// If data is already loaded, OnReady runs at once; otherwise it runs from the data

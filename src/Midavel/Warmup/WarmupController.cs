@@ -50,7 +50,7 @@ namespace Midavel.Warmup
 		private void Start()
 		{
 			MusicManager mm = MusicManager.Instance;
-			mm.PlayTrack(MusicName.MENU_PRE_MATCH, 0.16f);
+			mm.PlayTrack(MusicName.MENU_PRE_MATCH, GameVolumeConstants.menuMusic);
 
 			screen.Startup();
 
