@@ -2216,9 +2216,9 @@ namespace Midavel.Match
 
 			// Sounds are played only within the audible range, where the distance volume is above
 			// 0.2. The volume is then scaled down by 0.18, so the loudest sound is 0.18.
-			if (distanceVolume > 0.2f)
+			if (distanceVolume > MatchCharacterAudioSfxValues.MIN_DISTANCE_VOLUME)
 			{
-				audioChannel = this.currentAudioPlayer.PlayAudio(audioName, Mathf.Min(1f, distanceVolume * 0.18f), AudioLayerType.SFX, RandomUtil.GetPitch());
+				audioChannel = this.currentAudioPlayer.PlayAudio(audioName, Mathf.Min(1f, distanceVolume * MatchCharacterAudioSfxValues.VOLUME), AudioLayerType.SFX, RandomUtil.GetPitch());
 			}
 
 			return audioChannel;
@@ -2237,9 +2237,9 @@ namespace Midavel.Match
 			var distanceVolume = this.DistanceAudioVolume * volume;
 			AudioChannel audioChannel = null;
 
-			if (distanceVolume > 0.2f)
+			if (distanceVolume > MatchCharacterAudioSfxValues.MIN_DISTANCE_VOLUME)
 			{
-				audioChannel = this.currentAudioPlayer.PlayAudio(audioName, Mathf.Min(1f, distanceVolume * 0.18f), AudioLayerType.SFX, pitch, spatialBlend, looping, selfDestroy);
+				audioChannel = this.currentAudioPlayer.PlayAudio(audioName, Mathf.Min(1f, distanceVolume * MatchCharacterAudioSfxValues.VOLUME), AudioLayerType.SFX, pitch, spatialBlend, looping, selfDestroy);
 			}
 
 			return audioChannel;
@@ -2265,7 +2265,7 @@ namespace Midavel.Match
 				var distance = Vector3.Distance(cameraPosition, characterPosition);
 				// The volume falls off linearly to 0 at 15 units. For example, 6 units gives 0.6,
 				// and sound is cut beyond 12 units.
-				return Mathf.Max(0f, 1f - distance / 15f);
+				return Mathf.Max(0f, 1f - distance / MatchCharacterAudioSfxValues.MAX_AUDIO_DISTANCE);
 			}
 		}
 

@@ -1126,7 +1126,7 @@ public class MatchManager : MonoBehaviour
     public AudioChannel PlayAudio(string audioName)
     {
         Debug.Log("MatchManagerSound: " + audioName);
-        return currentAudioPlayer.PlayAudio(audioName, Mathf.Min(1f, 0.18f), AudioLayerType.SFX, RandomUtil.GetPitch(1f, 0.02f), 0f, false, true);
+        return currentAudioPlayer.PlayAudio(audioName, Mathf.Min(1f, MatchManagerAudioSfxValues.VOLUME), AudioLayerType.SFX, RandomUtil.GetPitch(1f, MatchManagerAudioSfxValues.PITCH_VARIANCE), MatchManagerAudioSfxValues.SPATIAL_BLEND, false, true);
     }
 
     /// <summary>
