@@ -19,7 +19,7 @@ namespace Midavel.Match.Environments.Backstreet {
 			// Reading materials returns per-renderer instances, so changing the offset affects
 			// only this character. The renderer needs at least six materials.
 			Material[] materials = currentRenderer.materials;
-			this.eyeMaterial = materials[5];
+			this.eyeMaterial = materials[GregoryMaterialIndicies.EYE_IRIS];
 			currentRenderer.materials = materials;
 		}
 
