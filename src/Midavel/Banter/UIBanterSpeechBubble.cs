@@ -158,7 +158,7 @@ namespace Midavel.Banter
 						// Each step spends one character's worth of time (1/130 s), so the loop
 						// counts characters due; do-while yields at least one. Example: position
 						// 0.02 gives count 3.
-						diff -= 1f / 130f;
+						diff -= GameConstants.dialogueCharacterDuration;
 						count++;
 					} while (diff > 0f);
 
@@ -171,7 +171,7 @@ namespace Midavel.Banter
 						Text = currentText + targetText.Substring(currentTextLength, length);
 						// Only the time actually used is subtracted, keeping leftover time for the
 						// next frame's characters.
-						position -= 1f / 130f * length;
+						position -= GameConstants.dialogueCharacterDuration * length;
 					}
 				}
 

@@ -157,7 +157,7 @@ namespace Midavel.ChemistryConflict
                 // up.
                 if (current < target && position > 0)
                 {
-                    const float COUNTDOWN = 1.0f/130.0f;
+                    const float COUNTDOWN = GameConstants.dialogueCharacterDuration;
                     float positionTest = position;
                     int count = 0;
                     do
