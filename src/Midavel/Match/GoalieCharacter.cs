@@ -238,7 +238,7 @@ namespace Midavel.Match
             get
             {
                 // Reads only animator layer 0; a saving state on another layer is not reported.
-                return currentAnimator.GetCurrentAnimatorStateInfo(0).IsTag("Saving");
+                return currentAnimator.GetCurrentAnimatorStateInfo(MatchCharacterAnimatorLayers.BASE_LAYER).IsTag("Saving");
             }
         }
 

@@ -2378,7 +2378,7 @@ namespace Midavel.Match
 		{
 			get
 			{
-				return this.currentAnimator.GetCurrentAnimatorStateInfo(0).IsTag("Trick Moving");
+				return this.currentAnimator.GetCurrentAnimatorStateInfo(MatchCharacterAnimatorLayers.BASE_LAYER).IsTag("Trick Moving");
 			}
 		}
 
@@ -2386,7 +2386,7 @@ namespace Midavel.Match
 		{
 			get
 			{
-				return this.currentAnimator.GetCurrentAnimatorStateInfo(0).IsTag("Attacking");
+				return this.currentAnimator.GetCurrentAnimatorStateInfo(MatchCharacterAnimatorLayers.BASE_LAYER).IsTag("Attacking");
 			}
 		}
 
