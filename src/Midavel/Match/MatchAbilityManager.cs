@@ -210,14 +210,14 @@ namespace Midavel.Match
         {
             // This is the half extent minus the margin. For a breadth of 30 and a margin of 2,
             // candidates stay within ±13.
-            float fieldMaxX = matchManager.FieldBreadth / 2f - abilitySettings.pickupPositionMargin;
-            float fieldMaxZ = matchManager.FieldDepth / 2f - abilitySettings.pickupPositionMargin;
+            float fieldMaxZ = matchManager.FieldBreadth / 2f - abilitySettings.pickupPositionMargin;
+            float fieldMaxX = matchManager.FieldDepth / 2f - abilitySettings.pickupPositionMargin;
             List<MatchCharacter> playerCharacters = matchManager.GetTeamCharacters(MatchSideType.PLAYER);
             List<MatchCharacter> opponentCharacters = matchManager.GetTeamCharacters(MatchSideType.OPPOSITION);
             Vector3 playerAverage = playerCharacters.Average(x => x.currentPosition);
             Vector3 opponentAverage = opponentCharacters.Average(x => x.currentPosition);
-            float spawnZ;
             float spawnX;
+            float spawnZ;
             // Force location of spawn point if ability is favoured to belong to a side
             float minFavouredDistance = abilitySettings.minPickupToCharacterSpawnDistance;
             float minUndoubledDistance = abilitySettings.minPickupToCharacterSpawnDistance;
@@ -231,9 +231,9 @@ namespace Midavel.Match
                     {
                         // The candidate is jittered by up to ±minFavouredDistance around the
                         // favoured team's clamped average position.
-                        spawnZ = Mathf.Clamp(playerAverage.x, -fieldMaxZ, fieldMaxZ) + RandomUtil.GetRange(-minFavouredDistance, minFavouredDistance);
-                        spawnX = Mathf.Clamp(playerAverage.z, -fieldMaxX, fieldMaxX) + RandomUtil.GetRange(-minFavouredDistance, minFavouredDistance);
-                        if (ValidateSpawnPoint(spawnZ, spawnX, playerCharacters, opponentCharacters, minUndoubledDistance, minFavouredDistance))
+                        spawnX = Mathf.Clamp(playerAverage.x, -fieldMaxX, fieldMaxX) + RandomUtil.GetRange(-minFavouredDistance, minFavouredDistance);
+                        spawnZ = Mathf.Clamp(playerAverage.z, -fieldMaxZ, fieldMaxZ) + RandomUtil.GetRange(-minFavouredDistance, minFavouredDistance);
+                        if (ValidateSpawnPoint(spawnX, spawnZ, playerCharacters, opponentCharacters, minUndoubledDistance, minFavouredDistance))
                         {
                             break;
                         }
@@ -243,9 +243,9 @@ namespace Midavel.Match
                 case MatchSideType.OPPOSITION:
                     do
                     {
-                        spawnZ = Mathf.Clamp(opponentAverage.x, -fieldMaxZ, fieldMaxZ) + RandomUtil.GetRange(-minFavouredDistance, minFavouredDistance);
-                        spawnX = Mathf.Clamp(opponentAverage.z, -fieldMaxX, fieldMaxX) + RandomUtil.GetRange(-minFavouredDistance, minFavouredDistance);
-                        if (ValidateSpawnPoint(spawnZ, spawnX, opponentCharacters, playerCharacters, minUndoubledDistance, minFavouredDistance))
+                        spawnX = Mathf.Clamp(opponentAverage.x, -fieldMaxX, fieldMaxX) + RandomUtil.GetRange(-minFavouredDistance, minFavouredDistance);
+                        spawnZ = Mathf.Clamp(opponentAverage.z, -fieldMaxZ, fieldMaxZ) + RandomUtil.GetRange(-minFavouredDistance, minFavouredDistance);
+                        if (ValidateSpawnPoint(spawnX, spawnZ, opponentCharacters, playerCharacters, minUndoubledDistance, minFavouredDistance))
                         {
                             break;
                         }
@@ -257,9 +257,9 @@ namespace Midavel.Match
                     {
                         // With no favoured side, the candidate is a uniform random point inside
                         // the margins.
-                        spawnZ = RandomUtil.GetRange(-fieldMaxZ, fieldMaxZ);
                         spawnX = RandomUtil.GetRange(-fieldMaxX, fieldMaxX);
-                        if (ValidateSpawnPoint(spawnZ, spawnX, playerCharacters, opponentCharacters, minFavouredDistance, minFavouredDistance))
+                        spawnZ = RandomUtil.GetRange(-fieldMaxZ, fieldMaxZ);
+                        if (ValidateSpawnPoint(spawnX, spawnZ, playerCharacters, opponentCharacters, minFavouredDistance, minFavouredDistance))
                         {
                             break;
                         }
@@ -270,7 +270,7 @@ namespace Midavel.Match
 
             // The final point is clamped into the field bounds again, because the jitter can push
             // it past the margin.
-            Vector3 spawnPoint = MatchUtil.GetClosestPositionInBounds(new Vector3(spawnZ, 0f, spawnX), abilitySettings.pickupPositionMargin);
+            Vector3 spawnPoint = MatchUtil.GetClosestPositionInBounds(new Vector3(spawnX, 0f, spawnZ), abilitySettings.pickupPositionMargin);
             MatchAbilityPickup abilityPickup = Instantiate(AbilityPickupPrefab, spawnPoint, Quaternion.identity);
             abilityPickup.lifeTimeDuration = abilitySettings.pickupLifetime;
             // When this pickup goes, a new spawn timer starts.

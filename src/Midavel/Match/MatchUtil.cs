@@ -26,12 +26,12 @@ namespace Midavel.Match
 		    float maxDepth = matchManager.FieldDepth/2f;
 		    float maxBreadth = matchManager.FieldBreadth/2f;
 		    
-		    float minZ = -maxDepth + offset;
-		    float maxZ = maxDepth - offset;
-		    float minX = -maxBreadth + offset;
-		    float maxX = maxBreadth - offset;
+		    float minX = -maxDepth + offset;
+		    float maxX = maxDepth - offset;
+		    float minZ = -maxBreadth + offset;
+		    float maxZ = maxBreadth - offset;
 		    
-            if (position.x < minZ || position.x > maxZ || position.z < minX || position.z > maxX)
+            if (position.x < minX || position.x > maxX || position.z < minZ || position.z > maxZ)
                 return false;
             
             return true;
@@ -48,16 +48,16 @@ namespace Midavel.Match
 		    float maxDepth = matchManager.FieldDepth/2f;
 		    float maxBreadth = matchManager.FieldBreadth/2f;
 		    
-		    float minZ = -maxDepth + offset;
-		    float maxZ = maxDepth - offset;
-		    float minX = -maxBreadth + offset;
-		    float maxX = maxBreadth - offset;
+		    float minX = -maxDepth + offset;
+		    float maxX = maxDepth - offset;
+		    float minZ = -maxBreadth + offset;
+		    float maxZ = maxBreadth - offset;
 		    
 		    return new Vector3
             {
-                x = Mathf.Clamp(position.x, minZ, maxZ),
+                x = Mathf.Clamp(position.x, minX, maxX),
                 y = position.y,
-                z = Mathf.Clamp(position.z, minX, maxX)
+                z = Mathf.Clamp(position.z, minZ, maxZ)
             };
         }
 

@@ -149,16 +149,16 @@ namespace Midavel.Match
 
             // The box is 90% of field depth on x and 40% of breadth on z; Bounds takes full sizes,
             // so it extends half of each either side of its centre.
-            float boundsZ = behaviour.matchManager.FieldDepth * 0.9f;
-            float boundsX = behaviour.matchManager.FieldBreadth * 0.4f;
-            Vector3 boundsSize = new Vector3(boundsZ, 1f, boundsX);
+            float boundsX = behaviour.matchManager.FieldDepth * 0.9f;
+            float boundsZ = behaviour.matchManager.FieldBreadth * 0.4f;
+            Vector3 boundsSize = new Vector3(boundsX, 1f, boundsZ);
 
             var ballCharacter = behaviour.matchManager.BallCharacter;
             var closestGoalPosition = behaviour.defendGoalTransform.position;
 
-            // Example: breadth 30 gives boundsX 12, so the centre sits 12 * 0.5 + 2 = 8 units in
+            // Example: breadth 30 gives boundsZ 12, so the centre sits 12 * 0.5 + 2 = 8 units in
             // front of the defended goal.
-            float forwardDistance = boundsX * 0.5f + 2f;
+            float forwardDistance = boundsZ * 0.5f + 2f;
             Vector3 area1CofM = behaviour.defendGoalTransform.TransformPoint(Vector3.forward * forwardDistance);
             // The centre's z is halfway to the ball's z, clamped to plus or minus forwardDistance,
             // so the box drifts toward the ball but stays near the goal.
