@@ -73,8 +73,8 @@ namespace Midavel.Match {
                 */
             if (character.currentBall != targetBall) {
                 var btransform = targetBall.currentTransform;
-                var inverseThronBallPosition = currentTransform.InverseTransformPoint(btransform.position);
-                var handType = (inverseThronBallPosition.x < 0) ?
+                var inverseBallPosition = currentTransform.InverseTransformPoint(btransform.position);
+                var handType = (inverseBallPosition.x < 0) ?
                     MatchCharacterHandType.LEFT : MatchCharacterHandType.RIGHT;
                 character.CollectedBallToHand(targetBall.gameObject, handType);
             }

@@ -297,13 +297,13 @@ namespace Midavel.Match
                     formationTargetPosition = goalPosition + (behaviour.attackGoalTransform.forward * 5f);
                 }
 
-                float distanceToCofmMayo = Vector3.Distance(formationTargetPosition, behaviour.character.currentPosition);
+                float distanceToFormationTarget = Vector3.Distance(formationTargetPosition, behaviour.character.currentPosition);
                 float equalDistance = behaviour.decisionSettings.nearDistance * 2f;
                 // Example: nearDistance 1 and minMoveDistance 0.5 give thresholds 2 and 6 for
                 // moving to the formation point.
                 float distFactor = behaviour.decisionSettings.minMoveDistance * 12f;
-                bool shouldMoveToCofmMayo = MatchCharacterUtil.GetShouldCharacterMove(distanceToCofmMayo, equalDistance, distFactor, behaviourData.isMoving);
-                if (shouldMoveToCofmMayo)
+                bool shouldMoveToFormationTarget = MatchCharacterUtil.GetShouldCharacterMove(distanceToFormationTarget, equalDistance, distFactor, behaviourData.isMoving);
+                if (shouldMoveToFormationTarget)
                 {
                     behaviour.SetTargetPosition(formationTargetPosition);
                     behaviour.seekSteeringBehaviour.targetPosition = behaviour.targetPosition;

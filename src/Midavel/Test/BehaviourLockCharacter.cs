@@ -54,7 +54,7 @@ namespace Midavel.Test
       distanceComparer.targetPosition = target.position;
       // After sorting by distance to the target, index 0 is the nearest character.
       allyCharacters.Sort(distanceComparer);
-      var closestAlewayToTarget = allyCharacters[0];
+      var closestAllyToTarget = allyCharacters[0];
       
       for (var i = 0; i < behaviours.Count; i++)
       {
@@ -63,7 +63,7 @@ namespace Midavel.Test
         behaviours[i].priority = Mathf.Lerp(behaviours[i].priority, 0, Time.deltaTime * 0.5f);
       }
 
-      if (closestAlewayToTarget == this)
+      if (closestAllyToTarget == this)
       {
         AddBehaviourPriority(BehaviourNames.MOVE_TO_TARGET, 10.0f);
       }
