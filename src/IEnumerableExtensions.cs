@@ -56,22 +56,22 @@ public static class IEnumerableExtensions {
 		if (source == null) {
 			throw new System.NullReferenceException ("source");
 		}
-		Vector3 num = Vector3.zero;
-		long num2 = 0L;
+		Vector3 sum = Vector3.zero;
+		long count = 0L;
 		IEnumerator<Vector3> enumerator = source.GetEnumerator ();
 		try {
 			while (enumerator.MoveNext ()) {
 				Vector3 current = enumerator.Current;
-				num += current;
-				num2 = checked(num2 + 1L);
+				sum += current;
+				count = checked(count + 1L);
 			}
 		} finally {
 			if (enumerator != null) {
 				enumerator.Dispose ();
 			}
 		}
-		if (num2 > 0L) {
-			return num / (float)num2;
+		if (count > 0L) {
+			return sum / (float)count;
 		}
 		return Vector3.zero;
 	}
@@ -83,22 +83,22 @@ public static class IEnumerableExtensions {
 		if (source == null) {
 			throw new System.NullReferenceException ("source");
 		}
-		Vector3 num = Vector3.zero;
-		long num2 = 0L;
+		Vector3 sum = Vector3.zero;
+		long count = 0L;
 		IEnumerator<T> enumerator = source.GetEnumerator ();
 		try {
 			while (enumerator.MoveNext ()) {
 				T current = enumerator.Current;
-				num += selector (current);
-				num2 = checked(num2 + 1L);
+				sum += selector (current);
+				count = checked(count + 1L);
 			}
 		} finally {
 			if (enumerator != null) {
 				enumerator.Dispose ();
 			}
 		}
-		if (num2 > 0L) {
-			return num / (float)num2;
+		if (count > 0L) {
+			return sum / (float)count;
 		}
 		return Vector3.zero;
 	}

@@ -23,13 +23,13 @@ namespace Midavel.Match
 		protected override void OnUpdate()
 		{
 			// Capped at 1 so the blend never goes past full run.
-			float num = Mathf.Min(1f, NormalizedMoveSpeed * MoveSpeedFactor);
-			Vector3 vector = localMoveDirection * num;
+			float normalizedSpeed = Mathf.Min(1f, NormalizedMoveSpeed * MoveSpeedFactor);
+			Vector3 targetMovement = localMoveDirection * normalizedSpeed;
 			// Overall smoothing multiplier; x follows at 24 per second and z at 18, so sidestep
 			// reacts faster.
-			float num2 = 3f;
-			animMovement.x = Mathf.Lerp(animMovement.x, vector.x, Time.deltaTime * 8f * num2);
-			animMovement.z = Mathf.Lerp(animMovement.z, vector.z, Time.deltaTime * 6f * num2);
+			float movementTime = 3f;
+			animMovement.x = Mathf.Lerp(animMovement.x, targetMovement.x, Time.deltaTime * 8f * movementTime);
+			animMovement.z = Mathf.Lerp(animMovement.z, targetMovement.z, Time.deltaTime * 6f * movementTime);
 			currentAnimator.SetFloat("Movement Z", animMovement.z);
 			currentAnimator.SetFloat("Movement X", animMovement.x);
 		}

@@ -47,7 +47,7 @@ namespace Midavel.Match
             {
                 if (this.particleSystems != null)
                 {
-                    bool flag = false;
+                    bool hasLiveParticles = false;
 
                     for (int i = 0; i < this.particleSystems.Length; ++i)
                     {
@@ -55,14 +55,14 @@ namespace Midavel.Match
 
                         if (particleSystem.particleCount > 0)
                         {
-                            flag = true;
+                            hasLiveParticles = true;
                             break;
                         }
                     }
 
-                    // An empty array leaves flag false, so the effect is removed on the first
+                    // An empty array leaves hasLiveParticles false, so the effect is removed on the first
                     // frame after Shutdown.
-                    if (!flag)
+                    if (!hasLiveParticles)
                     {
                         this.DestroyEffect();
                         return;

@@ -431,10 +431,10 @@ namespace Midavel.Match
             transform.localScale = Vector3.one;
             transform.SetAsFirstSibling();
 
-			UIGameOverMessage component = instance.GetComponent<UIGameOverMessage>();
+			UIGameOverMessage gameOverMessage = instance.GetComponent<UIGameOverMessage>();
 			// The callback is kept by the message component and runs once its animate-out has
 			// finished.
-			component.onAnimateOutCompleted += onComplete;
+			gameOverMessage.onAnimateOutCompleted += onComplete;
 		}
 
 		public void SetNames(MatchTeamType playerTeam, MatchTeamType opponentTeam)

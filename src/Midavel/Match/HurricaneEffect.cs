@@ -43,7 +43,7 @@ namespace Midavel.Match
             {
                 if (this.particleSystems != null)
                 {
-                    bool flag = false;
+                    bool hasLiveParticles = false;
 
                     for (int i = 0; i < this.particleSystems.Length; ++i)
                     {
@@ -51,14 +51,14 @@ namespace Midavel.Match
 
                         if (particleSystem.particleCount > 0)
                         {
-                            flag = true;
+                            hasLiveParticles = true;
                             break;
                         }
                     }
 
-                    if (!flag)
+                    if (!hasLiveParticles)
                     {
-                        // An empty array leaves flag false, so removal comes on the first frame
+                        // An empty array leaves hasLiveParticles false, so removal comes on the first frame
                         // after Shutdown.
                         this.DestroyEffect();
                         return;

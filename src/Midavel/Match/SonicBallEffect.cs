@@ -43,7 +43,7 @@ namespace Midavel.Match
             {
                 if (this.particleSystems != null)
                 {
-                    bool flag = false;
+                    bool hasLiveParticles = false;
 
                     for (int i = 0; i < this.particleSystems.Length; ++i)
                     {
@@ -51,12 +51,12 @@ namespace Midavel.Match
 
                         if (particleSystem.particleCount > 0)
                         {
-                            flag = true;
+                            hasLiveParticles = true;
                             break;
                         }
                     }
 
-                    if (!flag)
+                    if (!hasLiveParticles)
                     {
                         // No return follows, so orientation and scale are still applied on the
                         // frame the effect is handed off for destruction.

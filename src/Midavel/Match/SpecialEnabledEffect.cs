@@ -42,7 +42,7 @@ namespace Midavel.Match
             {
                 if (this.particleSystems != null)
                 {
-                    bool flag = false;
+                    bool hasLiveParticles = false;
 
                     for (int i = 0; i < this.particleSystems.Length; ++i)
                     {
@@ -50,14 +50,14 @@ namespace Midavel.Match
 
                         if (particleSystem.particleCount > 0)
                         {
-                            flag = true;
+                            hasLiveParticles = true;
                             break;
                         }
                     }
 
-                    // An empty array leaves flag false, so removal comes on the first frame after
+                    // An empty array leaves hasLiveParticles false, so removal comes on the first frame after
                     // Shutdown.
-                    if (!flag)
+                    if (!hasLiveParticles)
                     {
                         this.DestroyEffect();
                         return;

@@ -19,14 +19,14 @@ namespace Midavel.Match.Environments
 			// Needs useBanner, at least one prefab and a container, otherwise no banner is made.
 			if (useBanner && BannerPrefabs.Length > 0 && !(bannerContainer == null))
 			{
-				GameObject original = RandomUtil.GetValue(BannerPrefabs);
-				GameObject gameObject = Object.Instantiate(original, bannerContainer);
-				SpriteRenderer component = GetComponent<SpriteRenderer>();
-				SpriteRenderer[] componentsInChildren = gameObject.GetComponentsInChildren<SpriteRenderer>();
+				GameObject bannerPrefab = RandomUtil.GetValue(BannerPrefabs);
+				GameObject banner = Object.Instantiate(bannerPrefab, bannerContainer);
+				SpriteRenderer spectatorRenderer = GetComponent<SpriteRenderer>();
+				SpriteRenderer[] componentsInChildren = banner.GetComponentsInChildren<SpriteRenderer>();
 				foreach (SpriteRenderer spriteRenderer in componentsInChildren)
 				{
 					// Copies the spectator's sorting order so the banner draws in its layer.
-					spriteRenderer.sortingOrder = component.sortingOrder;
+					spriteRenderer.sortingOrder = spectatorRenderer.sortingOrder;
 				}
 			}
 		}

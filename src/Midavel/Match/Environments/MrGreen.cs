@@ -71,8 +71,8 @@ namespace Midavel.Match.Environments
 			{
 				// Weighted pick: with 0.5 and 0.5 a draw in [0, 1] at or below 0.5 plays "Bounce",
 				// above plays "Wave".
-				float num = bounceWeight + waveWeight;
-				float range = RandomUtil.GetRange(0f, num);
+				float totalWeight = bounceWeight + waveWeight;
+				float range = RandomUtil.GetRange(0f, totalWeight);
 				tagName = ((!(range <= bounceWeight)) ? "Wave" : "Bounce");
 				break;
 			}

@@ -71,8 +71,8 @@ namespace Midavel.Match.Environments
 			{
 				// Weighted pick: with jumpWeight 1 and waveWeight 3, a draw in [0, 4] at or below
 				// 1 plays "Jump".
-				float num = jumpWeight + waveWeight;
-				float range = RandomUtil.GetRange(0f, num);
+				float totalWeight = jumpWeight + waveWeight;
+				float range = RandomUtil.GetRange(0f, totalWeight);
 				tagName = ((!(range <= jumpWeight)) ? "Wave" : "Jump");
 				break;
 			}

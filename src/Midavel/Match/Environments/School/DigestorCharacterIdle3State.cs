@@ -9,8 +9,8 @@ namespace Midavel.Match.Environments.School
 	{
 		public override void Startup()
 		{
-			DigestorCharacter component = GetComponent<DigestorCharacter>();
-			component.currentAnimator.SetTrigger("Idle3");
+			DigestorCharacter digestor = GetComponent<DigestorCharacter>();
+			digestor.currentAnimator.SetTrigger("Idle3");
 		}
 	}
 }

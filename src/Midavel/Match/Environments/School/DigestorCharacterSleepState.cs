@@ -9,8 +9,8 @@ namespace Midavel.Match.Environments.School
 	{
 		public override void Startup()
 		{
-			DigestorCharacter component = GetComponent<DigestorCharacter>();
-			component.currentAnimator.SetTrigger("Sleep");
+			DigestorCharacter digestor = GetComponent<DigestorCharacter>();
+			digestor.currentAnimator.SetTrigger("Sleep");
 		}
 	}
 }
