@@ -57,9 +57,8 @@ public class UIWarmupSpecialCharacter : MonoBehaviour
 			{
 				flashMaterial = new Material( characterImage.material );
 			}
-			var material = flashMaterial;
-			material.SetFloat( "_FlashAmount", flashAmount );
-			characterImage.material = material;
+			flashMaterial.SetFloat( "_FlashAmount", flashAmount );
+			characterImage.material = flashMaterial;
 			characterImage.SetMaterialDirty();
 		};
 		// The flash is full as soon as the motion is built, before its 0.2s delay runs.

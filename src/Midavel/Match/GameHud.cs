@@ -390,7 +390,6 @@ namespace Midavel.Match
 				transform.SetAsFirstSibling();
 		}
 
-		static Action aft;
 		public void ShowReadyMessage()
 		{
 			MatchManager match = MatchManager.Instance;

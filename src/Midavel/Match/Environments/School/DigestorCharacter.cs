@@ -96,7 +96,7 @@ namespace Midavel.Match.Environments.School
 		{
 			currentAnimator.enabled = true;
 			// Unity's bool conversion also treats a destroyed state as absent.
-			if ((bool)currentState)
+			if (currentState)
 			{
 				currentState.enabled = true;
 			}
@@ -105,7 +105,7 @@ namespace Midavel.Match.Environments.School
 		public void Pause()
 		{
 			currentAnimator.enabled = false;
-			if ((bool)currentState)
+			if (currentState)
 			{
 				currentState.enabled = false;
 			}

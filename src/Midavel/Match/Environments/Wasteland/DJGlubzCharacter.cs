@@ -90,9 +90,9 @@ namespace Midavel.Match.Environments.Wasteland
 		public void Resume()
 		{
 			// Enables this component and the animator together.
-			bool flag2 = (base.enabled = true);
-			currentAnimator.enabled = flag2;
-			if ((bool)currentState)
+			base.enabled = true;
+			currentAnimator.enabled = true;
+			if (currentState)
 			{
 				currentState.enabled = true;
 			}
@@ -101,9 +101,9 @@ namespace Midavel.Match.Environments.Wasteland
 		public void Pause()
 		{
 			// Disables this component and the animator together; the state's Update stops as well.
-			bool flag2 = (base.enabled = false);
-			currentAnimator.enabled = flag2;
-			if ((bool)currentState)
+			base.enabled = false;
+			currentAnimator.enabled = false;
+			if (currentState)
 			{
 				currentState.enabled = false;
 			}
