@@ -132,11 +132,11 @@ public class ObstacleAvoidanceSteeringBehaviour : SteeringBehaviour
 
                 if (leftHitDistance < rightHitDistance)
                 {
-                    raycastOption = (SteeringRaycastOption)(SteeringRaycastOption.LEFT | SteeringRaycastOption.FORWARD);
+                    raycastOption = SteeringRaycastOption.LEFT | SteeringRaycastOption.FORWARD;
                 }
                 else
                 {
-                    raycastOption = (SteeringRaycastOption)(SteeringRaycastOption.RIGHT | SteeringRaycastOption.FORWARD);
+                    raycastOption = SteeringRaycastOption.RIGHT | SteeringRaycastOption.FORWARD;
                 }
             }
         }

@@ -9,6 +9,6 @@ public static class TypeExtensions
     public static object GetDefault(this Type type)
     {
         // A value type gives a boxed zero-initialised instance, e.g. 0 for int.
-        return type.IsValueType ? Activator.CreateInstance(type) : (object)null;
+        return type.IsValueType ? Activator.CreateInstance(type) : null;
     }
 }

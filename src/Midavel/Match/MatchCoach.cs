@@ -221,7 +221,7 @@ namespace Midavel.Match
             // Membership is checked before the tutorial return so it reflects the formation as it
             // was. Only a switch onto a formation member forces a rebuild, because the player's
             // character must drop out of it.
-            bool updateFormations = GetActiveFormationCharacters().Contains((FieldCharacter)matchManager.currentCharacter);
+            bool updateFormations = GetActiveFormationCharacters().Contains(matchManager.currentCharacter);
             if (TutorialController.IsAvailable && TutorialController.Instance.isPlaying)
             {
                 return;
@@ -374,7 +374,7 @@ namespace Midavel.Match
                 .Where(x => !matchManager.IsCurrentCharacter(x))
                 .OrderByDescending(x => x.roleType)
                 .ThenBy(x => x.positionType)
-                .ThenBy(x => CalculateDistanceToBallCharacterDelegate((MatchCharacter)x))
+                .ThenBy(x => CalculateDistanceToBallCharacterDelegate(x))
                 .ToList();
             Transform attackGoal = matchManager.GetAttackGoal(sideType).currentTransform;
             float distanceToAttackGoal = Vector3.Distance(ballCharacter.currentPosition, attackGoal.position);

@@ -590,7 +590,7 @@ namespace Midavel.Training
 						break;
 					}
 
-					var disabledAnswerPanel = (UITrainingAnswerPanel)RandomUtil.GetValue(answerPanelCandidates);
+					var disabledAnswerPanel = RandomUtil.GetValue(answerPanelCandidates);
 					disabledAnswerPanel.IsButtonInteractable = false;
 					disabledAnswerPanel.BackgroundFlashColor = Color.grey;
 					disabledAnswerPanel.BackgroundFlashAmount = 0.5f;

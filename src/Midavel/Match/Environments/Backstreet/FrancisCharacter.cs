@@ -136,7 +136,7 @@ namespace Midavel.Match.Environments.Backstreet {
 		public void OnLanded()
 		{
 			// Four seconds after landing, the eyes switch to following the ball.
-			this.DelayedAction(4f, (Action)SetBallTrackEyeState);
+			this.DelayedAction(4f, SetBallTrackEyeState);
 		}
 
 		#region IPauseable implementation
