@@ -71,7 +71,7 @@ public static class IEnumerableExtensions {
 			}
 		}
 		if (count > 0L) {
-			return sum / (float)count;
+			return sum / count;
 		}
 		return Vector3.zero;
 	}
@@ -98,7 +98,7 @@ public static class IEnumerableExtensions {
 			}
 		}
 		if (count > 0L) {
-			return sum / (float)count;
+			return sum / count;
 		}
 		return Vector3.zero;
 	}
