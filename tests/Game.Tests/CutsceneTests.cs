@@ -64,6 +64,30 @@ namespace Game.Tests
 			return StringsManager.GetCharacterName(dialogue.speakingCharacter) + ": " + dialogue.text;
 		}
 
+		/// <summary>Adds a cutscene of one part with these lines to the game's data; gives its ID.</summary>
+		static int AddCutscene(params GameCutsceneDialogueData[] dialogue)
+		{
+			GameData gameData = GameData.Instance;
+			var cutscene = new GameCutsceneData
+			{
+				sceneId = 100,
+				name = "Test",
+				parts = new List<GameCutscenePartData> { new GameCutscenePartData { dialogue = dialogue.ToList() } }
+			};
+			gameData.cutscenes = gameData.cutscenes.Append(cutscene).ToArray();
+			return cutscene.sceneId;
+		}
+
+		static GameCutsceneDialogueData Dialogue(CutsceneCharacterType main, CutsceneCharacterType speaker, string text,
+			DialogueExpressionType speakerExpression = DialogueExpressionType.DEFAULT, bool autoPlay = false, string action = "")
+		{
+			return new GameCutsceneDialogueData
+			{
+				mainCharacter = main, speakingCharacter = speaker, speakingCharacterExpression = speakerExpression,
+				text = text, autoPlayEnabled = autoPlay, action = action
+			};
+		}
+
 		/// <summary>
 		/// The cutscenes after the wins of matches 1, 2 and 3 end on a line whose action ("intro
 		/// rip", "intro srin", "intro yoki") makes that character available and saves; each
@@ -138,6 +162,63 @@ namespace Game.Tests
 			Assert.False(sceneLoader.IsCurrentSubscene("Cutscene Scene"));
 			Assert.True(player.storyGame.ContainsCutscene(cutscene.sceneId));
 			Assert.True(SavedPlayer().storyGame.ContainsCutscene(cutscene.sceneId));
+			Assert.Empty(loggedErrors);
+		}
+
+		/// <summary>
+		/// Auto-play lines advance on their own once typed out, but not while the cutscene is
+		/// paused: a line paused as it is left (as a pausing line action does in
+		/// NextCutsceneDialogue) holds the next auto-play line and its action until
+		/// ResumeCurrentCutscene.
+		/// </summary>
+		[Fact]
+		public void AutoPlayWaitsWhileTheCutsceneIsPausedAndGoesOnAfterResume()
+		{
+			PlayerData player = StartStory(1);
+			int cutsceneId = AddCutscene(
+				Dialogue(CutsceneCharacterType.MARLEE, CutsceneCharacterType.MARLEE, "One", autoPlay: true),
+				Dialogue(CutsceneCharacterType.MARLEE, CutsceneCharacterType.RIP, "Two", autoPlay: true, action: "intro rip"),
+				Dialogue(CutsceneCharacterType.MARLEE, CutsceneCharacterType.MARLEE, "Three"));
+			CutsceneController controller = LoadCutsceneScene();
+
+			controller.StartCutscene(cutsceneId, false);
+			UICutsceneScreen screen = controller.screen;
+			Assert.True(EngineLoop.RunUntil(() => screen.HasDialoguePanel && screen.currentDialoguePanel.HasSpeechBubble, 300));
+			controller.PauseCurrentCutscene();
+			controller.NextCutsceneDialogue();
+			EngineLoop.RunFrames(300);
+			Assert.False(player.storyGame.GetCharacter(PlayerCharacterType.RIP).isAvailable);
+			Assert.Equal("One", screen.currentDialoguePanel.speechBubble.ghostText.text);
+
+			controller.ResumeCurrentCutscene();
+			Assert.True(EngineLoop.RunUntil(() => player.storyGame.GetCharacter(PlayerCharacterType.RIP).isAvailable, 300));
+			Assert.Empty(loggedErrors);
+		}
+
+		/// <summary>
+		/// When the same character keeps speaking on the right while the left character is
+		/// replaced, the speaker stays lit even as its expression changes, and the new left
+		/// character is dimmed.
+		/// </summary>
+		[Fact]
+		public void ASpeakerWhoKeepsTalkingStaysLitWhenTheOtherSideIsReplaced()
+		{
+			StartStory(1);
+			int cutsceneId = AddCutscene(
+				Dialogue(CutsceneCharacterType.MARLEE, CutsceneCharacterType.DANTE, "Hi"),
+				Dialogue(CutsceneCharacterType.BERGER, CutsceneCharacterType.DANTE, "Again", DialogueExpressionType.HAPPY));
+			CutsceneController controller = LoadCutsceneScene();
+			UICutsceneScreen screen = controller.screen;
+
+			controller.StartCutscene(cutsceneId, false);
+			PlayCutscene(controller, () => screen.HasDialoguePanel && screen.currentDialoguePanel.HasSpeechBubble
+				&& screen.currentDialoguePanel.speechBubble.ghostText.text == "Again");
+			EngineLoop.RunFrames(60);
+
+			UICutsceneDialoguePanel panel = screen.currentDialoguePanel;
+			Assert.Equal("Berger", panel.MainCharacterNameText);
+			Assert.Equal(Vector3.one, panel.secondaryCharacterFormationPoint.character.currentTransform.localScale);
+			Assert.Equal(Vector3.one * 0.97f, panel.mainCharacterFormationPoint.character.currentTransform.localScale);
 			Assert.Empty(loggedErrors);
 		}
 

@@ -610,7 +610,7 @@ namespace Midavel.Cutscene {
                                 IMotion characterInMotion = leftCharacterObject.GetExpressionInMotion();
                                 motionManager.Add(characterInMotion);
 
-                                if (!isMentionSameScene) {
+                                if (isMentionSameScene) {
                                     if (speakingState == CutsceneContentData.SpeakingState.MAIN) {
                                         leftCharacterObject.SetActive();
                                     } else if (speakingState == CutsceneContentData.SpeakingState.SECONDARY) {
@@ -651,7 +651,7 @@ namespace Midavel.Cutscene {
 
                             IMotion rightCharacterFormationPointAnimateInMotion = rightCharacterFormationPoint.GetAnimateInMotion(0.0f);
                             motionManager.Add(rightCharacterFormationPointAnimateInMotion);
-                            IMotion rightCharacterActivationMotion = speakingState == CutsceneContentData.SpeakingState.MAIN ? rightCharacterObject.GetActivateMotion() : rightCharacterObject.GetDeactivateMotion();
+                            IMotion rightCharacterActivationMotion = speakingState == CutsceneContentData.SpeakingState.SECONDARY ? rightCharacterObject.GetActivateMotion() : rightCharacterObject.GetDeactivateMotion();
                             motionManager.Add(rightCharacterActivationMotion);
                         }
                     } else if(dialoguePanel.HasSecondaryCharacterFormationPoint) {
@@ -667,7 +667,7 @@ namespace Midavel.Cutscene {
                                 DialogueCharacter rightCharacterObject = Instantiate(rightCharacterPrefab, rightCharacterFormationPoint.container, false);
                                 rightCharacterFormationPoint.character = rightCharacterObject;
 
-                                if(!isReplySameScene) {
+                                if(isReplySameScene) {
                                     if (speakingState == CutsceneContentData.SpeakingState.SECONDARY) {
                                         rightCharacterObject.SetActive();
                                     } else if (speakingState == CutsceneContentData.SpeakingState.MAIN) {
@@ -827,10 +827,11 @@ namespace Midavel.Cutscene {
 
         /// <summary>
         /// Auto-play advances once the bubble's text has been complete for longer than the line's
-        /// pause duration. This needs a speech bubble on the current panel.
+        /// pause duration, and waits while the cutscene is paused. This needs a speech bubble on
+        /// the current panel.
         /// </summary>
         private void Update() {
-            if(isRunning && screen.HasDialoguePanel && contentData.CurrentDialogue.autoPlayEnabled) {
+            if(isRunning && !isPaused && screen.HasDialoguePanel && contentData.CurrentDialogue.autoPlayEnabled) {
                 GameCutsceneDialogueData dialogueData = contentData.CurrentDialogue;
                 if (dialogueData.autoPlayEnabled && screen.HasDialoguePanel && screen.currentDialoguePanel.speechBubble.textCompletePassedTime > dialogueData.pauseDuration) {
                     NextCutsceneDialogue();
