@@ -400,15 +400,15 @@ namespace Midavel
 						{
 							returnValue += 1;
 							// An A grade gets +1 plus a fraction bonus. The fraction above 0.75
-							// gets +1, the band 0.5 to 0.75 gets +2, and 0.5 or less gets nothing.
+							// gets +2, the band 0.5 to 0.75 gets +1, and 0.5 or less gets nothing.
 							var gradeValue01 = gradeValue % 1;
 							if (gradeValue01 > 0.75f)
 							{
-								returnValue += 1;
+								returnValue += 2;
 							}
 							else if (gradeValue01 > 0.5f)
 							{
-								returnValue += 2;
+								returnValue += 1;
 							}
 						}
 					}

@@ -148,10 +148,13 @@ namespace Game.Tests
 			story.AddRelationship(PlayerCharacterType.BERGER, PlayerCharacterType.LAWFESS, 1f);
 			Assert.Equal(8, story.TeamChemistryValue);
 
-			// A failing grade costs 3; an A grade adds 1, and 2 more in the upper-middle of the band.
+			// A failing grade costs 3; an A grade adds 1, 1 more above the middle of the band and 2
+			// in its top quarter.
 			story.GetCharacter(PlayerCharacterType.DANTE).gradeValue = 1f;
 			Assert.Equal(5, story.TeamChemistryValue);
 			story.GetCharacter(PlayerCharacterType.MARLEE).gradeValue = 3.6f;
+			Assert.Equal(9, story.TeamChemistryValue);
+			story.GetCharacter(PlayerCharacterType.MARLEE).gradeValue = 3.8f;
 			Assert.Equal(10, story.TeamChemistryValue);
 
 			// Gog & Mog in for Dante: Dante's fail leaves, Marlee's liking of Gog & Mog now counts
