@@ -113,6 +113,10 @@ namespace Game.Tests
 			runnerObject.SetActive(true);
 
 			Assert.True(EngineLoop.RunUntil(() => runner.isRunning, 60));
+			// A second runner in the scene removes itself and starts nothing.
+			new GameObject("Chemistry Conflict Dev").AddComponent<ChemistryConflictControllerDev>().chemistryConflictCanvas = canvas;
+			EngineLoop.Step();
+			Assert.Empty(loggedErrors);
 			Assert.Equal("Marlee", Panel.LeftSpeakerText);
 			Assert.Equal("Berger", Panel.RightSpeakerText);
 			Assert.Equal(FirstMessage, FirstShownText());

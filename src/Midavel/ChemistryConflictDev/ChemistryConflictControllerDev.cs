@@ -120,6 +120,7 @@ namespace Midavel.ChemistryConflictDev
 			if (Instance != this)
 			{
 				DestroyImmediate(this.gameObject);
+				return;
 			}
 
 			var appController = ApplicationController.Instance;
