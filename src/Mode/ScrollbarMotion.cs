@@ -33,15 +33,12 @@ namespace Mode {
 		}
 
 		/// <summary>
-		/// Briefly sets the start value and then writes back the current one, so change events fire
-		/// while the bar ends where it was.
+		/// With resetFromStart, the bar goes back to the value it had when the tween started.
 		/// </summary>
 		public override void Reset () {
 			base.Reset ();
 			if (resetFromStart) {		
-				float val = scrollbar.value;
 				scrollbar.value = startPos;
-				scrollbar.value = val;
 			}
 		}
 

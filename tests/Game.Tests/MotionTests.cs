@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Mode;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -9,7 +10,8 @@ namespace Game.Tests
 	/// The motion library every UI animation runs on: MotionManager advances its motions in
 	/// LateUpdate on the frame loop; a SequenceMotion plays its children one after the other, a
 	/// GroupMotion all at once; each ends on its target values and drops out of the manager; a new
-	/// motion of one type replaces the running one on the same target; and every IEase family runs
+	/// motion of one type replaces the running one on the same target; a reset from the start puts
+	/// the target back at its start value; and every IEase family runs
 	/// from b at t = 0 to b + c at t = d.
 	/// </summary>
 	public class MotionTests : GameTest
@@ -90,6 +92,22 @@ namespace Game.Tests
 			third.SetParameters(Vector3.left, target, isLocal: true);
 			motionManager.Add(third, removeOverlaps: false);
 			Assert.Equal(new IMotion[] { scale, elsewhere, second, third }, motionManager.motions);
+		}
+
+		[Fact]
+		public void ResetFromStartPutsTheScrollbarBackWhereTheMotionStarted()
+		{
+			MotionManager motionManager = new GameObject("Screen").AddComponent<MotionManager>();
+			Scrollbar scrollbar = new GameObject("Scrollbar", typeof(RectTransform)).AddComponent<Scrollbar>();
+			scrollbar.value = 0.25f;
+			var scroll = new ScrollbarMotion { duration = 0.25f, resetFromStart = true };
+			scroll.SetParameters(1f, scrollbar);
+			motionManager.Add(scroll);
+			EngineLoop.RunFrames(20);
+			Assert.Equal(1f, scrollbar.value, 3);
+
+			scroll.Reset();
+			Assert.Equal(0.25f, scrollbar.value);
 		}
 
 		[Fact]
